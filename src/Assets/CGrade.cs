@@ -1,0 +1,6 @@
+using UnityEngine;
+ 
+public class CGrade : MonoBehaviour {
+    public Transform particle;
+    public SpriteRenderer sp;
+}

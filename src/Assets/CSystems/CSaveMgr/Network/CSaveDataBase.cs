@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+using System.Xml.Schema;
+
+public class CSaveDataBase{
+    public CSaveDataBase(){
+        return;
+    }
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+public class CShop_Song_Pack : MonoBehaviour {
+}

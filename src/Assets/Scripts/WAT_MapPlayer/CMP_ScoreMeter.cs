@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class CMP_ScoreMeter : MonoBehaviour {
+	public CNumberView m_numberView;
+
+	[SerializeField] int _lllll = 0;
+	int _not_target;
+
+	private int _target {
+		get { return _not_target ^ _lllll; }
+		set { _not_target = value ^ _lllll; } }
+
+	float _current;
+
+	int fake9U;
+
+	void Start() {
+		_target = 0;
+	}
+
+	void Update() {
+		if ((int)_current != _target) {
+			_current = Mathf.Lerp(_current, _target, 31.249998f * Time.deltaTime);
+			_setNumbers((int)_current);
+		}
+	}
+
+	public void setNumbers(int num) {
+		_target = num;
+
+		fake9U = num;
+	}
+
+	private void _setNumbers(int num) {
+		m_numberView.number = string.Format("{0:0000000}", num);
+	}
+
+	public void fadeOut() {
+		for (int x = 0; x < 7; x ++) {
+			iTween.FadeTo(m_numberView.digits[x].gameObject, 0, 1);
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public enum EMapPlayRegionSide
+{
+	LEFT,
+	RIGHT,
+	CENTER,
+}
+
+public enum EMapPlayRegionType
+{
+	NONE,
+	MIXER,
+	PAD,
+}

@@ -1,0 +1,6 @@
+public enum EStartSceneState
+{
+	TITLE,
+	SETTING,
+	CREDIT,
+}

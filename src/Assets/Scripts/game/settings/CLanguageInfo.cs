@@ -1,0 +1,7 @@
+public enum ELanguage
+{
+	none,
+	en,
+	zh_tw,
+	jp,
+}

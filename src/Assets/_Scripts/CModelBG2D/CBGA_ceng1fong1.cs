@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class CBGA_ceng1fong1 : MonoBehaviour {
+
+    
+
+
+	// Use this for initialization
+	void Start () 
+    {
+	}
+	
+	// Update is called once per frame
+	void Update () 
+    {
+		
+	}
+
+}

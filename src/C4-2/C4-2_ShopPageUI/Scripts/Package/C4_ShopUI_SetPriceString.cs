@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class C4_ShopUI_SetPriceString : MonoBehaviour
+{
+    public void SetPriceString(string priceString)
+    {
+        GetComponent<TextMesh>().text = priceString;
+    }
+}

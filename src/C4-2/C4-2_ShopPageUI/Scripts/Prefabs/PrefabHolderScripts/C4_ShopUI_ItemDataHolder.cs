@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class C4_ShopUI_ItemDataHolder : MonoBehaviour
+{
+    public C4_ShopUI_ItemDataScriptableObject itemDataScriptableObject;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class CShop_PageSong : CSingleton<CShop_PageSong>
+{
+}

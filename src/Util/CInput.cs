@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CInput {
+	public static Touch[] getTouches() {
+		return Input.touches;
+	}
+}
