@@ -85,7 +85,7 @@ public class CPrepareScene : MonoBehaviour {
             langOK.sp.color = new Color(1.0f, 1.0f, 1.0f, 0.4f);
             langOK.setEnable(false);
             langOK.onPressedEvent += delegate {
-                if (CGlobalMgr.SaveMgr.saveData.Setting.Language != ELanguage.iOS) {
+                if (CGlobalMgr.SaveMgr.saveData.Setting.Language != ELanguage.none) {
                     anim.Play();
                 }
             };

@@ -18,6 +18,8 @@ public class CGameSetting : MonoBehaviour
 		}
 	}
 
+	public static readonly SongPackageInfo DefaultPack = null;
+
 	public static EGameGrade getGrade(int score)
 	{
 		if(score >= 1000000)

@@ -129,7 +129,7 @@ public class CSaveFactory1
       saveData3 = saveData2;
       saveData4 = saveData1;
     }
-    if (saveData3.Setting.Language == ELanguage.English)
+    if (saveData3.Setting.Language == ELanguage.en)
     {
       CSaveFactory1.SaveData saveData5 = saveData3;
       saveData3 = saveData4;

@@ -117,7 +117,7 @@ public class CGlobalMgr : MonoBehaviour
             return g_instance.mapPlayerInfo;
         }
 
-        public static void load(string mapID, GameObject unloadObj, CLoadScene.OnUnload unload, Sprite background, CSaveFactory2.MapMod mod)
+        public static void load(string mapID, GameObject unloadObj, CLoadScene.OnUnload unload, Sprite background, CSaveFactory2.MapMod mod = null)
         {
             get().m_mapID = mapID;
 
@@ -212,7 +212,7 @@ public class CGlobalMgr : MonoBehaviour
             return g_instance.freePlayInfo;
         }
 
-        public static void load(GameObject unloadObj, EFreePlayPage page, CLoadScene.OnUnload unload, bool showAds, Sprite background)
+        public static void load(GameObject unloadObj, EFreePlayPage page, CLoadScene.OnUnload unload = null, bool showAds = false, Sprite background = null)
         {
             CGlobalMgr.SaveMgr.Save();
             CGlobalMgr.SaveMgr.Load();

@@ -34,7 +34,7 @@ public class CSongRef : CScriptableObject {
     public static IEnumerator LoadAsync()
     {
         var songrefLC = new CLoadPkgMgr.CLoadPkgAsynOp<CSongRef>();
-        yield return CGlobalMgr.get().StartCoroutine(songrefLC.getAsyn("_songref"));
+        yield return CGlobalMgr.get().StartCoroutine(songrefLC.getAsyn("_songRef"));
         g_ref = songrefLC.obj;
     }
     

@@ -69,7 +69,7 @@ public class CStartScene_Mgr : CSingleton<CStartScene_Mgr> {
             quitMessageBox = CUILayer.MessageBox(CMultiLangMgr.getString("_mess_exit_confrim"), CUI_MessageBox.MB_Type.YES_NO, (mb, yes) =>
                 {
                     mb.Dismiss();
-                    if (yes == CUI_MessageBox.MB_ActionType.Yes)
+                    if (yes == CUI_MessageBox.MB_ActionType.YES)
                     {
                         Application.Quit();
                     }

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 using GooglePlayGames.BasicApi;
 
-using EnumConverter;
 
 public class CServer : MonoBehaviour {
     private const string MESS_RETRY_LOGIN = "_mess_sync_retry";
@@ -708,7 +707,7 @@ public class CServer : MonoBehaviour {
     IEnumerator showError(bool userInput, string errCode, CShowErrorResult res)
     {
         bool lo = false;
-        CUILayer.MessageBox(CMultiLangMgr.getString(errCode), userInput ? CUI_MessageBox.MB_Type.YESNO : CUI_MessageBox.MB_Type.NONE, (CUI_MessageBox mb, CUI_MessageBox.MB_ActionType yes) => {
+        CUILayer.MessageBox(CMultiLangMgr.getString(errCode), userInput ? CUI_MessageBox.MB_Type.YES_NO : CUI_MessageBox.MB_Type.NONE, (CUI_MessageBox mb, CUI_MessageBox.MB_ActionType yes) => {
             if (yes == CUI_MessageBox.MB_ActionType.YES) {
                 res.yes = true;
             } else if (yes == CUI_MessageBox.MB_ActionType.NO) {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CScriptableSingleton;
 
 public class CSaveDep0 : CSingletonGlobal<CSaveDep0> {
 	[SerializeField]

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using CSaveFactory2;
+using static CSaveFactory2;
 using MiniJSON;
 using System;
 using UnityEngine;

@@ -17,7 +17,9 @@ public enum EFreePlaySort
 public enum EFreePlayPage
 {
 	REGULAR,
-	EXTRA
+	EXTRA,
+	EVENT,
+	OTHER
 }
 
 
@@ -119,7 +121,7 @@ public class CSongList : CScriptableObject
     public static IEnumerator LoadAsync()
     {
         var songlistLC = new CLoadPkgMgr.CLoadPkgAsynOp<CSongList>();
-        yield return CGlobalMgr.get().StartCoroutine(songlistLC.getAsyn("_songlist"));
+        yield return CGlobalMgr.get().StartCoroutine(songlistLC.getAsyn("_songList"));
         g_list = songlistLC.obj;
     }
 

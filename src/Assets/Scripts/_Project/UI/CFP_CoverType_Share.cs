@@ -1,4 +1,3 @@
-using Hime.Utilities;
 using UnityEngine;
 
 public class CFP_CoverType_Share : MonoBehaviour

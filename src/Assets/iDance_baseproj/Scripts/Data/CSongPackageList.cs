@@ -25,7 +25,7 @@ public class CSongPackageList : CScriptableObject
 	public static IEnumerator LoadAsync()
 	{
 		var songlistLC = new CLoadPkgMgr.CLoadPkgAsynOp<CSongPackageList>();
-		yield return CGlobalMgr.get().StartCoroutine(songlistLC.getAsyn("_songpackagelist"));
+		yield return CGlobalMgr.get().StartCoroutine(songlistLC.getAsyn("_songPackageList"));
 		_packageList = songlistLC.obj;
 	}
 

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class CScriptableObject : ScriptableObject
+{
+	public virtual List<Object> getSubObject()
+	{
+		return null;
+	}
+};

@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>The game in this process, for the rules the jobs rest on: the Prepare scene built as the player builds it,
+/// over one data folder for the whole test run (the save paths are fixed when first read), emptied for each test.</summary>
+public static class InGame
+{
+    public static readonly string Data = Path.Combine(Path.GetTempPath(), "dnx-ingame-" + Guid.NewGuid().ToString("N"));
+
+    static InGame() { Environment.SetEnvironmentVariable("DYNAMIX_DATA", Data); }
+
+    public static void Start()
+    {
+        if (Directory.Exists(Data)) Directory.Delete(Data, true);
+        Directory.CreateDirectory(Data);
+        Engine.Reset();
+        Scenes.RegisterAll();
+        SceneManager.LoadScene("Prepare");
+        Engine.Frame();
+    }
+
+    public static string File(string relative) { return Path.Combine(Data, relative); }
+}
