@@ -36,6 +36,7 @@ public class Commands
                 case "drag": Drag(Require(w[1]), new Vector2(F(w[2]), F(w[3])), new Vector2(F(w[4]), F(w[5]))); break;
                 case "touch": Input.AddTouch(int.Parse(w[1]), new Vector2(F(w[2]), F(w[3])), Enum.Parse<TouchPhase>(w[4], true)); break;
                 case "key": Input.PressKey(Enum.Parse<KeyCode>(w[1], true)); break;
+                case "text": TouchScreenKeyboard.Type(string.Join(" ", w.Skip(1))); break;
                 case "tree": Console.Write(Tree(w.Length > 1 ? string.Join(" ", w.Skip(1)) : null)); break;
                 default: Console.WriteLine("unknown command: " + w[0]); break;
             }

@@ -15,6 +15,7 @@ namespace UnityEngine
         {
             return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
         }
+        public bool UnloadAudioData() { return true; }
     }
 
     public class AudioSource : Behaviour, IEngineDriven

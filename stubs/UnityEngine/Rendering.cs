@@ -28,6 +28,7 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps) { }
         public byte[] EncodeToPNG() { return new byte[0]; }
         public bool LoadImage(byte[] data) { return data != null; }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
     }
 
     public class RenderTexture : Texture
@@ -99,7 +100,7 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer { }
+    public class MeshRenderer : Renderer { public Rendering.ShadowCastingMode shadowCastingMode; public bool receiveShadows = true; }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum TextAlignment { Left, Center, Right }
@@ -153,6 +154,8 @@ namespace UnityEngine.UI
         public bool preserveAspect;
         public void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = sprite.rect.size; }
     }
+
+    public class Scrollbar : Behaviour { public float value; }
 
     public class Text : MaskableGraphic
     {

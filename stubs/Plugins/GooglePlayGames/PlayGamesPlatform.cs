@@ -96,6 +96,9 @@ namespace GooglePlayGames
             callback(ok);
         }
 
+        public void ShowLeaderboardUI(string leaderboardId) { Debug.Log("[Play Games] leaderboard " + leaderboardId); }
+        public void ShowAchievementsUI() { Debug.Log("[Play Games] achievements"); }
+
         internal static void Log(string msg)
         {
             if (DebugLogEnabled)

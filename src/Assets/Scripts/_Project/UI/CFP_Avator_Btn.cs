@@ -51,7 +51,7 @@ public class CFP_Avator_Btn : CAnim
 		}
 	}
 
-    public void Select(bool sel, bool anim)
+    public void Select(bool sel, bool anim = true)
     {
         if (sel == selected)
             return;

@@ -184,7 +184,7 @@ public class CFP_Cover: CAnim
         {
             cover.color = new Color(0.3f, 0.3f, 0.3f);
         }
-        else if (t == CSongList.SongType.RANK)
+        else if (t == CSongList.SongType.FREE)
         {
             cover.color = new Color(0.3f, 0.3f, 0.3f);
         }

@@ -43,7 +43,7 @@ public class CFP_CoverType_Rank : MonoBehaviour
     /// <param name="data">Data.</param>
     public void setSongData(CSongList.SongType t, CSongList.SongData data)
     {
-        if (t != CSongList.SongType.RANK)
+        if (t != CSongList.SongType.FREE)
         {
             gameObject.SetActive(false);
             return;

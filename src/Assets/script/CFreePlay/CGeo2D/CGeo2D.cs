@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class CGeo2D : MonoBehaviour
+{
+    public abstract Color m_color { get; set; }
+}
