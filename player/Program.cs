@@ -12,7 +12,9 @@ public static class Program
     public static int Main(string[] args)
     {
         Scenes.RegisterAll();
-        SceneManager.LoadScene(args.Length > 0 ? args[0] : "Prepare");
+        string first = args.Length > 0 ? args[0] : "Prepare";
+        if (first != "Prepare") Engine.Build(Scenes.Globals);
+        SceneManager.LoadScene(first, LoadSceneMode.Additive);
 
         var lines = new BlockingCollection<string>();
         var reader = new Thread(() =>

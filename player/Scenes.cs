@@ -10,17 +10,14 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Prepare", Prepare);
         Engine.RegisterScene("Loading", Loading);
+        Engine.RegisterScene("FreePlaySelection", FreePlaySelection);
     }
 
     // The first scene: the global managers (kept across scenes), the UI layer with its message boxes,
     // the sound effects, and the first-launch language and save choice.
     static void Prepare()
     {
-        GlobalMgr();
-        UILayer();
-        GameObject sfx = Obj("SFX");
-        sfx.AddComponent<CSFX_Mgr>().m_audio = sfx.AddComponent<AudioSource>();
-        sfx.GetComponent<AudioSource>().playOnAwake = false;
+        Globals();
 
         GameObject root = Obj("Prepare");
         Obj("Camera", root).AddComponent<Camera>().tag = "MainCamera";
@@ -40,6 +37,16 @@ public static partial class Scenes
         scene.anim = first.AddComponent<Animation>();
         scene.anim.playAutomatically = false;
         scene.anim.clip = Clip("LanguageToSave", 1f);
+    }
+
+    /// <summary>Prepare's global part, also built first when the player starts at another scene.</summary>
+    public static void Globals()
+    {
+        GlobalMgr();
+        UILayer();
+        GameObject sfx = Obj("SFX");
+        sfx.AddComponent<CSFX_Mgr>().m_audio = sfx.AddComponent<AudioSource>();
+        sfx.GetComponent<AudioSource>().playOnAwake = false;
     }
 
     static void GlobalMgr()

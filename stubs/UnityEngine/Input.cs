@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input: touches, mouse and keys are set by the player (or a test) for the next frame;
-// a click on an object sends it OnMouseDown, then OnMouseUp and OnMouseUpAsButton, as Unity does for a tap.
+// a click on an object sends it OnMouseDown, then OnMouseUpAsButton and OnMouseUp, as Unity does for a tap.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,7 +69,7 @@ namespace UnityEngine
 
         internal static void SendMouseMessages()
         {
-            if (pressed != null && mouseHeld) GameObject.Deliver(pressed, "OnMouseDrag", null);
+            if (pressed != null && mouseHeld && (clicks.Count == 0 || clicks.Peek().Item2)) GameObject.Deliver(pressed, "OnMouseDrag", null);
             if (clicks.Count == 0) return;
             var (target, down) = clicks.Dequeue();
             if (target == null || !target.activeInHierarchy) return;
@@ -84,8 +84,8 @@ namespace UnityEngine
                 mouseUp = true; mouseHeld = false;
                 GameObject was = pressed;
                 pressed = null;
-                GameObject.Deliver(target, "OnMouseUp", null);
                 if (was == target) GameObject.Deliver(target, "OnMouseUpAsButton", null);
+                GameObject.Deliver(target, "OnMouseUp", null);
             }
         }
 

@@ -34,8 +34,6 @@ public class CFP_PageBtn : MonoBehaviour
         {
             extra.sp.color = new Color(0.5f, 0.5f, 0.5f, 1f);
         }
-
-        FreePlayLoadEnded();
 	}
 
 	private void FreePlayLoadEnded()
