@@ -21,5 +21,18 @@ public static class InGame
         Engine.Frame();
     }
 
+    /// <summary>Starts at a scene as the player does when named: Prepare's global part first; `device` fills the emptied data folder.</summary>
+    public static void StartAt(string scene, Action device = null)
+    {
+        if (Directory.Exists(Data)) Directory.Delete(Data, true);
+        Directory.CreateDirectory(Data);
+        if (device != null) device();
+        Engine.Reset();
+        Scenes.RegisterAll();
+        Engine.Build(Scenes.Globals);
+        SceneManager.LoadScene(scene, LoadSceneMode.Additive);
+        Engine.Frame();
+    }
+
     public static string File(string relative) { return Path.Combine(Data, relative); }
 }
