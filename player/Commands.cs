@@ -32,7 +32,7 @@ public class Commands
             {
                 case "quit": return false;
                 case "wait": waitFrames = w.Length > 1 ? int.Parse(w[1]) : 1; break;
-                case "click": Input.Click(Require(w[1])); waitFrames = 2; break;
+                case "click": Input.Click(Require(string.Join(" ", w.Skip(1)))); waitFrames = 2; break;
                 case "drag": Drag(Require(w[1]), new Vector2(F(w[2]), F(w[3])), new Vector2(F(w[4]), F(w[5]))); break;
                 case "touch": Input.AddTouch(int.Parse(w[1]), new Vector2(F(w[2]), F(w[3])), Enum.Parse<TouchPhase>(w[4], true)); break;
                 case "key": Input.PressKey(Enum.Parse<KeyCode>(w[1], true)); break;
@@ -75,14 +75,19 @@ public class Commands
         string[] parts = path.Trim('/').Split('/');
         foreach (GameObject root in Roots().Where(r => r.name == parts[0]))
         {
-            Transform t = root.transform;
-            foreach (string part in parts.Skip(1))
-            {
-                t = t.Cast<Transform>().FirstOrDefault(c => c.gameObject.activeSelf && c.name == part);
-                if (t == null) break;
-            }
+            Transform t = Walk(root.transform, parts, 1);
             if (t != null) return t.gameObject;
         }
+        return null;
+    }
+
+    // The child path parts[i..] under t; a name may itself hold '/' (it then spans several parts).
+    static Transform Walk(Transform t, string[] parts, int i)
+    {
+        if (i == parts.Length) return t;
+        foreach (Transform c in t.Cast<Transform>().Where(c => c.gameObject.activeSelf))
+            for (int k = i + 1; k <= parts.Length; k++)
+                if (c.name == string.Join("/", parts, i, k - i) && Walk(c, parts, k) is Transform found) return found;
         return null;
     }
 

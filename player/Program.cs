@@ -12,7 +12,8 @@ public static class Program
     public static int Main(string[] args)
     {
         Scenes.RegisterAll();
-        SceneManager.LoadScene(args.Length > 0 ? args[0] : "Prepare");
+        if (args.Length > 0 && args[0] == "Shop") Scenes.OpenShop(args.Length > 1 ? args[1] : null);
+        else SceneManager.LoadScene(args.Length > 0 ? args[0] : "Prepare");
 
         var lines = new BlockingCollection<string>();
         var reader = new Thread(() =>

@@ -10,18 +10,14 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Prepare", Prepare);
         Engine.RegisterScene("Loading", Loading);
+        Engine.RegisterScene("Shop", Shop);
     }
 
     // The first scene: the global managers (kept across scenes), the UI layer with its message boxes,
     // the sound effects, and the first-launch language and save choice.
     static void Prepare()
     {
-        GlobalMgr();
-        UILayer();
-        GameObject sfx = Obj("SFX");
-        sfx.AddComponent<CSFX_Mgr>().m_audio = sfx.AddComponent<AudioSource>();
-        sfx.GetComponent<AudioSource>().playOnAwake = false;
-
+        Globals();
         GameObject root = Obj("Prepare");
         Obj("Camera", root).AddComponent<Camera>().tag = "MainCamera";
         CPrepareScene scene = root.AddComponent<CPrepareScene>();
@@ -40,6 +36,15 @@ public static partial class Scenes
         scene.anim = first.AddComponent<Animation>();
         scene.anim.playAutomatically = false;
         scene.anim.clip = Clip("LanguageToSave", 1f);
+    }
+
+    static void Globals()
+    {
+        GlobalMgr();
+        UILayer();
+        GameObject sfx = Obj("SFX");
+        sfx.AddComponent<CSFX_Mgr>().m_audio = sfx.AddComponent<AudioSource>();
+        sfx.GetComponent<AudioSource>().playOnAwake = false;
     }
 
     static void GlobalMgr()

@@ -81,6 +81,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window) { Array.Clear(samples, 0, samples.Length); }
+        public float[] GetOutputData(int numSamples, int channel) { return new float[numSamples]; }
 
         void IEngineDriven.Lifecycle(string name)
         {

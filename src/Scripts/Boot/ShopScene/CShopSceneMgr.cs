@@ -121,6 +121,18 @@ public class CShopSceneMgr : CSingleton<CShopSceneMgr>
 
         });
 
+        CSingleton<C4_ShopUI_MasterManager>.Instance.onMusicBuyButtonPressedEvent += delegate(C4_ShopUI_MusicDataScriptableObject music)
+        {
+            BuyItem(music.UID, delegate(bool res)
+            {
+                if (LoadingMB != null)
+                {
+                    LoadingMB.Dismiss();
+                    LoadingMB = null;
+                }
+            });
+        };
+
         CSingleton<C4_ShopUI_MasterManager>.Instance.onPackageBuyButtonPressedEvent += delegate(C4_ShopUI_PackageDataScriptableObject package)
         {
             StorePurchasingUI(package.UID, delegate(bool res)
@@ -210,6 +222,7 @@ public class CShopSceneMgr : CSingleton<CShopSceneMgr>
                 var ac = new CLoadPkgMgr.CLoadPkgAsynOp<AudioClip>();
                 yield return StartCoroutine(ac.getAsyn(CSongList.songList[shopPackage[i].Songs[j].id].PreviewAudio.id));
                 packageList[i].songDataList[j].songAudioPreview = ac.obj;
+                packageList[i].songDataList[j].BGCoverSpriteID = CSongList.songList[shopPackage[i].Songs[j].id].Cover.id;
             }
 
             packageList[i].alreadyFullyPurchased = CGlobalMgr.SaveMgr.saveData.PlayerInfo.isPackageOwned(shopPackage[i].packageID);
@@ -230,6 +243,23 @@ public class CShopSceneMgr : CSingleton<CShopSceneMgr>
         bitList[3] = SetUpBitsDesc("1000 Bits", "bits_1000");
 
         CSingleton<C4_ShopUI_MasterManager>.Instance.SetBitListReference(bitList);
+
+        //=========================================================================
+        List<C4_ShopUI_MusicDataScriptableObject> musicList = new List<C4_ShopUI_MusicDataScriptableObject>();
+        foreach (CSongList.SongData song in CSongList.songList.Songs)
+        {
+            if (song.Type != CSongList.SongType.EVENT)
+                continue;
+            var music = ScriptableObject.CreateInstance<C4_ShopUI_MusicDataScriptableObject>();
+            music.UID = song.id;
+            music.musicNameString = song.Name;
+            var ac = new CLoadPkgMgr.CLoadPkgAsynOp<AudioClip>();
+            yield return StartCoroutine(ac.getAsyn(song.PreviewAudio.id));
+            music.previewMusic = ac.obj;
+            musicList.Add(music);
+        }
+
+        CSingleton<C4_ShopUI_MasterManager>.Instance.SetMusicListReference(musicList.ToArray());
 
         //=========================================================================
 
@@ -328,6 +358,13 @@ public class CShopSceneMgr : CSingleton<CShopSceneMgr>
     {
         CShopMgr.PurchaseItemInternal(itemID, (bool res) =>
         {
+            if (!res)
+            {
+                CSingleton<CShopSceneMgr>.Instance.m_actionBlock = false;
+                onBuy(false);
+                return;
+            }
+
             CGlobalMgr.Server.UploadPlayerInfoWithCB(true, true, delegate(CServer.Result result)
             {
                 CGlobalMgr.NetworkSave.Save

@@ -1,4 +1,3 @@
-using Holoville.HOTween;
 using UnityEngine;
 
 public class CShop_Bit_Column : MonoBehaviour

@@ -23,7 +23,7 @@ public class CSFX_Mgr : MonoBehaviour
 		m_audio.PlayOneShot(ac, vol);
 	}
 
-	public static void Play(AudioClip ac, float vol)
+	public static void Play(AudioClip ac, float vol = 1f)
 	{
 		g_instance.play(ac, vol);
 	}

@@ -37,12 +37,20 @@ public class CAvatorList : CScriptableObject
 		public EAvatorSkill type;
 		public int percent;
 		public string genre;
+
+		public AvatorSkill GetEXPBoost() { return type == EAvatorSkill.EXP_BOOST ? this : null; }
+		public AvatorSkill GetEXPGenreBoost() { return type == EAvatorSkill.EXP_BOOST_GENRE ? this : null; }
+		public AvatorSkill GetHpBoost() { return type == EAvatorSkill.HP_BOOST ? this : null; }
+		public AvatorSkill GetHealBoost() { return type == EAvatorSkill.HEAL_BOOST ? this : null; }
 	}
 
 	[System.Serializable]
 	public class AvatorInfo
 	{
 		public string id;
+		public string name;
+		public Sprite thumb;
+		public bool showinShop;
 		public int price;
 		public EAvatorCurrency curreny;
 		public List<AvatorSkill> skills = new List<AvatorSkill>();
