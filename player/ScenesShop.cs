@@ -27,6 +27,7 @@ public static partial class Scenes
         }
 
         GameObject root = Obj("Shop");
+        Obj("Camera", root).AddComponent<Camera>().tag = "MainCamera";
         CShopSetBit setBit = root.AddComponent<CShopSetBit>();
         setBit.m_fx = Sound("bit_count", 0.1f);
         CShopSceneMgr mgr = root.AddComponent<CShopSceneMgr>();
