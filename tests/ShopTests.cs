@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Save = CSaveFactory2.SaveData;
 
@@ -132,5 +134,27 @@ public class ShopTests
             Assert.True(sd.PlayerInfo.isItemOwned("avator2"));
             Assert.Equal(4, sd.PlayerInfo.PurchaseRecord.records.Count);
         }
+    }
+
+    // The music page's buy button (an event song) goes through the bits purchase like the items.
+    [Fact]
+    public void MusicBuyButtonGoesThroughTheBitsPurchase()
+    {
+        InGame.Start();
+        CSongList.SongData song = CSongList.songList["song1"];
+        song.Type = CSongList.SongType.EVENT;
+        try
+        {
+            SceneManager.LoadScene("Shop", LoadSceneMode.Additive);
+            Engine.Frames(150);
+            CSingleton<C4_ShopUI_PageSelection>.Instance.ActivePage = C4_ShopUI_PageSelection.Page.Music;
+            Engine.Frames(40);
+            Input.Click(Commands.Find(Pages + "MusicPage/music - First Song/Music(Clone)/Buy/Buy"));
+            Engine.Frames(4);
+            Assert.NotNull(Commands.Find("UILayer/Canvas/LoadingBox(Clone)"));
+            Engine.Frames(60);
+            Assert.False(CSingleton<CShopSceneMgr>.Instance.m_actionBlock);
+        }
+        finally { song.Type = CSongList.SongType.FREE; }
     }
 }

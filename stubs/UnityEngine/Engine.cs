@@ -33,6 +33,7 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene and setting: a fresh start of the program (tests).</summary>
         public static void Reset()
         {
+            foreach (GameObject g in live) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             live.Clear(); waiting.Clear(); toDestroy.Clear(); pendingAwake.Clear(); later.Clear(); invokes.Clear();
             scenes.Clear(); sceneLoads.Clear(); quitRequested = false; building = 0; buildingAsset = false;
             Time.Reset(); Input.Reset(); PlayerPrefs.Reload(); Resources.Reset();
