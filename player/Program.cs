@@ -13,8 +13,12 @@ public static class Program
     {
         Scenes.RegisterAll();
         string first = args.Length > 0 ? args[0] : "Prepare";
-        if (first != "Prepare") Engine.Build(Scenes.Globals);
-        SceneManager.LoadScene(first, LoadSceneMode.Additive);
+        if (first == "Shop") Scenes.OpenShop(args.Length > 1 ? args[1] : null);
+        else
+        {
+            if (first != "Prepare") Engine.Build(Scenes.Globals);
+            SceneManager.LoadScene(first, LoadSceneMode.Additive);
+        }
 
         var lines = new BlockingCollection<string>();
         var reader = new Thread(() =>

@@ -11,6 +11,7 @@ public static partial class Scenes
         Engine.RegisterScene("Prepare", Prepare);
         Engine.RegisterScene("Loading", Loading);
         Engine.RegisterScene("FreePlaySelection", FreePlaySelection);
+        Engine.RegisterScene("Shop", Shop);
     }
 
     // The first scene: the global managers (kept across scenes), the UI layer with its message boxes,

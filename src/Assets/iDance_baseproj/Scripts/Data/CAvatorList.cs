@@ -51,6 +51,7 @@ public class CAvatorList : CScriptableObject
 		public string name;
 		public Sprite thumb;
 		public string prefabId;
+		public bool showinShop;
 		public int price;
 		public EAvatorCurrency curreny;
 		public List<AvatorSkill> skills = new List<AvatorSkill>();
