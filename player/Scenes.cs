@@ -63,6 +63,7 @@ public static partial class Scenes
         CGlobalMgr mgr = go.AddComponent<CGlobalMgr>();
         mgr.Set("server", server);
         mgr.Set("c4news", go.AddComponent<C4News>());
+        go.AddComponent<CDnxCodeServer>();
         mgr.Set("assetBundleManagerUI", go.AddComponent<AssetBundleManagerUI>());
     }
 

@@ -66,7 +66,7 @@ public static partial class Scenes
         list.TestTextMesh.gameObject.AddComponent<MeshRenderer>();
         r.m_songList = list;
 
-        CFP_Avator avator = Avator(root, cam);
+        CFP_Avator avator = Avator(root, cam, fpui);
         move.avator = avator;
         move.m_cam = cam;
         move._list = list;
@@ -367,16 +367,18 @@ public static partial class Scenes
         n.eventSP.SetActive(false);
     }
 
-    // The mascot with its speech frame (its pages belong to the player info and avatar screens).
-    static CFP_Avator Avator(GameObject root, Camera cam)
+    // The mascot with its speech bubble, whose button opens the full player info (its pages hold the avatar page).
+    static CFP_Avator Avator(GameObject root, Camera cam, CFP_UIAnimation fpui)
     {
+        foreach (CAvatorList.AvatorInfo info in CAvatorList.g_avatorList.avators)
+            Resources.Register(info.prefabId, Engine.Asset(() => AvatorLook(info.prefabId)));
         GameObject go = Obj("Avator", root, new Vector3(-700, -400, 0));
         CFP_Avator a = go.AddComponent<CFP_Avator>();
         a.m_rigidbody = go.AddComponent<Rigidbody2D>();
-        GameObject look = Obj("Look", go);
-        CAvatorBehavior behaviour = look.AddComponent<CAvatorBehavior>();
+        GameObject look = AvatorLook("Look");
+        look.transform.SetParent(go.transform, false);
+        CAvatorBehavior behaviour = look.GetComponent<CAvatorBehavior>();
         behaviour.avator = a;
-        behaviour.anim = look.AddComponent<Animator>();
 
         GameObject frameGO = Obj("AvatorFrame", root, true);
         CFP_AvatorFrame frame = frameGO.AddComponent<CFP_AvatorFrame>();
@@ -385,13 +387,33 @@ public static partial class Scenes
         GameObject wrap = Obj("Wrap", body, true);
         GameObject box = Obj("Frame", wrap, true);
         frame.content = Obj("Content", box, true).AddComponent<CFP_AvatorContent>();
+        frame.content.playerInfoBtn = Button("PlayerInfo", frame.content.gameObject, Vector3.zero);
+        frame.content.frame = frame;
+        frame.content.fpui = fpui;
         frame.triangle = Obj("Triangle", box, true).AddComponent<Image>();
-        GameObject info = Obj("PlayerInfo", root, true);
-        frame.fullplayerInfo = info.AddComponent<CFP_FullPlayerInfo>();
-        info.SetActive(false);
+        frame.fullplayerInfo = PlayerInfo(root, frame, fpui, out CFP_AvatorPage page);
         frame.Set("body", body.transform).Set("wrap", wrap.transform).Set("frame", box.transform).Set("arrowTran", Obj("Arrow", box, true).transform);
 
-        GameObject pageGO = Obj("AvatorPage", frame.content.gameObject, true);
+        a.Set("avatorBehaviour", behaviour).Set("frame", frame).Set("m_camera", cam).Set("m_collider", go.AddComponent<BoxCollider2D>())
+         .Set("PlayerInfoInfoTrs", Obj("InfoAvator", frame.fullplayerInfo.pages.GetChild(0).gameObject, true).transform)
+         .Set("PlayerInfoAvatorTrs", Obj("PageAvator", page.gameObject, true).transform).Set("avatorPage", page);
+        return a;
+    }
+
+    // An avatar's look (its prefab): the behaviour that animates it.
+    static GameObject AvatorLook(string name)
+    {
+        GameObject go = Obj(name);
+        CAvatorBehavior b = go.AddComponent<CAvatorBehavior>();
+        b.anim = go.AddComponent<Animator>();
+        Picture(go, name);
+        return go;
+    }
+
+    // The avatar page (a page of the player info): the owned avatars' buttons, the equipped one's name and skills.
+    static CFP_AvatorPage AvatorPage(GameObject parent)
+    {
+        GameObject pageGO = Obj("AvatorPage", parent, true);
         CFP_AvatorPage page = pageGO.AddComponent<CFP_AvatorPage>();
         page.view = (RectTransform)Obj("View", pageGO, true).transform;
         page.AvatorName = Obj("Name", pageGO, true).AddComponent<Text>();
@@ -401,11 +423,7 @@ public static partial class Scenes
         page.SKillEmpty = Enumerable.Range(0, 3).Select(i => Obj("SkillEmpty" + i, pageGO, true)).ToArray();
         page.AvatorBtnPF = Engine.Asset(AvatorButtonPrefab);
         page.EmptyAvatorBtnPF = Engine.Asset(() => Obj("EmptyAvator", null, true));
-
-        a.Set("avatorBehaviour", behaviour).Set("frame", frame).Set("m_camera", cam).Set("m_collider", go.AddComponent<BoxCollider2D>())
-         .Set("PlayerInfoInfoTrs", Obj("InfoAvator", info, true).transform).Set("PlayerInfoAvatorTrs", Obj("PageAvator", pageGO, true).transform)
-         .Set("avatorPage", page);
-        return a;
+        return page;
     }
 
     static GameObject AvatorButtonPrefab()
@@ -417,6 +435,7 @@ public static partial class Scenes
         b.selectedFrame = Obj("Selected", go, true).AddComponent<Image>();
         b.selectedFrameAnim = Obj("SelectedAnim", go, true).AddComponent<Image>();
         b.front = Obj("Front", go, true).AddComponent<Image>();
+        go.AddComponent<UIButton>().Set("target", b).Set("method", "Pressed");
         return go;
     }
 }

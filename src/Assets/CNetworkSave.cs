@@ -304,9 +304,11 @@ public class CNetworkSave<S> where S : CSaveDataBase{
                                                                    if(_result == ENetworkSaveResult.NONE){
                                                                        _result = ENetworkSaveResult.SUCCEED;
                                                                    }
-                                                                   _resultDelegate.Invoke(_result);
+                                                                   DNetworkSaveResult done = _resultDelegate;
+                                                                   ENetworkSaveResult doneResult = _result;
                                                                    _resultDelegate=null;
                                                                    _result = ENetworkSaveResult.NONE;
+                                                                   done.Invoke(doneResult);
                                                                }
                                                            }));
                                                        }
@@ -328,9 +330,11 @@ public class CNetworkSave<S> where S : CSaveDataBase{
                                                           if(_result == ENetworkSaveResult.NONE){
                                                               _result = ENetworkSaveResult.SUCCEED;
                                                           }
-                                                           _resultDelegate.Invoke(_result);
+                                                           DNetworkSaveResult done = _resultDelegate;
+                                                           ENetworkSaveResult doneResult = _result;
                                                            _resultDelegate=null;
                                                            _result = ENetworkSaveResult.NONE;
+                                                           done.Invoke(doneResult);
                                                        }
                                                    }
                                                    DebugConsole.Log("Fatch Ended");
