@@ -10,6 +10,9 @@ public sealed class PlayerRun : IDisposable
 {
     public readonly string Data = Path.Combine(Path.GetTempPath(), "dnx-test-" + Guid.NewGuid().ToString("N"));
 
+    /// <summary>The device's serial number (DYNAMIX_DEVICE); null for the fixed one.</summary>
+    public string Device;
+
     public PlayerRun() { Directory.CreateDirectory(Data); }
 
     public string Play(params string[] commands) { return PlayScene(null, commands); }
@@ -21,6 +24,7 @@ public sealed class PlayerRun : IDisposable
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
         };
         info.Environment["DYNAMIX_DATA"] = Data;
+        if (Device != null) info.Environment["DYNAMIX_DEVICE"] = Device;
         using (Process p = Process.Start(info))
         {
             var err = p.StandardError.ReadToEndAsync();
