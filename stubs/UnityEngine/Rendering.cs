@@ -29,6 +29,7 @@ namespace UnityEngine
         public byte[] EncodeToPNG() { return new byte[0]; }
         public bool LoadImage(byte[] data) { return data != null; }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+        public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
     }
 
     public class RenderTexture : Texture
