@@ -74,6 +74,7 @@ public static partial class Scenes
         move.Set("m_cover", covers.transform).Set("m_preview", preview);
         SortPanel(root, ui, list, move, avator, r.m_toTitle.gameObject);
         PageButtons(ui);
+        Announcement(root);
         listGO.SetActive(false);
     }
 

@@ -1,5 +1,5 @@
 // The song select's full player info (opened from the mascot's bubble): its tabs and three pages side by side,
-// the player's numbers, the avatar page, and the code entry.
+// the player's numbers, the avatar page, and the code entry; the news board (shown once a session).
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -52,5 +52,23 @@ public static partial class Scenes
         p.codeEntry = Button("Enter", code, new Vector3(0, -200, 0));
         go.SetActive(false);
         return p;
+    }
+
+    static void Announcement(GameObject root)
+    {
+        GameObject go = Obj("Announcement", root, true);
+        go.transform.localPosition = new Vector3(0, 0, -2500);
+        CFP_Announcement a = go.AddComponent<CFP_Announcement>();
+        a.parent = (RectTransform)Obj("Rows", go, true).transform;
+        a.scorll = Obj("Scrollbar", go, true).AddComponent<Scrollbar>();
+        a.rows = Engine.Asset(() =>
+        {
+            GameObject row = Obj("Row", null, true);
+            CFP_AnnouncementRow r = row.AddComponent<CFP_AnnouncementRow>();
+            r.img = row.AddComponent<Image>();
+            r.text = Obj("Text", row, true).AddComponent<Text>();
+            row.AddComponent<UIButton>().Set("target", r).Set("method", "OnPressed");
+            return row;
+        });
     }
 }
