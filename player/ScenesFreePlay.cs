@@ -75,6 +75,7 @@ public static partial class Scenes
         SortPanel(root, ui, list, move, avator, r.m_toTitle.gameObject);
         PageButtons(ui);
         Announcement(root);
+        DoubleExp(root);
         listGO.SetActive(false);
     }
 

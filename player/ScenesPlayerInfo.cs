@@ -1,5 +1,5 @@
 // The song select's full player info (opened from the mascot's bubble): its tabs and three pages side by side,
-// the player's numbers, the avatar page, and the code entry; the news board (shown once a session).
+// the player's numbers, the avatar page, and the code entry; the news board (shown once a session); the double-exp timer.
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -70,5 +70,12 @@ public static partial class Scenes
             row.AddComponent<UIButton>().Set("target", r).Set("method", "OnPressed");
             return row;
         });
+    }
+
+    static void DoubleExp(GameObject root)
+    {
+        GameObject go = Obj("DoubleExp", root, new Vector3(-1500, 280, -1800));
+        go.AddComponent<CFP_DoubleExp>().Set("myTran", go.transform).Set("s", Numbers("Seconds", go, 2))
+          .Set("m", Numbers("Minutes", go, 2, -300)).Set("h", Numbers("Hours", go, 2, -600));
     }
 }
