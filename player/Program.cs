@@ -12,7 +12,8 @@ public static class Program
     public static int Main(string[] args)
     {
         Scenes.RegisterAll();
-        SceneManager.LoadScene(args.Length > 0 ? args[0] : "Prepare");
+        if (args.Length > 1 && args[0] == "MapPlayer") Scenes.PlayMap(args[1], args);
+        else SceneManager.LoadScene(args.Length > 0 ? args[0] : "Prepare");
 
         var lines = new BlockingCollection<string>();
         var reader = new Thread(() =>

@@ -10,17 +10,15 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Prepare", Prepare);
         Engine.RegisterScene("Loading", Loading);
+        Engine.RegisterScene("MapPlayer", MapPlayer);
+        MapAssets();
     }
 
     // The first scene: the global managers (kept across scenes), the UI layer with its message boxes,
     // the sound effects, and the first-launch language and save choice.
     static void Prepare()
     {
-        GlobalMgr();
-        UILayer();
-        GameObject sfx = Obj("SFX");
-        sfx.AddComponent<CSFX_Mgr>().m_audio = sfx.AddComponent<AudioSource>();
-        sfx.GetComponent<AudioSource>().playOnAwake = false;
+        Globals();
 
         GameObject root = Obj("Prepare");
         Obj("Camera", root).AddComponent<Camera>().tag = "MainCamera";
@@ -40,6 +38,16 @@ public static partial class Scenes
         scene.anim = first.AddComponent<Animation>();
         scene.anim.playAutomatically = false;
         scene.anim.clip = Clip("LanguageToSave", 1f);
+    }
+
+    // The part of Prepare that every scene needs (a direct start builds it first).
+    static void Globals()
+    {
+        GlobalMgr();
+        UILayer();
+        GameObject sfx = Obj("SFX");
+        sfx.AddComponent<CSFX_Mgr>().m_audio = sfx.AddComponent<AudioSource>();
+        sfx.GetComponent<AudioSource>().playOnAwake = false;
     }
 
     static void GlobalMgr()

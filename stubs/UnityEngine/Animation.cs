@@ -1,4 +1,4 @@
-// Stand-in for Unity's animation: clips move nothing, but Animation and Animator keep their state, time and
+// Stand-in for Unity's animation: clips move only what their curves name (active states, float fields); Animation and Animator keep their state, time and
 // parameters, and a clip's AnimationEvents are sent as messages to the object when the clip's time passes them.
 using System;
 using System.Collections.Generic;
@@ -27,6 +27,23 @@ namespace UnityEngine
         public bool legacy { get; set; }
         public AnimationEvent[] events { get { return _events.ToArray(); } set { _events.Clear(); _events.AddRange(value); } }
         public void AddEvent(AnimationEvent evt) { _events.Add(evt); _events.Sort((a, b) => a.time.CompareTo(b.time)); }
+
+        // Curves that the clip plays on a float field of a component, or on an object's active state ("m_IsActive").
+        internal readonly List<(string path, Type type, string property, AnimationCurve curve)> curves = new List<(string, Type, string, AnimationCurve)>();
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { curves.Add((relativePath, type, propertyName, curve)); }
+
+        internal void Sample(GameObject target, float time)
+        {
+            foreach (var c in curves)
+            {
+                Transform t = string.IsNullOrEmpty(c.path) ? target.transform : target.transform.Find(c.path);
+                if (t == null) continue;
+                float v = c.curve.Evaluate(time);
+                if (c.type == typeof(GameObject)) { t.gameObject.SetActive(v > 0.5f); continue; }
+                Component comp = t.GetComponent(c.type);
+                if (comp != null) c.type.GetField(c.property)?.SetValue(comp, v);
+            }
+        }
     }
 
     public struct Keyframe
@@ -74,9 +91,12 @@ namespace UnityEngine
             foreach (AnimationEvent e in clip.events)
                 if (e.time > from && e.time <= Math.Min(to, clip.length)) Fire(e, target);
             time = to;
-            if (time < clip.length) return;
-            if (loop && clip.length > 0) { time %= clip.length; firedAtStart = false; }
-            else { time = clip.length; playing = false; }
+            if (time >= clip.length)
+            {
+                if (loop && clip.length > 0) { time %= clip.length; firedAtStart = false; }
+                else { time = clip.length; playing = false; }
+            }
+            clip.Sample(target, time);
         }
 
         static void Fire(AnimationEvent e, GameObject target)

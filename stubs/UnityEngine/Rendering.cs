@@ -24,6 +24,7 @@ namespace UnityEngine
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public void SetPixels(Color[] c) { pixels = (Color[])c.Clone(); }
         public void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public byte[] EncodeToPNG() { return new byte[0]; }
@@ -54,6 +55,7 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
+        public static void WarmupAllShaders() { }
     }
 
     public class Material : Object
@@ -61,6 +63,7 @@ namespace UnityEngine
         public Color color = Color.white;
         public Texture mainTexture;
         public Shader shader;
+        public Vector2 mainTextureScale = Vector2.one, mainTextureOffset;
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
         public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; }

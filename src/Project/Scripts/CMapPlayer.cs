@@ -298,9 +298,9 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
         }
         else
         {
-            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CGlobalMgr.FreePlay.get().pageType);
             DROP_SPEED = mod.speed;
-            CGlobalMgr.FreePlay.load(gameObject);
+            CGlobalMgr.FreePlay.load(gameObject, CGlobalMgr.FreePlay.get().pageType);
         }
         yield return 0;
         AudioSource audioS = GetComponent<AudioSource>();
@@ -587,21 +587,21 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
             if ((!m_mode.Mirror && m_mapAsset.m_leftRegion == EMapPlayRegionType.NONE)
                 || (m_mode.Mirror && m_mapAsset.m_rightRegion == EMapPlayRegionType.NONE))
             {
-                if (_reference.m_regionRight != null)
-                {
-                    DestroyImmediate(_reference.m_regionRight.gameObject);
-                }
-                _reference.m_regionRight = null;
-            }
-
-            if ((!m_mode.Mirror && m_mapAsset.m_rightRegion == EMapPlayRegionType.NONE)
-                || (m_mode.Mirror && m_mapAsset.m_leftRegion == EMapPlayRegionType.NONE))
-            {
                 if (_reference.m_regionLeft != null)
                 {
                     DestroyImmediate(_reference.m_regionLeft.gameObject);
                 }
                 _reference.m_regionLeft = null;
+            }
+
+            if ((!m_mode.Mirror && m_mapAsset.m_rightRegion == EMapPlayRegionType.NONE)
+                || (m_mode.Mirror && m_mapAsset.m_leftRegion == EMapPlayRegionType.NONE))
+            {
+                if (_reference.m_regionRight != null)
+                {
+                    DestroyImmediate(_reference.m_regionRight.gameObject);
+                }
+                _reference.m_regionRight = null;
             }
 
             TOTAL_NOTES = 0;
@@ -610,7 +610,7 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
             {
                 foreach (var pair in m_mapAsset.m_notes.m_notes)
                 {
-                    if (pair.m_type == EMapNoteType.SINGLE || pair.m_type == EMapNoteType.HOLD || pair.m_type == EMapNoteType.SUB || pair.m_type == EMapNoteType.CHAIN)
+                    if (pair.m_type == EMapNoteType.NORMAL || pair.m_type == EMapNoteType.HOLD || pair.m_type == EMapNoteType.SUB || pair.m_type == EMapNoteType.CHAIN)
                     {
                         TOTAL_NOTES++;
                         if (pair.m_subId != -1)
@@ -629,7 +629,7 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
                     noteList = m_mapAsset.m_notesRight;
                 foreach (var pair in noteList.m_notes)
                 {
-                    if (pair.m_type == EMapNoteType.SINGLE || pair.m_type == EMapNoteType.HOLD || pair.m_type == EMapNoteType.SUB || pair.m_type == EMapNoteType.CHAIN)
+                    if (pair.m_type == EMapNoteType.NORMAL || pair.m_type == EMapNoteType.HOLD || pair.m_type == EMapNoteType.SUB || pair.m_type == EMapNoteType.CHAIN)
                     {
                         if (pair.m_subId != -1)
                         {
@@ -648,7 +648,7 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
                     noteList = m_mapAsset.m_notesLeft;
                 foreach (var pair in noteList.m_notes)
                 {
-                    if (pair.m_type == EMapNoteType.SINGLE || pair.m_type == EMapNoteType.HOLD || pair.m_type == EMapNoteType.SUB || pair.m_type == EMapNoteType.CHAIN)
+                    if (pair.m_type == EMapNoteType.NORMAL || pair.m_type == EMapNoteType.HOLD || pair.m_type == EMapNoteType.SUB || pair.m_type == EMapNoteType.CHAIN)
                     {
                         if (pair.m_subId != -1)
                         {

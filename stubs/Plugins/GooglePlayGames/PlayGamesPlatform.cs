@@ -96,6 +96,15 @@ namespace GooglePlayGames
             callback(ok);
         }
 
+        // Scores are only reported while signed in; the report is logged.
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            bool ok = mLocalUser.authenticated;
+            if (ok)
+                Debug.Log("[Play Games] score " + score + " on " + board);
+            callback(ok);
+        }
+
         internal static void Log(string msg)
         {
             if (DebugLogEnabled)

@@ -29,13 +29,13 @@ public class CCalibrationScene : MonoBehaviour {
 		};
 
 		plus.onPressedEvent += delegate {
-			CSingleton<CMapPlayer>.Instance.calibration -= 0.01f;
+			CSingleton<CMapPlayer>.Instance.calibration += 0.01f;
 			CSingleton<CMapPlayer>.Instance.calibration = Mathf.Clamp(CSingleton<CMapPlayer>.Instance.calibration, -9.99f, 9.99f);
 			setNum(CSingleton<CMapPlayer>.Instance.calibration);
 		};
 
 		minus.onPressedEvent += delegate {
-			CSingleton<CMapPlayer>.Instance.calibration += 0.01f;
+			CSingleton<CMapPlayer>.Instance.calibration -= 0.01f;
 			CSingleton<CMapPlayer>.Instance.calibration = Mathf.Clamp(CSingleton<CMapPlayer>.Instance.calibration, -9.99f, 9.99f);
 			setNum(CSingleton<CMapPlayer>.Instance.calibration);
 		};

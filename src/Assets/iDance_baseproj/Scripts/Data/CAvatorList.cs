@@ -43,6 +43,7 @@ public class CAvatorList : CScriptableObject
 	public class AvatorInfo
 	{
 		public string id;
+		public string prefabId;
 		public int price;
 		public EAvatorCurrency curreny;
 		public List<AvatorSkill> skills = new List<AvatorSkill>();
