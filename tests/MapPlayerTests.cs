@@ -35,4 +35,108 @@ public class MapPlayerTests
             Assert.False(File.Exists(run.File("Save/save.save")));
         }
     }
+
+    // The save that a run wrote, read back in this process.
+    static CSaveFactory2.SaveData Saved(PlayerRun run)
+    {
+        InGame.Start();
+        Directory.CreateDirectory(InGame.File("Save"));
+        File.Copy(run.File("Save/save.save"), InGame.File("Save/save.save"), true);
+        var mgr = new CSaveMgr<CSaveFactory2.SaveData>(new CSaveFactory2());
+        Assert.True(mgr.Load());
+        return mgr.saveData;
+    }
+
+    // A finger put down, held still for that many frames and lifted.
+    static string[] Frames(int count, string touch)
+    {
+        return Enumerable.Range(0, count).SelectMany(i => new[] { touch + (i == 0 ? "Began" : i == count - 1 ? "Ended" : "Stationary"), "wait 1" }).ToArray();
+    }
+
+    // _map_song1_normal: piano normal 1.0 (lane 2-3), chain 1.5 (0.5-1.5), hold 2.0-2.4; left pad normal 1.25,
+    // hold 1.75-2.2 (lane 1-2); right mixer chains 1.6 (1.5-2.5) and 2.3 (3-4). One bar a second.
+    [Fact]
+    public void TouchesAreJudgedCountedAndTheNewHighScoreIsSaved()
+    {
+        using (var run = new PlayerRun())
+        {
+            string output;
+            using (var live = new LivePlayer(run, "MapPlayer _map_song1_normal", 3))
+            {
+                live.At(0.5, "touch 1 1860 468 Began");
+                live.At(1.0, "touch 0 960 120 Began");
+                live.At(1.4, Frames(16, "touch 2 510 120 "));
+                live.At(1.7, "touch 1 1860 684 Began");
+                live.At(1.75, Frames(32, "touch 3 60 396 "));
+                live.Send("wait 280", "tree " + Result);
+                output = live.End();
+            }
+
+            Assert.Equal(6, int.Parse(Number(output, Result + "/Perfect")) + int.Parse(Number(output, Result + "/Good")));
+            Assert.Equal("3", Number(output, Result + "/Miss"));
+            CSaveFactory2.SaveData save = Saved(run);
+            CSaveFactory2.MapData md = save.Maps["_map_song1_normal"];
+            Assert.Equal(Number(output, Result + "/Score"), md.HighScore.ToString());
+            Assert.Equal((6, 3), (md.Prefect + md.Good, md.Miss));
+            Assert.Equal(int.Parse(Number(output, Result + "/Combo")), md.Combo);
+            Assert.True(save.PlayerInfo.Experience > 0 || save.PlayerInfo.Rank > 1);
+        }
+    }
+}
+
+/// <summary>The player with its input kept open, for touches timed to the song: the song's clock is read from
+/// the time line (`tree`) before each touch is sent.</summary>
+public sealed class LivePlayer : System.IDisposable
+{
+    readonly System.Diagnostics.Process p;
+    readonly double clipLength;
+    readonly System.Collections.Concurrent.BlockingCollection<string> lines = new System.Collections.Concurrent.BlockingCollection<string>();
+    readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
+
+    public LivePlayer(PlayerRun run, string args, double clipLength)
+    {
+        this.clipLength = clipLength;
+        var info = new System.Diagnostics.ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Player.dll") + " " + args)
+        { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+        info.Environment["DYNAMIX_DATA"] = run.Data;
+        p = System.Diagnostics.Process.Start(info);
+        p.OutputDataReceived += (s, e) => { if (e.Data != null) { lock (output) output.AppendLine(e.Data); lines.Add(e.Data); } };
+        p.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+        p.BeginOutputReadLine();
+        p.BeginErrorReadLine();
+    }
+
+    public void Send(params string[] commands) { foreach (string c in commands) p.StandardInput.WriteLine(c); p.StandardInput.Flush(); }
+
+    // The song's time (seconds) as the time line shows it now, or -1 before the song plays.
+    double Now()
+    {
+        Send("tree MapPlayer/TimeLine/Head", "tree GlobalMgr");
+        string line, head = null;
+        while (!(line = lines.Take()).StartsWith("GlobalMgr"))
+            if (line.StartsWith("MapPlayer/TimeLine/Head")) head = line;
+        if (head == null) return -1;
+        double x = double.Parse(Regex.Match(head, @"\((-?[\d.]+),").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+        return x > -960 ? (x + 960) / 1920 * clipLength : -1;
+    }
+
+    /// <summary>Sends the commands when the song reaches that time (seconds).</summary>
+    public void At(double time, params string[] commands)
+    {
+        double t;
+        while ((t = Now()) < time - 1.5 / 60)
+            Send("wait " + (t < 0 ? 1 : System.Math.Max(1, (int)((time - t) * 60) - 4)));
+        Send(commands);
+    }
+
+    /// <summary>Ends the input and gives what the player printed.</summary>
+    public string End()
+    {
+        p.StandardInput.Close();
+        Assert.True(p.WaitForExit(120000), "the player did not end");
+        p.WaitForExit();
+        lock (output) return output.ToString();
+    }
+
+    public void Dispose() { if (!p.HasExited) p.Kill(); p.Dispose(); }
 }
