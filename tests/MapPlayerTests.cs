@@ -19,7 +19,13 @@ public class MapPlayerTests
     {
         using (var run = new PlayerRun())
         {
-            string output = run.PlayScene("MapPlayer _map_song1_normal auto", "wait 185", "tree MapPlayer", "wait 250", "tree " + Result);
+            string output;
+            using (var live = new LivePlayer(run, "MapPlayer _map_song1_normal auto", 3))
+            {
+                live.At(1.3, "tree MapPlayer/Left", "tree MapPlayer/Right");
+                live.At(1.9, "tree MapPlayer/Center", "tree MapPlayer/Grade", "wait 250", "tree " + Result);
+                output = live.End();
+            }
 
             Assert.Contains("MapPlayer/Center/Piano/PianoHold(Clone)", output);
             Assert.Contains("MapPlayer/Left/Pad(Clone)/PadHold(Clone)", output);
@@ -80,6 +86,71 @@ public class MapPlayerTests
             Assert.Equal((6, 3), (md.Prefect + md.Good, md.Miss));
             Assert.Equal(int.Parse(Number(output, Result + "/Combo")), md.Combo);
             Assert.True(save.PlayerInfo.Experience > 0 || save.PlayerInfo.Rank > 1);
+        }
+    }
+
+    static double[] Heads(string output)
+    {
+        return Regex.Matches(output, @"MapPlayer/TimeLine/Body[^\n]*\nMapPlayer/TimeLine/Head \((-?[\d.]+),")
+                    .Select(m => double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    [Fact]
+    public void PauseStopsTheClockResumeGoesOnRetryReloadsTheMapAndMenuGoesToSongSelect()
+    {
+        const string Menu = "MapPlayer/Region_System/PauseMenu/";
+        using (var run = new PlayerRun())
+        using (var live = new LivePlayer(run, "MapPlayer _map_song1_normal", 3))
+        {
+            live.At(0.5, "touch 0 960 1020 Began", "wait 30", "tree MapPlayer/TimeLine", "wait 60", "tree MapPlayer/TimeLine",
+                    "click " + Menu + "Resume", "wait 90", "tree MapPlayer/TimeLine");
+            live.At(1.2, "touch 0 960 1020 Began", "wait 30", "click " + Menu + "Retry", "wait 120");
+            live.At(0.5, "touch 0 960 1020 Began", "wait 30", "click " + Menu + "Menu", "wait 100");
+            string output = live.End();
+
+            double[] heads = Heads(output);
+            Assert.Equal(heads[0], heads[1]);
+            Assert.True(heads[2] > heads[1] + 100, string.Join(" ", heads));
+            Assert.Equal(2, Regex.Matches(output, "LoadSceneAsync\\(\"MapPlayer\"\\)").Count);
+            Assert.Contains("LoadSceneAsync(\"FreePlaySelection\")", output);
+        }
+    }
+
+    [Fact]
+    public void WithBleedMissesEndTheGameOnTheGameOverScreenWhoseMenuGoesToSongSelect()
+    {
+        using (var run = new PlayerRun())
+        {
+            string output = run.PlayScene("MapPlayer _map_song2_hard bleed", "wait 450", "tree MapPlayer/GameOverScreen(Clone)",
+                                          "click MapPlayer/GameOverScreen(Clone)/Menu", "wait 100");
+
+            Assert.Contains("clear=False", output);
+            Assert.Contains("MapPlayer/GameOverScreen(Clone)/Retry (", output);
+            Assert.Contains("MapPlayer/GameOverScreen(Clone)/Menu (", output);
+            Assert.DoesNotContain("ResultScreen", output);
+            Assert.Contains("LoadSceneAsync(\"FreePlaySelection\")", output);
+        }
+    }
+
+    [Fact]
+    public void TutorialEndsAtTheTitleAndCalibrationMovesByHundredthsAndSavesOnOk()
+    {
+        using (var run = new PlayerRun())
+        {
+            string tutorial = run.PlayScene("MapPlayer _map_tutorial auto", "wait 420");
+            Assert.EndsWith("LoadSceneAsync(\"StartUp\")", tutorial.Split("Error:")[0].Trim());
+            Assert.DoesNotContain("ResultScreen", tutorial);
+
+            const string Cal = "MapPlayer/BGA_Calibration(Clone)/";
+            using (var live = new LivePlayer(run, "MapPlayer _map_calibration auto", 3))
+            {
+                live.At(0.2, "click " + Cal + "Plus", "click " + Cal + "Plus", "click " + Cal + "Minus", "tree " + Cal, "click " + Cal + "OK", "wait 100");
+                string output = live.End();
+                Assert.Equal("014", Number(output, Cal + "Digit") + Number(output, Cal + "Point"));
+                Assert.Contains(Cal + "Sign (-100, 0, 0) [SpriteRenderer sprite=-]", output);
+                Assert.EndsWith("LoadSceneAsync(\"StartUp\")", output.Split("Error:")[0].Trim());
+            }
+            Assert.Contains("\"Setting_Calibration\":-0.14", File.ReadAllText(run.File("PlayerPrefs.json")));
         }
     }
 }

@@ -28,6 +28,7 @@ namespace UnityEngine
         bool playing;
         double startedAt;     // real time at which time 0 of the clip was (while playing)
         float pausedAt;
+        bool paused;
 
         public bool isPlaying { get { Check(); return playing; } }
 
@@ -62,20 +63,23 @@ namespace UnityEngine
             pausedAt = 0;
         }
 
+        // Play on a paused source goes on from where it was paused, as UnPause does.
         public void Play()
         {
             if (clip == null) return;
+            if (paused) { UnPause(); return; }
             playing = true;
             startedAt = Engine.RealTime;
             pausedAt = 0;
         }
         public void PlayDelayed(float delay) { Play(); startedAt += delay; }
-        public void Stop() { playing = false; pausedAt = 0; }
-        public void Pause() { if (!playing) return; pausedAt = time; playing = false; }
+        public void Stop() { playing = paused = false; pausedAt = 0; }
+        public void Pause() { if (!playing) return; pausedAt = time; playing = false; paused = true; }
         public void UnPause()
         {
             if (playing || clip == null) return;
             playing = true;
+            paused = false;
             startedAt = Engine.RealTime - pausedAt / pitch;
         }
         public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
