@@ -12,6 +12,8 @@ public static partial class Scenes
         Engine.RegisterScene("Loading", Loading);
         Engine.RegisterScene("FreePlaySelection", FreePlaySelection);
         Engine.RegisterScene("Shop", Shop);
+        Engine.RegisterScene("MapPlayer", MapPlayer);
+        MapAssets();
     }
 
     // The first scene: the global managers (kept across scenes), the UI layer with its message boxes,

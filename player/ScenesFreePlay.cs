@@ -372,8 +372,6 @@ public static partial class Scenes
     // The mascot with its speech bubble, whose button opens the full player info (its pages hold the avatar page).
     static CFP_Avator Avator(GameObject root, Camera cam, CFP_UIAnimation fpui)
     {
-        foreach (CAvatorList.AvatorInfo info in CAvatorList.g_avatorList.avators)
-            Resources.Register(info.prefabId, Engine.Asset(() => AvatorLook(info.prefabId)));
         GameObject go = Obj("Avator", root, new Vector3(-700, -400, 0));
         CFP_Avator a = go.AddComponent<CFP_Avator>();
         a.m_rigidbody = go.AddComponent<Rigidbody2D>();

@@ -20,7 +20,7 @@ public class NewsTests
                           "\"},{\"message\":\"Event\",\"url\":\"\",\"image\":\"file://" + InGame.File("none.png") + "\"}]");
         CGlobalMgr.C4News.newsUrl = "file://" + InGame.File("news.json");
         CGlobalMgr.C4News.StartCoroutine("Start");
-        Engine.Frames(10);
+        for (int i = 0; i < 300 && CGlobalMgr.C4News.NewsDownloaded == null; i++) Engine.Frames(1);
         CGlobalMgr.FreePlay.load(Commands.Find("FreePlaySelection"), EFreePlayPage.REGULAR);
         Engine.Run(3);
 

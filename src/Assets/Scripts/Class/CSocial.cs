@@ -40,4 +40,20 @@ public class CSocial {
         }
         return null;
     }
+
+    // A finished game reports the achievement of the grade it reached (S, CHI, PSI, OMEGA).
+    public void checkGameAchievement(CMapPlayer player)
+    {
+        EGameGrade grade = CGameSetting.getGrade(player.m_score);
+        if (grade == EGameGrade.S) reportAchievement(com.ixritro.dynamix.achievement_s);
+        else if (grade == EGameGrade.X) reportAchievement(com.ixritro.dynamix.achievement_chi);
+        else if (grade == EGameGrade.Y) reportAchievement(com.ixritro.dynamix.achievement_psi);
+        else if (grade == EGameGrade.O) reportAchievement(com.ixritro.dynamix.achievement_omega);
+    }
+
+    public void submitScoreToLeaderBoard(string mapID, int score, System.Action<bool> callback)
+    {
+        if (!isLeaderBoardAvailable(mapID)) { callback(false); return; }
+        CGooglePlayGameMgr.getPlayGamesPlatform().ReportScore(score, getLeaderBoardID(mapID), callback);
+    }
 }
