@@ -10,6 +10,7 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Prepare", Prepare);
         Engine.RegisterScene("Loading", Loading);
+        Engine.RegisterScene("StartUp", StartUp);
     }
 
     // The first scene: the global managers (kept across scenes), the UI layer with its message boxes,
@@ -56,7 +57,10 @@ public static partial class Scenes
         CGlobalMgr mgr = go.AddComponent<CGlobalMgr>();
         mgr.Set("server", server);
         mgr.Set("c4news", go.AddComponent<C4News>());
-        mgr.Set("assetBundleManagerUI", go.AddComponent<AssetBundleManagerUI>());
+        AssetBundleManagerUI bundles = go.AddComponent<AssetBundleManagerUI>();
+        bundles.andReleaseServerURL = LocalServers.Url + "bundles/";
+        bundles.andReleaseServerVersionLink = LocalServers.Url + "bundles/version";
+        mgr.Set("assetBundleManagerUI", bundles);
     }
 
     static void UILayer()

@@ -33,7 +33,7 @@ public class PrepareTests
             Assert.True(File.Exists(run.File("Save/save_backup.save")));
             Assert.Contains("[Text \"Calibrate in setting page if music and game go sync.\"]", output);
             Assert.Contains("[Text \"Start Introduction?\"]", output);
-            Assert.EndsWith("LoadSceneAsync(\"StartUp\")", output.Split("Error:")[0].Trim());
+            Assert.Contains("LoadSceneAsync(\"StartUp\")", output);
         }
     }
 

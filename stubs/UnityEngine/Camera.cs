@@ -24,7 +24,8 @@ namespace UnityEngine
             }
         }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
+        Rect? mPixelRect;
+        public Rect pixelRect { get { return mPixelRect ?? new Rect(0, 0, Screen.width, Screen.height); } set { mPixelRect = value; } }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
 

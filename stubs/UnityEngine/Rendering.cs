@@ -27,6 +27,7 @@ namespace UnityEngine
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public byte[] EncodeToPNG() { return new byte[0]; }
+        public void ReadPixels(Rect source, int destX, int destY) { }
         public bool LoadImage(byte[] data) { return data != null; }
     }
 

@@ -61,110 +61,108 @@ public class CStartUp_Downloader : MonoBehaviour
 
         List<string> groups = new List<string>();
 
-        groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(CGlobalMgr.SaveMgr.saveData.Avator.m_avator_id));
-        groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(CGlobalMgr.SaveMgr.saveData.Avator.m_avator_name));
-        foreach (var i in CGlobalMgr.SaveMgr.saveData.Avator.AvatorList)
+        groups.Add(CGlobalMgr.SaveMgr.saveData.PlayerInfo.AvatorID);
+        groups.Add(CGlobalMgr.SaveMgr.saveData.PlayerInfo.AvatorID);
+        foreach (var i in CAvatorList.g_avatorList.avators)
         {
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.soundID));
+            groups.Add(i.id);
+            groups.Add(i.id);
         }
 
 
-        foreach (var i in CGlobalMgr.SongList.m_songs)
+        foreach (var i in CSongList.songList.Songs)
         {
-			if(i.categoryName=="tutorial"||i.categoryName=="album_tutorial")
+			if(i.Genre=="tutorial"||i.Genre=="album_tutorial")
 			{
-				foreach (CLevelRecord record in i.levelPlayableList)
+				foreach (CSongList.MapData record in i.Maps)
 				{
 					if (all)
 					{
-						if (record.enable)
 						{
-							groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(record.levelUID));
+							groups.Add(record.id);
 						}
 					}
 					else
 					{
 						if (CGlobalMgr.SaveMgr.saveData.Setting.allowDownloadDifferentDifficulty)
 						{
-							if ((i.id == CGlobalMgr.SaveMgr.saveData.PlayerRecord.freeplaySongID) && (record.attemptCount > 0))
+							if ((i.id == CGlobalMgr.FreePlay.get().songID) && (CGlobalMgr.SaveMgr.saveData.Maps.maps.Exists(m => m.mapID == record.id)))
 							{
-								groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(record.levelUID));
+								groups.Add(record.id);
 							}
 						}
 						else
 						{
-							if ((i.id == CGlobalMgr.SaveMgr.saveData.PlayerRecord.freeplaySongID) && (record.levelUID == CGlobalMgr.SaveMgr.saveData.PlayerRecord.freeplayLevelUID))
+							if ((i.id == CGlobalMgr.FreePlay.get().songID) && (record.id == i.Maps[CGlobalMgr.FreePlay.get().levelCounter].id))
 							{
-								groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(record.levelUID));
+								groups.Add(record.id);
 							}
 						}
 
 					}
 
 				}
-				groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID));
-				groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID + "_S"));
-				groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID + "_noline"));
-				groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID + "_line"));
-				groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID + "_anim"));
-				groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.musicID));
+				groups.Add(i.Cover.id);
+				groups.Add(i.Cover.id + "_S");
+				groups.Add(i.Cover.id + "_noline");
+				groups.Add(i.Cover.id + "_line");
+				groups.Add(i.Cover.id + "_anim");
+				groups.Add(i.PreviewAudio.id);
 			}
 
         }
 
-        foreach (var i in CGlobalMgr.SongList.m_songs)
+        foreach (var i in CSongList.songList.Songs)
         {
-            foreach(CLevelRecord record in i.levelPlayableList)
+            foreach(CSongList.MapData record in i.Maps)
             {
                 if (all)
                 {
-                    if (record.enable)
                     {
-                        groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(record.levelUID));
+                        groups.Add(record.id);
                     }
                 }
                 else
                 {
                     if (CGlobalMgr.SaveMgr.saveData.Setting.allowDownloadDifferentDifficulty)
                     {
-                        if ((i.id == CGlobalMgr.SaveMgr.saveData.PlayerRecord.freeplaySongID) && (record.attemptCount > 0))
+                        if ((i.id == CGlobalMgr.FreePlay.get().songID) && (CGlobalMgr.SaveMgr.saveData.Maps.maps.Exists(m => m.mapID == record.id)))
                         {
-                            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(record.levelUID));
+                            groups.Add(record.id);
                         }
                     }
                     else
                     {
-                        if ( (i.id == CGlobalMgr.SaveMgr.saveData.PlayerRecord.freeplaySongID) && (record.levelUID == CGlobalMgr.SaveMgr.saveData.PlayerRecord.freeplayLevelUID) )
+                        if ( (i.id == CGlobalMgr.FreePlay.get().songID) && (record.id == i.Maps[CGlobalMgr.FreePlay.get().levelCounter].id) )
                         {
-                                groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(record.levelUID));
+                                groups.Add(record.id);
                         }
                     }
 
                 }
             }
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID + "_S"));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID + "_noline"));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID + "_line"));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID + "_anim"));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(i.musicID));
+            groups.Add(i.Cover.id);
+            groups.Add(i.Cover.id + "_S");
+            groups.Add(i.Cover.id + "_noline");
+            groups.Add(i.Cover.id + "_line");
+            groups.Add(i.Cover.id + "_anim");
+            groups.Add(i.PreviewAudio.id);
         }
 
 
-        foreach (CAvatorList.AvatorInfo avator in CGlobalMgr.AvatorList.avatorList)
+        foreach (CAvatorList.AvatorInfo avator in CAvatorList.g_avatorList.avators)
         {
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(avator.graphicID));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(avator.soundID));
+            groups.Add(avator.id);
+            groups.Add(avator.id);
         }
 
 
-        foreach (CSongList.SongData sd in CGlobalMgr.SongList.m_songs)
+        foreach (CSongList.SongData sd in CSongList.songList.Songs)
         {
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(sd.graphicID));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(sd.graphicID+"_noline"));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(sd.graphicID+"_line"));
-            groups.Add(CGlobalMgr.SaveMgr.saveData.GetID(sd.musicID+"_S"));
+            groups.Add(sd.Cover.id);
+            groups.Add(sd.Cover.id+"_noline");
+            groups.Add(sd.Cover.id+"_line");
+            groups.Add(sd.PreviewAudio.id+"_S");
         }
 
 
@@ -176,7 +174,7 @@ public class CStartUp_Downloader : MonoBehaviour
 
         foreach (var i in groups)
         {
-            if (CGlobalMgr.AssetBundleManagerUI.NeedDownload(i))
+            if (!CGlobalMgr.AssetBundleManagerUI.isCached(i))
                 groupsRequire.Add(i);
             count++;
         }
@@ -192,7 +190,7 @@ public class CStartUp_Downloader : MonoBehaviour
         {
             if (goIngame)
             {
-                CLoadScene.g_instance.load(ESceneType.Menu);
+                CGlobalMgr.FreePlay.load(GameObject.Find("StartUpRoot"), CGlobalMgr.FreePlay.get().pageType);
             }
             if (res != null)
             {
@@ -206,16 +204,15 @@ public class CStartUp_Downloader : MonoBehaviour
         {
 			_message.gameObject.SetActive(true);
             string update = groups[patch];
-            CGlobalMgr.AssetBundleManagerUI.Qualified(CGlobalMgr.AssetBundleManagerUI.url, update);
-            _message.text = CMultiLangMgr.getString("_message_load_bundle", new string[1] { (updateCount + 1) + "/" + count });
+            yield return StartCoroutine(CGlobalMgr.AssetBundleManagerUI.Initialize());
+            _message.text = string.Format(CMultiLangMgr.getString("_mess_downloading"), new string[1] { (updateCount + 1) + "/" + count });
             
-            Object t = null;
             _loadingBar.gameObject.SetActive(true);
-            CLoadPkgMgr.CLoadPkgAsynOp<Object> op=null;
-            if (CGlobalMgr.AssetBundleManagerUI.bundles.ContainsKey(update))
+            AssetBundleManagerUI.LoadClass<Object> op = CGlobalMgr.AssetBundleManagerUI.GetLoadClass<Object>();
+            IEnumerator load = null;
+            if (System.Array.IndexOf(AssetBundles.AssetBundleManager.AssetBundleManifestObject.GetAllAssetBundles(), update.ToLower()) >= 0)
             {
-                op = CGlobalMgr.AssetBundleManagerUI.Get(update ).LoadAssetAsync<Object>(
-              update, null);
+                load = CGlobalMgr.AssetBundleManagerUI.LoadAync(update.ToLower(), update, op);
             }
             else
             {
@@ -227,24 +224,25 @@ public class CStartUp_Downloader : MonoBehaviour
             {
 	                if (op == null)
 	                    break;
-	                if (op.isDone)
+	                if (!load.MoveNext())
 	                    break;
-                _loadingBar.setProgress(op.progress % 1);
-	                yield return new WaitForSeconds(0.1f);
+                WWW www;
+                _loadingBar.setProgress(AssetBundles.AssetBundleManager.m_DownloadingWWWs.TryGetValue(update.ToLower(), out www) ? www.progress % 1 : 0);
+	                yield return load.Current;
             }
 
 
-            if (op == null || (op != null && op.asset == null) || op.asset.name == "TestAudioClip")
+            if (op == null || (op != null && op.obj == null) || op.obj.name == "TestAudioClip")
             {
                 if (op != null)
-                    op.Dispose();
-                _message.text = CMultiLangMgr.getString("_message_load_bundle_fail", new string[1] { (updateCount + 1) + "/" + count });
+                    CGlobalMgr.AssetBundleManagerUI.Unload(update);
+                _message.text = string.Format(CMultiLangMgr.getString("_error_download_fail_essential"), new string[1] { (updateCount + 1) + "/" + count });
                 
                 Debug.Log(update);
                 yield return new WaitForSeconds(3);
                 if (goIngame)
                 {
-                    CLoadScene.g_instance.load(ESceneType.Menu);
+                    CGlobalMgr.FreePlay.load(GameObject.Find("StartUpRoot"), CGlobalMgr.FreePlay.get().pageType);
                 }
                 if (res != null)
                 {
@@ -256,55 +254,7 @@ public class CStartUp_Downloader : MonoBehaviour
             _loadingBar.setProgress(0);
             _loadingBar.gameObject.SetActive(false);
             
-			if( CGlobalMgr.SongList.m_songs.Find(m=>m.musicID==update)!=null)
-            t = op.asset;
             yield return new WaitForSeconds(0.1f);
-            if (update == CGlobalMgr.SaveMgr.saveData.Avator.m_avator_id)
-            {
-                CGlobalMgr.AssetBundleManagerUI.AtRuntimeProductAvator(TextAsset.Instantiate(t as TextAsset));
-            }
-            if (update == CGlobalMgr.SaveMgr.saveData.Avator.m_avator_name)
-            {
-                Debug.Log("  probe 17 *****ddd");
-                CGlobalMgr.AssetBundleManagerUI.AtRuntimeProductAvatorName(TextAsset.Instantiate(t as TextAsset));                
-            }
-            foreach (var i in CGlobalMgr.SaveMgr.saveData.Avator.AvatorList)
-            {
-                if (update == CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID))
-                {
-					CGlobalMgr.AssetBundleManagerUI.AtRuntimeProductAvatorSprite(Texture2D.Instantiate(t) as Texture2D, i.graphicID);
-                    break;
-                }
-                if (update == CGlobalMgr.SaveMgr.saveData.GetID(i.soundID))
-                {
-                    CGlobalMgr.AssetBundleManagerUI.AtRuntimeProductAvatorSound(AudioClip.Instantiate(t as AudioClip), i.soundID);
-                    break;
-                }
-            }
-
-            foreach (var i in CGlobalMgr.SongList.m_songs)
-            {
-                
-                if (update == CGlobalMgr.SaveMgr.saveData.GetID(i.graphicID))
-                {
-                    CGlobalMgr.AssetBundleManagerUI.AtRuntimeProductSongGraph(Texture2D.Instantiate(t) as Texture2D, i.graphicID);
-                    continue;
-                }
-                if (update == CGlobalMgr.SaveMgr.saveData.GetID(i.musicID))
-                {
-                    CGlobalMgr.AssetBundleManagerUI.AtRuntimeProductSongSound(AudioClip.Instantiate(t as AudioClip), i.musicID);
-                    continue;
-                }
-                foreach (var j in i.levelList)
-                {
-                    if (update == CGlobalMgr.SaveMgr.saveData.GetID(j.uid))
-                    {
-                        CGlobalMgr.AssetBundleManagerUI.AtRuntimeProductSongLevel(TextAsset.Instantiate(t as TextAsset), j.uid);
-                        break;
-                    }
-                }
-
-            }
 
             for (int k = 0; k < 5; k++)
             {
@@ -312,13 +262,13 @@ public class CStartUp_Downloader : MonoBehaviour
             }
             updateCount++;
             patch++;
-            op.Dispose();
+            CGlobalMgr.AssetBundleManagerUI.Unload(update);
         }
         int retryCount = 0;
-        _message.text = CMultiLangMgr.getString("_message_login_server");
+        _message.text = CMultiLangMgr.getString("_wait_gpg_logining");
         while ((retryCount < 10) && !(goIngame && (CGlobalMgr.SaveMgr.saveData.Setting.AutoLoginGPG == false)))
         {
-            CGlobalMgr.Server.Start();
+            CGlobalMgr.Server.Reset();
             _startBTN.SetActive(false);
             _message.gameObject.SetActive(false);
             syncfinish = false;
@@ -327,13 +277,13 @@ public class CStartUp_Downloader : MonoBehaviour
             {
                 yield return new WaitForSeconds(0.1f);
             }
-            CPlayerInfo.instance.initialize();
+            CPlayerInfo.checkDoubleExp();
             break;
         }
 
         if (goIngame )
         {
-            CLoadScene.g_instance.load(ESceneType.Menu);
+            CGlobalMgr.FreePlay.load(GameObject.Find("StartUpRoot"), CGlobalMgr.FreePlay.get().pageType);
         }
         if (res != null)
         {

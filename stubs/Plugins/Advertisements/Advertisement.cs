@@ -3,6 +3,13 @@ namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
+        public static bool isSupported { get { return true; } }
+
+        public static void Initialize(string gameId)
+        {
+            Debug.Log("[Advertisement] initialized");
+        }
+
         public static bool IsReady()
         {
             return true;

@@ -43,6 +43,7 @@ public class CSaveFactory2 : CSaveFactory<CSaveFactory2.SaveData>
 	}
 	public class PlayerSetting{
 		public bool AutoLoginGPG = true;
+		public bool allowDownloadDifferentDifficulty = false;
 		public float Calibration{get{ return UnityEngine.PlayerPrefs.GetFloat("Setting_Calibration", -0.15f);}	set{UnityEngine.PlayerPrefs.SetFloat("Setting_Calibration", value);}}
 		public enum BGAMode{ON = 0,OFF = 1,COVER = 2}
 		public BGAMode BGA_ON{get{return BGAMode.ON;}}
