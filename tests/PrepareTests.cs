@@ -6,7 +6,7 @@ public class PrepareTests
 {
     const string Box = "UILayer/Canvas/MessageBox(Clone)/Frame/";
 
-    static readonly string[] FirstLaunch = {
+    internal static readonly string[] FirstLaunch = {
         "wait 5",
         "click Prepare/First/Language/jp", "tree Prepare/First/Language/zh",
         "click Prepare/First/Language/zh", "tree Prepare/First/Language/eng",
