@@ -14,6 +14,7 @@ public static partial class Scenes
         Engine.RegisterScene("Shop", Shop);
         Engine.RegisterScene("MapPlayer", MapPlayer);
         MapAssets();
+        Engine.RegisterScene("StartUp", StartUp);
     }
 
     // The first scene: the global managers (kept across scenes), the UI layer with its message boxes,
@@ -67,7 +68,10 @@ public static partial class Scenes
         mgr.Set("server", server);
         mgr.Set("c4news", go.AddComponent<C4News>());
         go.AddComponent<CDnxCodeServer>();
-        mgr.Set("assetBundleManagerUI", go.AddComponent<AssetBundleManagerUI>());
+        AssetBundleManagerUI bundles = go.AddComponent<AssetBundleManagerUI>();
+        bundles.andReleaseServerURL = LocalServers.Url + "bundles/";
+        bundles.andReleaseServerVersionLink = LocalServers.Url + "bundles/version";
+        mgr.Set("assetBundleManagerUI", bundles);
     }
 
     static void UILayer()

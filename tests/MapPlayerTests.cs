@@ -138,7 +138,7 @@ public class MapPlayerTests
         using (var run = new PlayerRun())
         {
             string tutorial = run.PlayScene("MapPlayer _map_tutorial auto", "wait 420");
-            Assert.EndsWith("LoadSceneAsync(\"StartUp\")", tutorial.Split("Error:")[0].Trim());
+            Assert.Contains("LoadSceneAsync(\"StartUp\")", tutorial);
             Assert.DoesNotContain("ResultScreen", tutorial);
 
             const string Cal = "MapPlayer/BGA_Calibration(Clone)/";
@@ -148,7 +148,7 @@ public class MapPlayerTests
                 string output = live.End();
                 Assert.Equal("014", Number(output, Cal + "Digit") + Number(output, Cal + "Point"));
                 Assert.Contains(Cal + "Sign (-100, 0, 0) [SpriteRenderer sprite=-]", output);
-                Assert.EndsWith("LoadSceneAsync(\"StartUp\")", output.Split("Error:")[0].Trim());
+                Assert.Contains("LoadSceneAsync(\"StartUp\")", output);
             }
             Assert.Contains("\"Setting_Calibration\":-0.14", File.ReadAllText(run.File("PlayerPrefs.json")));
         }

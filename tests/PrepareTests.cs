@@ -6,7 +6,7 @@ public class PrepareTests
 {
     const string Box = "UILayer/Canvas/MessageBox(Clone)/Frame/";
 
-    static readonly string[] FirstLaunch = {
+    internal static readonly string[] FirstLaunch = {
         "wait 5",
         "click Prepare/First/Language/jp", "tree Prepare/First/Language/zh",
         "click Prepare/First/Language/zh", "tree Prepare/First/Language/eng",
@@ -33,7 +33,7 @@ public class PrepareTests
             Assert.True(File.Exists(run.File("Save/save_backup.save")));
             Assert.Contains("[Text \"Calibrate in setting page if music and game go sync.\"]", output);
             Assert.Contains("[Text \"Start Introduction?\"]", output);
-            Assert.EndsWith("LoadSceneAsync(\"StartUp\")", output.Split("Error:")[0].Trim());
+            Assert.Contains("LoadSceneAsync(\"StartUp\")", output);
         }
     }
 
