@@ -15,7 +15,7 @@ public static class InGame
     {
         if (Directory.Exists(Data)) Directory.Delete(Data, true);
         Directory.CreateDirectory(Data);
-        Engine.Reset();
+        Fresh();
         Scenes.RegisterAll();
         SceneManager.LoadScene("Prepare");
         Engine.Frame();
@@ -27,11 +27,18 @@ public static class InGame
         if (Directory.Exists(Data)) Directory.Delete(Data, true);
         Directory.CreateDirectory(Data);
         if (device != null) device();
-        Engine.Reset();
+        Fresh();
         Scenes.RegisterAll();
         Engine.Build(Scenes.Globals);
         SceneManager.LoadScene(scene, LoadSceneMode.Additive);
         Engine.Frame();
+    }
+
+    // A fresh program: the engine forgets everything, and a scene load that an earlier test left half done is forgotten too.
+    static void Fresh()
+    {
+        Engine.Reset();
+        typeof(CLoadScene).GetField("sceneToLoad", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, string.Empty);
     }
 
     public static string File(string relative) { return Path.Combine(Data, relative); }
