@@ -32,10 +32,12 @@ public class Commands
             {
                 case "quit": return false;
                 case "wait": waitFrames = w.Length > 1 ? int.Parse(w[1]) : 1; break;
+                case "click" when w[1] == "GUI" || w[1].StartsWith("GUI/"): GUI.Press(string.Join(" ", w.Skip(1))); waitFrames = 2; break;
                 case "click": Input.Click(Require(string.Join(" ", w.Skip(1)))); waitFrames = 2; break;
                 case "drag": Drag(Require(w[1]), new Vector2(F(w[2]), F(w[3])), new Vector2(F(w[4]), F(w[5]))); break;
                 case "touch": Input.AddTouch(int.Parse(w[1]), new Vector2(F(w[2]), F(w[3])), Enum.Parse<TouchPhase>(w[4], true)); break;
                 case "key": Input.PressKey(Enum.Parse<KeyCode>(w[1], true)); break;
+                case "text" when TouchScreenKeyboard.open == null: GUI.Type(string.Join(" ", w.Skip(1))); break;
                 case "text": TouchScreenKeyboard.Type(string.Join(" ", w.Skip(1))); break;
                 case "tree": Console.Write(Tree(w.Length > 1 ? string.Join(" ", w.Skip(1)) : null)); break;
                 default: Console.WriteLine("unknown command: " + w[0]); break;
@@ -104,6 +106,8 @@ public class Commands
         IEnumerable<GameObject> tops = path == null ? Roots() : new[] { Find(path) }.Where(g => g != null);
         foreach (GameObject go in tops)
             Print(go, path == null ? go.name : path.Trim('/'), sb);
+        foreach (string control in GUI.drawn.Where(c => path == null || c.StartsWith(path.Trim('/'))))
+            sb.Append(control).Append('\n');
         return sb.ToString();
     }
 
@@ -123,6 +127,7 @@ public class Commands
             if (c is UnityEngine.UI.Image im && im.sprite != null) s += " sprite=" + im.sprite.name + Alpha(im.color);
             if (c is AudioSource a && a.clip != null) s += " clip=" + a.clip.name + (a.isPlaying ? " playing" : "");
             if (c is Animation an) s += an.isPlaying ? " playing" : "";
+            if (c is ParticleSystem ps) s += ps.isPlaying ? " playing" : "";
             if (c is Animator am && am.runtimeAnimatorController != null) s += " state=" + State(am);
             parts.Add(s);
         }

@@ -13,7 +13,9 @@ public static partial class Scenes
         Engine.RegisterScene("FreePlaySelection", FreePlaySelection);
         Engine.RegisterScene("Shop", Shop);
         Engine.RegisterScene("MapPlayer", MapPlayer);
+        Engine.RegisterScene("MapEditor", MapEditor);
         MapAssets();
+        BackgroundAssets();
         Engine.RegisterScene("StartUp", StartUp);
     }
 

@@ -86,6 +86,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window) { Array.Clear(samples, 0, samples.Length); }
+        public float[] GetSpectrumData(int numSamples, int channel, FFTWindow window) { return new float[numSamples]; }
         public float[] GetOutputData(int numSamples, int channel) { return new float[numSamples]; }
 
         void IEngineDriven.Lifecycle(string name)

@@ -255,6 +255,7 @@ namespace UnityEngine
             }
             StepRoutines(false);
             Broadcast("LateUpdate", false);
+            GUI.Frame(() => Broadcast("OnGUI", false));
             foreach (IEngineDriven d in Running().OfType<IEngineDriven>().ToList()) d.Lifecycle("Tick");
 
             StepRoutines(true);

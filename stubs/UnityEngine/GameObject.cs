@@ -36,6 +36,7 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf { get { return activeSelfValue; } }
+        public bool active { get { return activeSelf; } set { SetActive(value); } }
         public bool activeInHierarchy
         {
             get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -86,12 +87,14 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var found = new List<T>();
-            Collect(this, includeInactive, found);
+            // The object asked counts as active (a pooled, inactive object finds its own parts); below it, their own state.
+            found.AddRange(GetComponents<T>());
+            foreach (Transform child in transform.children.ToList()) Collect(child.gameObject, includeInactive, found);
             return found.ToArray();
         }
         static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !go.activeSelf) return;
             found.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform.children.ToList()) Collect(child.gameObject, includeInactive, found);
         }

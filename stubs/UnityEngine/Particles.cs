@@ -10,5 +10,9 @@ namespace UnityEngine
         public void Clear() { particleCount = 0; }
         public void Play() { isPlaying = true; }
         public void Pause() { isPlaying = false; }
+        public void Play(bool withChildren) { foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.Play(); }
+        public void Pause(bool withChildren) { foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.Pause(); }
+        public void Stop() { isPlaying = false; particleCount = 0; }
+        public float startLifetime = 5f;
     }
 }

@@ -57,6 +57,8 @@ namespace UnityEngine
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
         public static void WarmupAllShaders() { }
+        static readonly System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string>();
+        public static int PropertyToID(string name) { if (!ids.Contains(name)) ids.Add(name); return ids.IndexOf(name); }
     }
 
     public class Material : Object
@@ -67,10 +69,16 @@ namespace UnityEngine
         public Vector2 mainTextureScale = Vector2.one, mainTextureOffset;
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
-        public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; }
-        public Color GetColor(string prop) { return color; }
+        readonly System.Collections.Generic.Dictionary<string, Color> colors = new System.Collections.Generic.Dictionary<string, Color>();
+        public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; else colors[prop] = c; }
+        public Color GetColor(string prop) { return colors.TryGetValue(prop, out Color c) ? c : color; }
         public void SetFloat(string prop, float v) { }
         public void SetTexture(string prop, Texture t) { mainTexture = t; }
+        public void SetColor(int id, Color c) { }
+        public void SetFloat(int id, float v) { }
+        public void SetVector(int id, Vector4 v) { }
+        public void EnableKeyword(string keyword) { }
+        public void DisableKeyword(string keyword) { }
     }
 
     public class Renderer : Component

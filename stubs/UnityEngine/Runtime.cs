@@ -76,7 +76,7 @@ namespace UnityEngine
             }
         }
         public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static string dataPath { get { return Path.Combine(Environment.CurrentDirectory, "Dynamix_Data"); } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static int targetFrameRate { get; set; } = 60;
         public static bool runInBackground { get; set; }

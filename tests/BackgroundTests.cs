@@ -1,0 +1,121 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The background animations: each family's map played in this process as song select starts it (auto), its scripts
+// seen through the tree (what they move, spawn or switch) while playing and after a pause.
+public class BackgroundTests
+{
+    static CMapPlayer Play(string map, CSaveFactory2.PlayerSetting.BGAMode bga = CSaveFactory2.PlayerSetting.BGAMode.ON)
+    {
+        InGame.StartAt("Loading");
+        CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.Mod_Other;
+        mod.PAuto = true;
+        mod.BGAnimMode = bga;
+        CGlobalMgr.MapPlayer.load(map, null, null, null, mod);
+        for (int i = 0; i < 600 && !(CMapPlayer.Instance != null && CMapPlayer.Instance.m_isPlaying); i++) Engine.Frames(1);
+        return CMapPlayer.Instance;
+    }
+
+    // Plays until the map's bar, then gives the tree of the map player.
+    static string At(CMapPlayer player, double bar)
+    {
+        for (int i = 0; i < 400 && player.barTime < bar; i++) Engine.Frames(1);
+        return Commands.Tree(null);
+    }
+
+    static string Paused(CMapPlayer player)
+    {
+        player.m_isPlaying = false;
+        Engine.Frames(2);
+        return Commands.Tree(null);
+    }
+
+    static T Find<T>() where T : Component { return Object.FindObjectOfType<T>(); }
+
+    [Fact]
+    public void WithBgaOffOrCoverNoBackgroundIsMade()
+    {
+        foreach (var mode in new[] { CSaveFactory2.PlayerSetting.BGAMode.OFF, CSaveFactory2.PlayerSetting.BGAMode.COVER })
+        {
+            Play("_map_bga_spine", mode);
+            Assert.DoesNotContain("BGA_", At(CMapPlayer.Instance, 0.2));
+        }
+    }
+
+    [Fact]
+    public void BarTimedBackgroundsSwitchOnAtTheirBarAndStopOnPause()
+    {
+        const string Rose = "MapPlayer/BGA_DesertRose(Clone)/";
+        CMapPlayer p = Play("_map_bga_desertrose");
+        Assert.DoesNotContain(Rose + "Sand", At(p, 14.5));
+        string on = At(p, 15.2);
+        Assert.Contains(Rose + "Sand (0, 0, 0) [ParticleSystem playing]", on);
+        Assert.Contains(Rose + "Character (0, 0, 0) [Animation playing]", on);
+        Assert.Contains(Rose + "Rose (0, 0, 0) [Animation playing]", on);
+        Assert.Equal(0.5f, Find<CBGA_DesertRose>().add.sharedMaterial.GetColor("_TintColor").a);
+        string off = Paused(p);
+        Assert.Contains(Rose + "Sand (0, 0, 0) [ParticleSystem]", off);
+        Assert.Contains(Rose + "Character (0, 0, 0) [Animation]", off);
+        Assert.Equal(0, Find<ParticlePlayground.PlaygroundParticlesC>().particleTimescale);
+
+        p = Play("_map_bga_ceonguk");
+        Assert.Contains("BGA_ceonguk(Clone)/Fragment (0, 0, 0) [Animation]", At(p, 1.5));
+        Assert.Contains("BGA_ceonguk(Clone)/Fragment (0, 0, 0) [Animation playing]", At(p, 2.2));
+        Assert.Contains("BGA_ceonguk(Clone)/Fragment (0, 0, 0) [Animation]", Paused(p));
+
+        p = Play("_map_bga_pa");
+        Assert.DoesNotContain("BGA_PA(Clone)/Particle", At(p, 66.5));
+        Assert.Contains("BGA_PA(Clone)/Particle (0, 0, 0) [ParticleSystem playing]", At(p, 67.2));
+        Assert.Contains("BGA_PA(Clone)/Particle (0, 0, 0) [ParticleSystem]", Paused(p));
+    }
+
+    [Fact]
+    public void PerfectHitsSpawnMissilesAndBurstAndPauseStopsTheMovers()
+    {
+        CMapPlayer p = Play("_map_bga_invade");
+        Assert.DoesNotContain("ObjectPoolRoot/Missile(Clone)", At(p, 0.5));
+        string hit = At(p, 1.0);
+        Assert.Matches(@"ObjectPoolRoot/Missile\(Clone\) \(-300, -[0-9.]+, 0\) \[SpriteRenderer sprite=missile, Missile\]", hit);
+        Assert.True(Find<BGAInvade.RotateZ>().transform.localRotation.z != 0);
+        Assert.Contains("BGA_Invade(Clone) (0, 0, 0) [Animation[off], CMP_BGAnim, BGAInvadeController]", Paused(p));
+        Assert.False(Find<BGAInvade.SinMove>().shouldUpdate);
+
+        p = Play("_map_bga_dcwh");
+        Assert.Equal(4, At(p, 0.5).Split('\n').Count(l => l.StartsWith("MapPlayer/BGA_DCWH(Clone)/Ring/Segment(Clone)")));
+        At(p, 2.3);
+        Assert.True(Find<IxriTroGeneralPostProcess>()._ChromaticAberrationIntensity > 2);
+        string off = Paused(p);
+        Assert.Contains("OrthCamLerp[off]", off);
+        Assert.Contains("MapPlayer/BGA_DCWH(Clone)/Ring (0, 0, 0) [RotatingCircularMesh[off]]", off);
+    }
+
+    [Fact]
+    public void SpectrumLightSpineAndScoreGraphBackgroundsFollowTheSong()
+    {
+        CMapPlayer p = Play("_map_bga_sandwich");
+        At(p, 0.5);
+        Assert.True(Find<IxriTroGeneralPostProcess>()._Random_ChromaticAberrationFlicking);
+        Assert.Contains("BGA_Sandwich(Clone)/Spectrum (0, 0, 0) [CBGA_Sandwich[off]]", Paused(p));
+        Assert.False(Find<IxriTroGeneralPostProcess>()._Random_ChromaticAberrationFlicking);
+
+        p = Play("_map_bga_80");
+        At(p, 0.5);
+        Assert.Equal(new Vector3(60, 0, 1), Find<CBGA_80>().bars[3].localScale);
+
+        p = Play("_map_bga_forgetmenot");
+        At(p, 0.5);
+        Assert.InRange(Find<CGBA_forgetMeNot>().lightRen.material.GetColor("_TintColor").a, 0.18f, 0.22f);
+        At(p, 1.0);
+        Assert.InRange(Find<CGBA_forgetMeNot>().lightRen.material.GetColor("_TintColor").a, 0.1f, 0.12f);
+
+        p = Play("_map_bga_spine");
+        Assert.Contains("BGA_Spine(Clone)/Dancer (0, 0, 0) [SkeletonAnimation]", At(p, 0.3));
+        Assert.Contains("BGA_Spine(Clone)/Dancer (0, 0, 0) [SkeletonAnimation[off]]", Paused(p));
+
+        p = Play("_map_bga_linerenderer");
+        Assert.DoesNotContain("Graph", At(p, 8.5));
+        Assert.Contains("BGA_LineRenderer(Clone)/Graph (0, 0, 0) [MeshFilter, MeshRenderer, C4LineRenderer, C4LineRendererClient]", At(p, 9.8));
+        Assert.NotNull(Find<MeshFilter>().mesh);
+    }
+}
