@@ -2,6 +2,7 @@
 // serialized fields that the scripts look up or bind, and no others.
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 using static Build;
 
 public static partial class Scenes
@@ -53,6 +54,22 @@ public static partial class Scenes
         sfx.GetComponent<AudioSource>().playOnAwake = false;
     }
 
+    /// <summary>A start at another scene: Prepare's global part, the title start's bundle manager set up against the bundle server, then the scene.</summary>
+    public static void StartAt(string scene)
+    {
+        Engine.Build(Globals);
+        bool ready = false;
+        CGlobalMgr.get().StartCoroutine(Then(CGlobalMgr.AssetBundleManagerUI.Initialize(), () => ready = true));
+        while (!ready) Engine.Frames(1);
+        SceneManager.LoadScene(scene, LoadSceneMode.Additive);
+    }
+
+    static System.Collections.IEnumerator Then(System.Collections.IEnumerator first, System.Action then)
+    {
+        yield return first;
+        then();
+    }
+
     static void GlobalMgr()
     {
         GameObject go = Obj("GlobalMgr");
@@ -66,8 +83,12 @@ public static partial class Scenes
         server.dnx = go.AddComponent<CDynamixServer>();
         CGlobalMgr mgr = go.AddComponent<CGlobalMgr>();
         mgr.Set("server", server);
-        mgr.Set("c4news", go.AddComponent<C4News>());
-        go.AddComponent<CDnxCodeServer>();
+        C4News news = go.AddComponent<C4News>();
+        news.newsUrl = LocalServers.Url + "news";
+        mgr.Set("c4news", news);
+        CDnxCodeServer code = go.AddComponent<CDnxCodeServer>();
+        code.addEntryUrl = LocalServers.Url + "code/entry?code={0}&order={1}";
+        code.commitCodeUrl = LocalServers.Url + "code/commit?code={0}&order={1}";
         AssetBundleManagerUI bundles = go.AddComponent<AssetBundleManagerUI>();
         bundles.andReleaseServerURL = LocalServers.Url + "bundles/";
         bundles.andReleaseServerVersionLink = LocalServers.Url + "bundles/version";

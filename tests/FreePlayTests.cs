@@ -12,9 +12,10 @@ public class FreePlayTests
     /// <summary>A device that has downloaded the bundles of these songs' maps.</summary>
     internal static void Downloaded(string data, params string[] songs)
     {
-        Directory.CreateDirectory(Path.Combine(data, "AssetBundles/0"));
+        string dir = Path.Combine(data, "AssetBundles", LocalServers.BUNDLE_VERSION);
+        Directory.CreateDirectory(dir);
         foreach (CSongList.SongData s in CSongList.songList.Songs.Where(s => songs.Contains(s.id)))
-            foreach (CSongList.MapData m in s.Maps) File.WriteAllText(Path.Combine(data, "AssetBundles/0", m.id), "{}");
+            foreach (CSongList.MapData m in s.Maps) File.WriteAllText(Path.Combine(dir, m.id), "{}");
     }
 
     static string Play(PlayerRun run, params string[] commands) { return run.PlayScene("FreePlaySelection", new[] { "wait 60" }.Concat(commands).ToArray()); }
@@ -101,6 +102,22 @@ public class FreePlayTests
             string prefs = File.ReadAllText(run.File("PlayerPrefs.json"));
             Assert.Contains("\"Regularspeed\":1.4", prefs);
             Assert.Contains("\"Regularbools\":0", prefs);
+        }
+    }
+
+    [Fact]
+    public void ASongToDownloadDownloadsWithTheRingAndBecomesPlayable()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = Play(run, "click " + Root + "Cover/Current/Download/Lock", "wait 40", "click " + Box + "Yes", "wait 1",
+                            "tree " + Root + "Cover/Current/Download/Icon/Ring", "wait 120", "tree " + Root + "Cover/Current",
+                            "click " + Root + "StartOverlay/Start", "wait 80", "click " + Root + "StartOverlay/Start", "wait 100");
+            Assert.Matches("Ring/Percent \\(.*\\[TextMesh \"\\d+%\"\\]", o);
+            Assert.DoesNotContain(Root + "Cover/Current/Download (", o);
+            Assert.All(new[] { "normal", "hard", "mega" }, l => Assert.True(File.Exists(run.File("AssetBundles/1/_map_song1_" + l))));
+            Assert.Contains("LoadSceneAsync(\"MapPlayer\")", o);
+            Assert.DoesNotContain("Exception", o);
         }
     }
 

@@ -29,8 +29,7 @@ public static class InGame
         if (device != null) device();
         Engine.Reset();
         Scenes.RegisterAll();
-        Engine.Build(Scenes.Globals);
-        SceneManager.LoadScene(scene, LoadSceneMode.Additive);
+        Scenes.StartAt(scene);
         Engine.Frame();
     }
 

@@ -55,6 +55,25 @@ public class PlayerInfoTests
     }
 
     [Fact]
+    public void AWellFormedCodeGoesToTheCodeServerWhichRefusesItNoBitsNoFullVersion()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = Play(run, "click " + Bubble + "Content/PlayerInfo", "wait 40", "click " + Info + "Tabs/Code", "wait 60",
+                            "click " + Info + "Pages/Code/Field", "text abc123", "wait 5", "click " + Info + "Pages/Code/Enter", "wait 1",
+                            "tree UILayer/Canvas", "wait 60", "tree UILayer/Canvas");
+            string[] trees = o.Split("UILayer/Canvas (0, 0, 0)");
+            Assert.Contains("[Text \"Please wait.\"]", trees[1]);
+            Assert.Contains("[Text \"Incorrect code format!\"]", trees[2]);
+            Assert.DoesNotContain("LoadingBox", trees[2]);
+            Assert.DoesNotContain("Exception", o);
+            InGame.Start();
+            CSaveFactory2.PlayerInfo player = ShopTests.Saved(run).PlayerInfo;
+            Assert.Equal((0, player.FREE), (player.Bits, player.FullVersion));
+        }
+    }
+
+    [Fact]
     public void AnAvatarBoughtIsListedAndEquippedAndItsSkillsBoostTheNextMap()
     {
         InGame.StartAt("FreePlaySelection", () => FreePlayTests.Downloaded(InGame.Data, "song2"));

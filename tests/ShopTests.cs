@@ -30,7 +30,7 @@ public class ShopTests
         foreach (string f in Directory.GetFiles(InGame.File("Save"))) File.Copy(f, run.File("Save/" + Path.GetFileName(f)));
     }
 
-    static Save Saved(PlayerRun run) { return new CSaveFactory2().FromString(File.ReadAllText(run.File("Save/save.save"))); }
+    internal static Save Saved(PlayerRun run) { return new CSaveFactory2().FromString(File.ReadAllText(run.File("Save/save.save"))); }
 
     [Fact]
     public void OpensOnPackagesPagesSlideAndLockDuringDetailBackGoesToSongSelect()

@@ -1,6 +1,7 @@
 // Stand-in for the maker's servers that the game reaches by URL: one small HTTP server on 127.0.0.1 (a free port chosen
 // at start) serving the asset-bundle server's version file, manifest and bundles, generated from the game's song and
-// avatar lists (every cover, preview, map and avatar they name is a bundle holding one blank asset of that name).
+// avatar lists (every cover, preview, map and avatar they name is a bundle holding one blank asset of that name); the code
+// server, which refuses every code (a code unlocks purchases); the news server's announcement rows, with blank images.
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
@@ -61,6 +62,13 @@ public static class LocalServers
         }
         else if (path.StartsWith(bundles))
             bundleList().TryGetValue(path.Substring(bundles.Length), out body);
+        else if (path == "/code/entry" || path == "/code/commit")
+            body = new JsonObject { ["error"] = "Code Invalid" }.ToJsonString();
+        else if (path == "/news")
+            body = new JsonArray(new JsonObject { ["message"] = "Welcome to Dynamix!", ["url"] = sUrl + "news/welcome", ["image"] = sUrl + "news/welcome.png" },
+                                 new JsonObject { ["message"] = "Server maintenance on Monday", ["url"] = "", ["image"] = "" }).ToJsonString();
+        else if (path == "/news/welcome.png")
+            body = "";
         c.Response.StatusCode = body == null ? 404 : 200;
         byte[] bytes = Encoding.UTF8.GetBytes(body ?? "not found");
         c.Response.OutputStream.Write(bytes, 0, bytes.Length);

@@ -21,8 +21,12 @@ public class CLoadPkgMgr
 			get { return obj; }
 		}
 
+		// A bundle that the bundle server lists and the device lacks is downloaded first (a song's download waits on it).
 		public IEnumerator getAsyn(string name)
 		{
+			AssetBundles.AssetBundleManifest manifest = AssetBundles.AssetBundleManager.AssetBundleManifestObject;
+			if (manifest != null && !AssetBundles.AssetBundleManager.isCached(name) && Array.IndexOf(manifest.GetAllAssetBundles(), name.ToLower()) >= 0)
+				yield return AssetBundles.AssetBundleManager.LoadAssetAsync(name, name, typeof(T));
 			obj = CLoadPkgMgr.get<T>(name);
 			progress = 1f;
 			isDone = true;
