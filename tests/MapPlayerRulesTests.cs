@@ -22,7 +22,7 @@ public class MapPlayerRulesTests
         CGlobalMgr.MapPlayer.get().m_asset = Resources.Load<CMapAsset>(mapId);
         CGlobalMgr.MapPlayer.get().m_mode = mode;
         SceneManager.LoadScene("MapPlayer");
-        Engine.Frames(3);
+        Engine.Run(0.5f);
         return CMapPlayer.Instance;
     }
 
