@@ -44,4 +44,20 @@ public class SocialTests
         Input.Click(Commands.Find(path));
         Engine.Frames(frames);
     }
+
+    [Fact]
+    public void ResultScreenSharesToFacebookAndTwitter()
+    {
+        const string Result = "MapPlayer/ResultScreen(Clone)";
+        using (var run = new PlayerRun())
+        {
+            string output = run.PlayScene("MapPlayer _map_song1_normal auto", "wait 500", "click " + Result + "/Facebook", "wait 90",
+                                          "click " + Result + "/Twitter", "wait 90", "tree " + Result);
+
+            Assert.Contains("Facebook feed: OMEGA!!!", output);
+            Assert.Contains("Tweet: OMEGA grade in First Song[NORMAL]. Score 1000000", output);
+            Assert.Contains(Result + "/FbFinish (", output);
+            Assert.Contains(Result + "/TwFinish (", output);
+        }
+    }
 }
