@@ -79,11 +79,6 @@ public static partial class Scenes
         listGO.SetActive(false);
     }
 
-    static SpriteRenderer SR(string name, GameObject parent, float x = 0, float y = 0)
-    {
-        return Picture(Obj(name, parent, new Vector3(x, y, 0)), name);
-    }
-
     static Sprite[] Arts(string prefix, int n)
     {
         return Enumerable.Range(0, n).Select(i => Art(prefix + i)).ToArray();
@@ -114,8 +109,8 @@ public static partial class Scenes
     {
         GameObject go = Obj(name, parent, new Vector3(0, y, 0));
         CFP_Cover c = go.AddComponent<CFP_Cover>();
-        c.cover = SR("Art", go);
-        c.smCover = SR("Small", go);
+        c.cover = SR(go, "Art");
+        c.smCover = SR(go, "Small");
         c.startOverlay = overlay;
         c.startBtn = playBtn;
         c.assetMgr = mgr._ref.songAseetMgr;
@@ -124,11 +119,11 @@ public static partial class Scenes
         GameObject rank = Obj("Rank", go);
         c.typeFree = rank.AddComponent<CFP_CoverType_Rank>();
         c.typeFree.Set("btn", IconButton("Lock", rank, move)).Set("rankNum", Numbers("RankNumber", rank, 3))
-            .Set("rankSP", SR("RankLabel", rank).transform);
+            .Set("rankSP", SR(rank, "RankLabel").transform);
 
         GameObject shop = Obj("Package", go);
         c.typeShop = shop.AddComponent<CFP_CoverType_Shop>();
-        c.typeShop.Set("btn", IconButton("Lock", shop, move)).Set("sp", SR("PackageArt", shop));
+        c.typeShop.Set("btn", IconButton("Lock", shop, move)).Set("sp", SR(shop, "PackageArt"));
 
         GameObject share = Obj("Share", go);
         c.typeShare = share.AddComponent<CFP_CoverType_Share>();
@@ -142,7 +137,7 @@ public static partial class Scenes
         GameObject down = Obj("Download", go);
         c.typeDownload = down.AddComponent<CFP_CoverType_Download>();
         CFP_Cover_Icon_Download icon = Obj("Icon", down).AddComponent<CFP_Cover_Icon_Download>();
-        icon.download = SR("Arrow", icon.gameObject).gameObject;
+        icon.download = SR(icon.gameObject, "Arrow").gameObject;
         icon.downloading = Obj("Ring", icon.gameObject);
         icon.percentText = Obj("Percent", icon.downloading).AddComponent<TextMesh>();
         GameObject bar = Obj("Bar", icon.downloading);
@@ -160,8 +155,8 @@ public static partial class Scenes
         CUI_Button b = Button("Start", overlay, Vector3.zero);
         CFP_StartBtn_Anim a = b.gameObject.AddComponent<CFP_StartBtn_Anim>();
         a.spriteRend = b.sp;
-        a.baseSP = SR("Base", b.gameObject);
-        a.captionSP = SR("Caption", b.gameObject);
+        a.baseSP = SR(b.gameObject, "Base");
+        a.captionSP = SR(b.gameObject, "Caption");
         a.coll = b.gameObject.AddComponent<BoxCollider2D>();
         return a;
     }
@@ -172,7 +167,7 @@ public static partial class Scenes
         CFP_LoopBtn b = go.AddComponent<CFP_LoopBtn>();
         b.coll = go.AddComponent<BoxCollider2D>();
         b.rend = Picture(go, name);
-        b.rendBaseBtn = SR("Base", go);
+        b.rendBaseBtn = SR(go, "Base");
         b.sprites = Arts(name + "_", 6);
         b.baseSprite = Arts("mod_base_", 6);
         return b;
@@ -193,24 +188,24 @@ public static partial class Scenes
         o.bleedBtn = Loop("Bleed", mods);
         o.accelBtn = Loop("Accel", mods);
         o.Btn = new[] { o.autoBtn, o.mirrorBtn, o.narrowBtn, o.bleedBtn, o.accelBtn, Loop("Mod5", mods), Loop("Mod6", mods), Loop("Mod7", mods) };
-        o.bg = SR("Bg", go);
-        o.bg2 = SR("Bg2", go);
-        o.playBtn = SR("Play", go);
-        o.flick = SR("Flick", go).gameObject;
-        o.modeCaption = SR("ModeCaption", go);
-        o.playBase = SR("PlayBase", go);
-        o.playcaption = SR("PlayCaption", go);
+        o.bg = SR(go, "Bg");
+        o.bg2 = SR(go, "Bg2");
+        o.playBtn = SR(go, "Play");
+        o.flick = SR(go, "Flick").gameObject;
+        o.modeCaption = SR(go, "ModeCaption");
+        o.playBase = SR(go, "PlayBase");
+        o.playcaption = SR(go, "PlayCaption");
 
         GameObject speed = Obj("Speed", go);
         CFP_SpeedlLine line = speed.AddComponent<CFP_SpeedlLine>();
         o.line = line;
-        line.ten = SR("Ten", speed);
-        line.one = SR("One", speed);
-        line.dot = SR("Dot", speed);
-        line.speed = SR("SpeedCaption", speed);
+        line.ten = SR(speed, "Ten");
+        line.one = SR(speed, "One");
+        line.dot = SR(speed, "Dot");
+        line.speed = SR(speed, "SpeedCaption");
         line.Number = Obj("Number", speed).transform;
-        line.line = SR("Line", speed);
-        line.line2 = SR("Line2", speed);
+        line.line = SR(speed, "Line");
+        line.line2 = SR(speed, "Line2");
         line.coll = speed.AddComponent<BoxCollider2D>();
         line.digit = Arts("speed_", 10);
         GameObject knob = Obj("Btn", speed);
@@ -218,7 +213,7 @@ public static partial class Scenes
         CFP_SpeedBtn sb = knob.AddComponent<CFP_SpeedBtn>();
         sb.cam = cam;
         sb.line = line;
-        sb.Btntransfrom = SR("Knob", knob).transform;
+        sb.Btntransfrom = SR(knob, "Knob").transform;
         line.lineBtn = sb;
         return o;
     }
@@ -235,20 +230,20 @@ public static partial class Scenes
         grade.gradeGO = Enum.GetNames(typeof(EGameGrade)).Select(g => Engine.Asset(() => GradePrefab("grade_" + g))).ToArray();
         grade.gradeNo = Engine.Asset(() => GradePrefab("grade_none"));
         CFP_LevelName levelName = Obj("LevelName", go).AddComponent<CFP_LevelName>();
-        levelName.current = SR("Current", levelName.gameObject);
-        levelName.next = SR("Next", levelName.gameObject);
+        levelName.current = SR(levelName.gameObject, "Current");
+        levelName.next = SR(levelName.gameObject, "Next");
         levelName.Set("levelNameSprite", Enum.GetNames(typeof(EMapLevelName)).Select(n => Art("level_" + n)).ToArray());
         CFP_WhiteLine white = Obj("Line", go).AddComponent<CFP_WhiteLine>();
         white.sp = Picture(white.gameObject, "fp_line");
         CFP_SongBar_Mod mod = Obj("Mods", ach).AddComponent<CFP_SongBar_Mod>();
-        mod.mods = Enumerable.Range(0, 8).Select(i => SR("Mod" + i, mod.gameObject)).ToArray();
+        mod.mods = Enumerable.Range(0, 8).Select(i => SR(mod.gameObject, "Mod" + i)).ToArray();
         mod.sp0 = Arts("mod_off_", 8);
         mod.sp1 = Arts("mod_on_", 8);
-        bar.Set("whitLine", white).Set("m_SongName", SR("NameArt", go)).Set("m_SongNameTextmesh", Obj("Name", go).AddComponent<TextMesh>())
-           .Set("m_Author", SR("AuthorArt", go)).Set("m_AuthorTextmesh", Obj("Author", go).AddComponent<TextMesh>())
-           .Set("highScore", high).Set("fullCombo", SR("FullCombo", score).gameObject)
+        bar.Set("whitLine", white).Set("m_SongName", SR(go, "NameArt")).Set("m_SongNameTextmesh", Obj("Name", go).AddComponent<TextMesh>())
+           .Set("m_Author", SR(go, "AuthorArt")).Set("m_AuthorTextmesh", Obj("Author", go).AddComponent<TextMesh>())
+           .Set("highScore", high).Set("fullCombo", SR(score, "FullCombo").gameObject)
            .Set("PCount", Numbers("Perfect", ach, 4)).Set("GCount", Numbers("Good", ach, 4)).Set("MCount", Numbers("Miss", ach, 4))
-           .Set("grade", grade).Set("levelName", levelName).Set("authorName", SR("AuthorSprite", go)).Set("songName", SR("NameSprite", go))
+           .Set("grade", grade).Set("levelName", levelName).Set("authorName", SR(go, "AuthorSprite")).Set("songName", SR(go, "NameSprite"))
            .Set("scorePage", score).Set("achPage", ach).Set("achBtn", Button("Leaderboard", ach, Vector3.zero)).Set("mod", mod);
         Obj("PageChanger", go).AddComponent<CFP_PageChanger>().bar = bar;
         return bar;
@@ -275,8 +270,8 @@ public static partial class Scenes
         {
             GameObject t = Obj("Tile" + i, go, b.tilesPos[i]);
             CFP_LevelTile tile = t.AddComponent<CFP_LevelTile>();
-            tile.tile = SR("Tile", t);
-            tile.Set("lineLT", SR("LT", t)).Set("lineRT", SR("RT", t)).Set("lineLB", SR("LB", t)).Set("lineRB", SR("RB", t));
+            tile.tile = SR(t, "Tile");
+            tile.Set("lineLT", SR(t, "LT")).Set("lineRT", SR(t, "RT")).Set("lineLB", SR(t, "LB")).Set("lineRB", SR(t, "RB"));
             tile.color = t.AddComponent<CSpriteColorAssignation>();
             tile.color.Followers = new SpriteRenderer[0];
             tile.startSize = b.tilesSize[i];
@@ -284,7 +279,7 @@ public static partial class Scenes
         }).ToArray();
         b.levelnumber = Obj("Number", b.tiles[0].gameObject).AddComponent<CFP_LevelNumber>();
         b.levelnumber.number = Numbers("Digits", b.levelnumber.gameObject, 2);
-        b.clickEffect = SR("Click", go);
+        b.clickEffect = SR(go, "Click");
         return b;
     }
 
@@ -294,7 +289,7 @@ public static partial class Scenes
         CFP_SongListSelector s = go.AddComponent<CFP_SongListSelector>();
         s.m_text = Obj("Name", go).AddComponent<TextMesh>();
         s.m_extraInfo = Obj("Value", go).AddComponent<TextMesh>();
-        s.Set("m_icon", SR("Icon", go));
+        s.Set("m_icon", SR(go, "Icon"));
         s.m_newSprite = Art("fp_new");
         s.m_OmegaSprite = Art("fp_omega");
         return go;
@@ -307,7 +302,7 @@ public static partial class Scenes
         sort.button = sortButton;
         sort.songlist = list;
         sort.clickSound = Sound("fp_click", 0.2f);
-        sort.sortTypeGO = Enum.GetNames(typeof(EFreePlaySort)).Select(n => SR("Is" + n, sortButton.gameObject).gameObject).ToArray();
+        sort.sortTypeGO = Enum.GetNames(typeof(EFreePlaySort)).Select(n => SR(sortButton.gameObject, "Is" + n).gameObject).ToArray();
 
         GameObject go = Obj("SortPanel", root, new Vector3(500, 0, -50));
         CFP_SortPanel panel = go.AddComponent<CFP_SortPanel>();
@@ -317,7 +312,7 @@ public static partial class Scenes
         panel.songListMove = move;
         panel.avator = avator;
         panel.titleBtn = title;
-        panel.selector = SR("Selector", go).transform;
+        panel.selector = SR(go, "Selector").transform;
         panel.toTop = Button("Top", go, new Vector3(0, 300, 0));
         panel.toButtom = Button("Bottom", go, new Vector3(0, -300, 0));
         panel.backBtn = Button("SortBack", root, new Vector3(-860, 480, -50));
@@ -330,13 +325,13 @@ public static partial class Scenes
             pb.sortPanel = panel;
             pb.sortType = t;
             pb.button = b;
-            pb.up_sp = SR("Up", b.gameObject);
-            pb.down_sp = SR("Down", b.gameObject);
+            pb.up_sp = SR(b.gameObject, "Up");
+            pb.down_sp = SR(b.gameObject, "Down");
             pb.m_clickSong = sort.clickSound;
             return pb;
         }).ToArray();
         CFP_SortPanelAnim anim = go.AddComponent<CFP_SortPanelAnim>();
-        anim.basePanel = SR("Panel", go);
+        anim.basePanel = SR(go, "Panel");
         anim.basePanelTrs = anim.basePanel.transform;
         anim.songlist = list;
         anim.sortPanel = panel;
@@ -361,9 +356,9 @@ public static partial class Scenes
 
         GameObject name = Obj("PageName", ui, new Vector3(0, 480, 0));
         CFP_PageTypeName n = name.AddComponent<CFP_PageTypeName>();
-        n.regularSP = SR("Regular", name).gameObject;
-        n.extraSP = SR("Extra", name).gameObject;
-        n.eventSP = SR("Event", name).gameObject;
+        n.regularSP = SR(name, "Regular").gameObject;
+        n.extraSP = SR(name, "Extra").gameObject;
+        n.eventSP = SR(name, "Event").gameObject;
         n.regularSP.SetActive(false);
         n.extraSP.SetActive(false);
         n.eventSP.SetActive(false);
@@ -431,7 +426,7 @@ public static partial class Scenes
         GameObject go = Obj("AvatorButton", null, true);
         CFP_Avator_Btn b = go.AddComponent<CFP_Avator_Btn>();
         b.baseImage = go.AddComponent<Image>();
-        b.flick = SR("Flick", go);
+        b.flick = SR(go, "Flick");
         b.selectedFrame = Obj("Selected", go, true).AddComponent<Image>();
         b.selectedFrameAnim = Obj("SelectedAnim", go, true).AddComponent<Image>();
         b.front = Obj("Front", go, true).AddComponent<Image>();

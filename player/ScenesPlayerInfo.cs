@@ -28,7 +28,7 @@ public static partial class Scenes
         p.limit = Numbers("RankLimit", info, 3, 600, 200);
         p.exp = Numbers("Exp", info, 7, 300, 100);
         p.bar = (RectTransform)Obj("ExpBar", info, true).transform;
-        p.premium = SR("Premium", info, 600, 300);
+        p.premium = SR(info, "Premium", new Vector3(600, 300, 0));
         p.premiumOn = Art("premium_on");
         p.premiumOff = Art("premium_off");
         p.lastSyncTime = Obj("LastSync", info, new Vector3(300, 0, 0)).AddComponent<TextMesh>();
