@@ -8,7 +8,7 @@ public class BackgroundTests
 {
     static CMapPlayer Play(string map, CSaveFactory2.PlayerSetting.BGAMode bga = CSaveFactory2.PlayerSetting.BGAMode.ON)
     {
-        InGame.StartAt("Loading");
+        InGame.Start();
         CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.Mod_Other;
         mod.PAuto = true;
         mod.BGAnimMode = bga;
