@@ -14,7 +14,6 @@ public static class Program
         Scenes.RegisterAll();
         string first = args.Length > 0 ? args[0] : "Prepare";
         if (first == "Shop") Scenes.OpenShop(args.Length > 1 ? args[1] : null);
-        else if (first == "MapPlayer" && args.Length > 1) Scenes.PlayMap(args[1], args);
         else if (first != "Prepare") Scenes.StartAt(first);
         else SceneManager.LoadScene(first, LoadSceneMode.Additive);
 

@@ -9,16 +9,6 @@ using static Build;
 
 public static partial class Scenes
 {
-    // A direct start (`MapPlayer <mapId> [auto] [bleed]`): the global managers, then the map is loaded as song select does.
-    public static void PlayMap(string mapId, string[] mods)
-    {
-        Engine.Build(Globals);
-        CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.Mod_Other;
-        mod.LAuto = mod.RAuto = mod.PAuto = mods.Contains("auto");
-        mod.Bleed = mods.Contains("bleed");
-        CGlobalMgr.MapPlayer.load(mapId, null, null, null, mod);
-    }
-
     // The assets that maps and the result screen load by name (a file under Resources in the game).
     static void MapAssets()
     {

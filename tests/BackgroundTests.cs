@@ -1,19 +1,53 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The background animations: each family's map played in this process as song select starts it (auto), its scripts
-// seen through the tree (what they move, spawn or switch) while playing and after a pause.
+// The background animations: each family's map played in this process from song select as a player starts it (a save that
+// reached rank 20, owns Package1 and bought Premium with bits; Auto pressed to full), its scripts seen through the tree (what
+// they move, spawn or switch) while playing and after a pause.
 public class BackgroundTests
 {
-    static CMapPlayer Play(string map, CSaveFactory2.PlayerSetting.BGAMode bga = CSaveFactory2.PlayerSetting.BGAMode.ON)
+    const string Root = "FreePlaySelection/";
+    static readonly string Seeded = Path.Combine(Path.GetTempPath(), "dnx-bga-" + System.Guid.NewGuid().ToString("N"));
+
+    static void Click(string path, int frames)
     {
-        InGame.Start();
-        CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.Mod_Other;
-        mod.PAuto = true;
-        mod.BGAnimMode = bga;
-        CGlobalMgr.MapPlayer.load(map, null, null, null, mod);
+        Input.Click(Commands.Find(Root + path));
+        Engine.Frames(frames);
+    }
+
+    // Song select on a song (the list sorted by title, then its Top or Bottom; unsorted, the first song) and a level (that many
+    // presses of the level button), on the extra page if asked; then Start, Auto pressed to full, Start; the map must be the one named.
+    static CMapPlayer Play(string map, int levels, string end = null, bool extra = false, CSaveFactory2.PlayerSetting.BGAMode bga = CSaveFactory2.PlayerSetting.BGAMode.ON)
+    {
+        if (!Directory.Exists(Seeded))
+        {
+            InGame.Seed(300, "Package1", 18658, "Premium");
+            InGame.CopySave(InGame.Data, Seeded);
+        }
+        InGame.StartAt("FreePlaySelection", () => { InGame.CopySave(Seeded, InGame.Data); FreePlayTests.Downloaded(InGame.Data, "song1", "song2", "song3"); });
+        CGlobalMgr.SaveMgr.saveData.Setting.EnableBGA = bga;
+        Engine.Frames(60);
+        if (extra)
+        {
+            Click("UI/Menu", 30);
+            Click("UI/Menu/Extra", 200);
+        }
+        if (end != null)
+        {
+            Click("UI/Sort", 40);
+            Click("SortPanel/TITLE", 5);
+            Click("SortPanel/" + end, 100);
+            Click("SortPanel/Outside", 60);
+        }
+        for (int i = 0; i < levels; i++) Click("UI/Level", 40);
+        Click("StartOverlay/Start", 60);
+        for (int i = 0; i < 4; i++) Click("StartOverlay/Mods/Auto", 2);
+        Click("StartOverlay/Start", 1);
         for (int i = 0; i < 600 && !(CMapPlayer.Instance != null && CMapPlayer.Instance.m_isPlaying); i++) Engine.Frames(1);
+        Assert.Equal(map, CGlobalMgr.MapPlayer.get().m_mapID);
+        Assert.True(CMapPlayer.Instance.m_mode.PAuto);
         return CMapPlayer.Instance;
     }
 
@@ -38,7 +72,7 @@ public class BackgroundTests
     {
         foreach (var mode in new[] { CSaveFactory2.PlayerSetting.BGAMode.OFF, CSaveFactory2.PlayerSetting.BGAMode.COVER })
         {
-            Play("_map_bga_spine", mode);
+            Play("_map_song1_normal", 0, bga: mode);
             Assert.DoesNotContain("BGA_", At(CMapPlayer.Instance, 0.2));
         }
     }
@@ -47,7 +81,7 @@ public class BackgroundTests
     public void BarTimedBackgroundsSwitchOnAtTheirBarAndStopOnPause()
     {
         const string Rose = "MapPlayer/BGA_DesertRose(Clone)/";
-        CMapPlayer p = Play("_map_bga_desertrose");
+        CMapPlayer p = Play("_map_song3_basic", 0, "Top");
         Assert.DoesNotContain(Rose + "Sand", At(p, 14.5));
         string on = At(p, 15.2);
         Assert.Contains(Rose + "Sand (0, 0, 0) [ParticleSystem playing]", on);
@@ -59,12 +93,12 @@ public class BackgroundTests
         Assert.Contains(Rose + "Character (0, 0, 0) [Animation]", off);
         Assert.Equal(0, Find<ParticlePlayground.PlaygroundParticlesC>().particleTimescale);
 
-        p = Play("_map_bga_ceonguk");
+        p = Play("_map_song3_hard", 2, "Top");
         Assert.Contains("BGA_ceonguk(Clone)/Fragment (0, 0, 0) [Animation]", At(p, 1.5));
         Assert.Contains("BGA_ceonguk(Clone)/Fragment (0, 0, 0) [Animation playing]", At(p, 2.2));
         Assert.Contains("BGA_ceonguk(Clone)/Fragment (0, 0, 0) [Animation]", Paused(p));
 
-        p = Play("_map_bga_pa");
+        p = Play("_map_song3_normal", 1, "Top");
         Assert.DoesNotContain("BGA_PA(Clone)/Particle", At(p, 66.5));
         Assert.Contains("BGA_PA(Clone)/Particle (0, 0, 0) [ParticleSystem playing]", At(p, 67.2));
         Assert.Contains("BGA_PA(Clone)/Particle (0, 0, 0) [ParticleSystem]", Paused(p));
@@ -73,7 +107,7 @@ public class BackgroundTests
     [Fact]
     public void PerfectHitsSpawnMissilesAndBurstAndPauseStopsTheMovers()
     {
-        CMapPlayer p = Play("_map_bga_invade");
+        CMapPlayer p = Play("_map_song1_mega", 0, extra: true);
         Assert.DoesNotContain("ObjectPoolRoot/Missile(Clone)", At(p, 0.5));
         string hit = At(p, 1.0);
         Assert.Matches(@"ObjectPoolRoot/Missile\(Clone\) \(-300, -[0-9.]+, 0\) \[SpriteRenderer sprite=missile, Missile\]", hit);
@@ -81,7 +115,7 @@ public class BackgroundTests
         Assert.Contains("BGA_Invade(Clone) (0, 0, 0) [Animation[off], CMP_BGAnim, BGAInvadeController]", Paused(p));
         Assert.False(Find<BGAInvade.SinMove>().shouldUpdate);
 
-        p = Play("_map_bga_dcwh");
+        p = Play("_map_song2_mega", 0, "Bottom", true);
         Assert.Equal(4, At(p, 0.5).Split('\n').Count(l => l.StartsWith("MapPlayer/BGA_DCWH(Clone)/Ring/Segment(Clone)")));
         At(p, 2.3);
         Assert.True(Find<IxriTroGeneralPostProcess>()._ChromaticAberrationIntensity > 2);
@@ -93,27 +127,27 @@ public class BackgroundTests
     [Fact]
     public void SpectrumLightSpineAndScoreGraphBackgroundsFollowTheSong()
     {
-        CMapPlayer p = Play("_map_bga_sandwich");
+        CMapPlayer p = Play("_map_song2_hard", 1, "Bottom");
         At(p, 0.5);
         Assert.True(Find<IxriTroGeneralPostProcess>()._Random_ChromaticAberrationFlicking);
         Assert.Contains("BGA_Sandwich(Clone)/Spectrum (0, 0, 0) [CBGA_Sandwich[off]]", Paused(p));
         Assert.False(Find<IxriTroGeneralPostProcess>()._Random_ChromaticAberrationFlicking);
 
-        p = Play("_map_bga_80");
+        p = Play("_map_song1_hard", 1);
         At(p, 0.5);
         Assert.Equal(new Vector3(60, 0, 1), Find<CBGA_80>().bars[3].localScale);
 
-        p = Play("_map_bga_forgetmenot");
+        p = Play("_map_song2_normal", 0, "Bottom");
         At(p, 0.5);
         Assert.InRange(Find<CGBA_forgetMeNot>().lightRen.material.GetColor("_TintColor").a, 0.18f, 0.22f);
         At(p, 1.0);
         Assert.InRange(Find<CGBA_forgetMeNot>().lightRen.material.GetColor("_TintColor").a, 0.1f, 0.12f);
 
-        p = Play("_map_bga_spine");
+        p = Play("_map_song1_normal", 0);
         Assert.Contains("BGA_Spine(Clone)/Dancer (0, 0, 0) [SkeletonAnimation]", At(p, 0.3));
         Assert.Contains("BGA_Spine(Clone)/Dancer (0, 0, 0) [SkeletonAnimation[off]]", Paused(p));
 
-        p = Play("_map_bga_linerenderer");
+        p = Play("_map_song3_giga", 0, "Top", true);
         Assert.DoesNotContain("Graph", At(p, 8.5));
         Assert.Contains("BGA_LineRenderer(Clone)/Graph (0, 0, 0) [MeshFilter, MeshRenderer, C4LineRenderer, C4LineRendererClient]", At(p, 9.8));
         Assert.NotNull(Find<MeshFilter>().mesh);

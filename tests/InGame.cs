@@ -41,4 +41,34 @@ public static class InGame
     }
 
     public static string File(string relative) { return Path.Combine(Data, relative); }
+
+    /// <summary>A save that got what it holds the game's way, left in Data and in the engine: bits and a package as store purchase
+    /// records written as the store writes them (the save's replay turns them into bits and packages), exp as a play adds it,
+    /// then items bought with bits as the shop buys them.</summary>
+    public static void Seed(int bits, string package = null, int exp = 0, params string[] items)
+    {
+        Start();
+        var mgr = new CSaveMgr<CSaveFactory2.SaveData>(new CSaveFactory2());
+        Record(mgr.saveData.PlayerInfo, EShopItemType.BITS, "bits_1000", bits.ToString());
+        if (package != null) Record(mgr.saveData.PlayerInfo, EShopItemType.PACKAGE, CGameSetting.getPackageMap(package).sku, package);
+        mgr.Save();
+        CGlobalMgr.SaveMgr.Load();
+        if (exp > 0) CPlayerInfo.addExp(exp);
+        foreach (string item in items) CShopMgr.PurchaseItemInternal(item, ok => Xunit.Assert.True(ok, item));
+    }
+
+    static void Record(CSaveFactory2.PlayerInfo info, EShopItemType type, string sku, string content)
+    {
+        CSaveFactory2.PurchaseRecord r = info.PurchaseRecord.MakeRecord();
+        r.ShopType = EShopType.GOOGLE_PLAY; r.ItemType = type; r.Content = content;
+        r.ItemSku = sku; r.OrderID = "order_" + sku; r.Finished = true;
+        info.PurchaseRecord.Add(r);
+    }
+
+    /// <summary>Copies a save from one data folder into another (a device's).</summary>
+    public static void CopySave(string from, string to)
+    {
+        Directory.CreateDirectory(Path.Combine(to, "Save"));
+        foreach (string f in Directory.GetFiles(Path.Combine(from, "Save"))) System.IO.File.Copy(f, Path.Combine(to, "Save", Path.GetFileName(f)), true);
+    }
 }

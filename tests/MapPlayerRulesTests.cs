@@ -15,10 +15,11 @@ public class MapPlayerRulesTests
         public void destroy() { }
     }
 
-    // The MapPlayer scene with a map loaded, as the Loading scene hands it over.
+    // The MapPlayer scene with a map loaded, as the Loading scene hands it over (Bleed, a Premium mod, on a save that bought Premium).
     static CMapPlayer Load(string mapId, CMP_Mode mode)
     {
-        InGame.Start();
+        if (mode.Bleed) InGame.Seed(300, null, 0, "Premium");
+        else InGame.Start();
         CGlobalMgr.MapPlayer.get().m_asset = Resources.Load<CMapAsset>(mapId);
         CGlobalMgr.MapPlayer.get().m_mode = mode;
         SceneManager.LoadScene("MapPlayer");

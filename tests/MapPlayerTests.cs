@@ -3,10 +3,32 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Playing a map, started as song select starts it (`MapPlayer <map> [mods]`), driven as a player would.
+// Playing a map, started from song select (the tutorial from the first launch, calibration from the title), driven as a player would.
 public class MapPlayerTests
 {
     const string Result = "MapPlayer/ResultScreen(Clone)";
+
+    const string Overlay = "click FreePlaySelection/StartOverlay/";
+    internal static readonly string[] Auto = { "Auto", "Auto", "Auto", "Auto" };
+
+    /// <summary>A device with the first two songs downloaded and, if asked, a save that bought Premium with bits and owns the package.</summary>
+    internal static PlayerRun Device(bool premium, string package = null)
+    {
+        var run = new PlayerRun();
+        if (premium)
+        {
+            InGame.Seed(300, package, 0, "Premium");
+            InGame.CopySave(InGame.Data, run.Data);
+        }
+        FreePlayTests.Downloaded(run.Data, "song1", "song2");
+        return run;
+    }
+
+    /// <summary>What a player types on song select to play the song shown: Start, the mods, Start.</summary>
+    internal static string[] Start(params string[] mods)
+    {
+        return new[] { "wait 60", Overlay + "Start", "wait 60" }.Concat(mods.Select(m => Overlay + "Mods/" + m)).Append(Overlay + "Start").ToArray();
+    }
 
     // The number a CNumberView at that path shows (its active digits, in reading order).
     static string Number(string output, string path)
@@ -17,11 +39,12 @@ public class MapPlayerTests
     [Fact]
     public void AutoPlayJudgesEveryNotePerfectShowsTheGradeAndSavesNoHighScore()
     {
-        using (var run = new PlayerRun())
+        using (var run = Device(true))
         {
             string output;
-            using (var live = new LivePlayer(run, "MapPlayer _map_song1_normal auto", 3))
+            using (var live = new LivePlayer(run, "FreePlaySelection", 3))
             {
+                live.Send(Start(Auto));
                 live.At(1.3, "tree MapPlayer/Left", "tree MapPlayer/Right");
                 live.At(1.9, "tree MapPlayer/Center", "tree MapPlayer/Grade", "wait 250", "tree " + Result);
                 output = live.End();
@@ -38,7 +61,7 @@ public class MapPlayerTests
             Assert.Equal("0", Number(output, Result + "/Miss"));
             Assert.Equal("9", Number(output, Result + "/Combo"));
             Assert.Equal("0", Number(output, Result + "/BestScore"));
-            Assert.False(File.Exists(run.File("Save/save.save")));
+            Assert.Equal(0, Saved(run).Maps["_map_song1_normal"].HighScore);
         }
     }
 
@@ -64,11 +87,12 @@ public class MapPlayerTests
     [Fact]
     public void TouchesAreJudgedCountedAndTheNewHighScoreIsSaved()
     {
-        using (var run = new PlayerRun())
+        using (var run = Device(false))
         {
             string output;
-            using (var live = new LivePlayer(run, "MapPlayer _map_song1_normal", 3))
+            using (var live = new LivePlayer(run, "FreePlaySelection", 3))
             {
+                live.Send(Start());
                 live.At(0.5, "touch 1 1860 468 Began");
                 live.At(1.0, "touch 0 960 120 Began");
                 live.At(1.4, Frames(16, "touch 2 510 120 "));
@@ -99,9 +123,10 @@ public class MapPlayerTests
     public void PauseStopsTheClockResumeGoesOnRetryReloadsTheMapAndMenuGoesToSongSelect()
     {
         const string Menu = "MapPlayer/Region_System/PauseMenu/";
-        using (var run = new PlayerRun())
-        using (var live = new LivePlayer(run, "MapPlayer _map_song1_normal", 3))
+        using (var run = Device(false))
+        using (var live = new LivePlayer(run, "FreePlaySelection", 3))
         {
+            live.Send(Start());
             live.At(0.5, "touch 0 960 1020 Began", "wait 30", "tree MapPlayer/TimeLine", "wait 60", "tree MapPlayer/TimeLine",
                     "click " + Menu + "Resume", "wait 90", "tree MapPlayer/TimeLine");
             live.At(1.2, "touch 0 960 1020 Began", "wait 30", "click " + Menu + "Retry", "wait 120");
@@ -119,10 +144,13 @@ public class MapPlayerTests
     [Fact]
     public void WithBleedMissesEndTheGameOnTheGameOverScreenWhoseMenuGoesToSongSelect()
     {
-        using (var run = new PlayerRun())
+        using (var run = Device(true, "Package1"))
         {
-            string output = run.PlayScene("MapPlayer _map_song2_hard bleed", "wait 450", "tree MapPlayer/GameOverScreen(Clone)",
-                                          "click MapPlayer/GameOverScreen(Clone)/Menu", "wait 100");
+            string output = run.PlayScene("FreePlaySelection", new[] { "wait 60", "click FreePlaySelection/UI/Sort", "wait 40",
+                "click FreePlaySelection/SortPanel/TITLE", "wait 5", "click FreePlaySelection/SortPanel/Bottom", "wait 100",
+                "click FreePlaySelection/SortPanel/Outside", "wait 60", "click FreePlaySelection/UI/Level", "wait 40" }
+                .Concat(Start("Bleed")).Concat(new[] { "wait 450", "tree MapPlayer/GameOverScreen(Clone)",
+                "click MapPlayer/GameOverScreen(Clone)/Menu", "wait 100" }).ToArray());
 
             Assert.Contains("clear=False", output);
             Assert.Contains("MapPlayer/GameOverScreen(Clone)/Retry (", output);
@@ -137,13 +165,14 @@ public class MapPlayerTests
     {
         using (var run = new PlayerRun())
         {
-            string tutorial = run.PlayScene("MapPlayer _map_tutorial auto", "wait 420");
-            Assert.Contains("LoadSceneAsync(\"StartUp\")", tutorial);
+            string tutorial = run.Play(PrepareTests.FirstLaunch.Select(c => c.Replace("Frame/No", "Frame/Yes")).Append("wait 420").ToArray());
+            Assert.Matches("LoadSceneAsync\\(\"MapPlayer\"\\)[^$]*LoadSceneAsync\\(\"StartUp\"\\)", tutorial);
             Assert.DoesNotContain("ResultScreen", tutorial);
 
             const string Cal = "MapPlayer/BGA_Calibration(Clone)/";
-            using (var live = new LivePlayer(run, "MapPlayer _map_calibration auto", 3))
+            using (var live = new LivePlayer(run, "", 3))
             {
+                live.Send("wait 150", "click StartUpRoot/Title/Setting", "wait 5", "click StartUpRoot/SettingPage/Calibrate");
                 live.At(0.2, "click " + Cal + "Plus", "click " + Cal + "Plus", "click " + Cal + "Minus", "tree " + Cal, "click " + Cal + "OK", "wait 100");
                 string output = live.End();
                 Assert.Equal("014", Number(output, Cal + "Digit") + Number(output, Cal + "Point"));

@@ -18,16 +18,8 @@ public class ShopTests
     // A save holding the given bits (as a store purchase record that the save's replay turns into bits).
     static void Seed(PlayerRun run, int bits)
     {
-        InGame.Start();
-        var mgr = new CSaveMgr<Save>(new CSaveFactory2());
-        Save sd = mgr.saveData;
-        CSaveFactory2.PurchaseRecord r = sd.PlayerInfo.PurchaseRecord.MakeRecord();
-        r.ShopType = EShopType.GOOGLE_PLAY; r.ItemType = EShopItemType.BITS; r.Content = bits.ToString();
-        r.ItemSku = "bits_1000"; r.OrderID = "seed"; r.Finished = true;
-        sd.PlayerInfo.PurchaseRecord.Add(r);
-        mgr.Save();
-        Directory.CreateDirectory(run.File("Save"));
-        foreach (string f in Directory.GetFiles(InGame.File("Save"))) File.Copy(f, run.File("Save/" + Path.GetFileName(f)));
+        InGame.Seed(bits);
+        InGame.CopySave(InGame.Data, run.Data);
     }
 
     internal static Save Saved(PlayerRun run) { return new CSaveFactory2().FromString(File.ReadAllText(run.File("Save/save.save"))); }

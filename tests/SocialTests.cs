@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -49,10 +50,10 @@ public class SocialTests
     public void ResultScreenSharesToFacebookAndTwitter()
     {
         const string Result = "MapPlayer/ResultScreen(Clone)";
-        using (var run = new PlayerRun())
+        using (var run = MapPlayerTests.Device(true))
         {
-            string output = run.PlayScene("MapPlayer _map_song1_normal auto", "wait 500", "click " + Result + "/Facebook", "wait 90",
-                                          "click " + Result + "/Twitter", "wait 90", "tree " + Result);
+            string output = run.PlayScene("FreePlaySelection", MapPlayerTests.Start(MapPlayerTests.Auto).Concat(new[] { "wait 600",
+                "click " + Result + "/Facebook", "wait 90", "click " + Result + "/Twitter", "wait 90", "tree " + Result }).ToArray());
 
             Assert.Contains("Facebook feed: OMEGA!!!", output);
             Assert.Contains("Tweet: OMEGA grade in First Song[NORMAL]. Score 1000000", output);
