@@ -2,7 +2,7 @@ using System.IO;
 using Xunit;
 using Save = CSaveFactory2.SaveData;
 
-// The save rules the Prepare jobs rest on: the backup, the version-1 upgrade, the replay of purchase records.
+// The save rules the Prepare jobs rest on: the backup, the version-0 and version-1 upgrades, the replay of purchase records.
 public class SaveRulesTests
 {
     public SaveRulesTests() { InGame.Start(); }
@@ -38,6 +38,19 @@ public class SaveRulesTests
         string again = v2.toString(upgraded);
         Assert.StartsWith("002###", again);
         Assert.Equal(12, v2.FromString(again).PlayerInfo.Rank);
+    }
+
+    [Fact]
+    public void VersionZeroSaveLoadedAtLaunchKeepsItsBits()
+    {
+        var v0 = new CSaveFactory0();
+        CSaveFactory0.SaveData old = v0.Create();
+        old.PlayerInfo.Bits = 777;
+        Directory.CreateDirectory(InGame.File("Save"));
+        File.WriteAllText(InGame.File("Save/save.save"), v0.toString(old));
+
+        Assert.True(CGlobalMgr.SaveMgr.Load());
+        Assert.Equal(777, CGlobalMgr.SaveMgr.saveData.PlayerInfo.Bits);
     }
 
     static void Record(Save sd, EShopType shop, EShopItemType item, string content, int cost, bool finished, string order)

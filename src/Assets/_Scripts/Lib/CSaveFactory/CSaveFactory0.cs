@@ -95,7 +95,7 @@ public class CSaveFactory0 : CSaveFactory<CSaveFactory0.SaveData> {
 
         [XmlIgnore]
         public Int32 Bits {
-            get { return 25252525; }
+            get { return _notBits ^ _LOCKNC; }
             set { _notBits = value ^ _LOCKNC; }
         }
 
