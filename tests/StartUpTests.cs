@@ -55,8 +55,7 @@ public class StartUpTests
         using (var run = Launched())
         {
             string output = run.Play("wait 150", "click StartUpRoot/Title/Setting", "wait 5",
-                                     "click " + Page + "BGA", "click " + Page + "Effect", "click " + Page + "GPGAutoLogin", "wait 40",
-                                     "tree " + Page + "GPGAutoLogin/Knob",
+                                     "click " + Page + "BGA", "click " + Page + "Effect",
                                      "click " + Page + "Restore", "wait 40", "tree UILayer/Canvas", "click " + Box + "Ok", "wait 40",
                                      "click " + Page + "Language/jp", "tree " + Page + "ClearAll/Label",
                                      "click StartUpRoot/Back", "click " + Page + "Calibrate", "wait 150");
@@ -65,10 +64,24 @@ public class StartUpTests
             Assert.Contains("\"Setting_EnableBGA\":1", prefs);
             Assert.Contains("\"Setting_EnableEffect\":0", prefs);
             Assert.Contains("\"Setting_Language\":3", prefs);
-            Assert.Matches(@"GPGAutoLogin/Knob \(-\d", output);
             Assert.Contains("[Text \"Error.\"]", output);
             Assert.Contains("TextMesh \"すべてのデータを削除する\"", output);
             Assert.Contains("LoadSceneAsync(\"MapPlayer\")", output);
+        }
+    }
+
+    [Fact]
+    public void AutoLoginSwitchedOffStaysOffAndStartSkipsTheLogin()
+    {
+        using (var run = Launched())
+        {
+            run.Play("wait 150", "click StartUpRoot/Title/Setting", "wait 5", "click " + Page + "GPGAutoLogin", "click StartUpRoot/Back");
+            string output = run.Play("wait 150", "click StartUpRoot/Title/Setting", "wait 5", "tree " + Page + "GPGAutoLogin/Knob",
+                                     "click StartUpRoot/Back", "wait 5", "click StartUpRoot/Title/Start", "wait 1500");
+
+            Assert.Matches(@"GPGAutoLogin/Knob \(-\d", output);
+            Assert.Contains("LoadSceneAsync(\"FreePlaySelection\")", output);
+            Assert.False(File.Exists(run.File("Servers/c4id.json")));
         }
     }
 

@@ -42,7 +42,7 @@ public class CSaveFactory2 : CSaveFactory<CSaveFactory2.SaveData>
 		}
 	}
 	public class PlayerSetting{
-		public bool AutoLoginGPG = true;
+		public bool AutoLoginGPG{get{return UnityEngine.PlayerPrefs.GetInt("Setting_AutoLoginGPG", 1) == 1; }	set{UnityEngine.PlayerPrefs.SetInt("Setting_AutoLoginGPG", value?1:0);}}
 		public bool allowDownloadDifferentDifficulty = false;
 		public float Calibration{get{ return UnityEngine.PlayerPrefs.GetFloat("Setting_Calibration", -0.15f);}	set{UnityEngine.PlayerPrefs.SetFloat("Setting_Calibration", value);}}
 		public enum BGAMode{ON = 0,OFF = 1,COVER = 2}
