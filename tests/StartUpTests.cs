@@ -56,7 +56,7 @@ public class StartUpTests
         {
             string output = run.Play("wait 150", "click StartUpRoot/Title/Setting", "wait 5",
                                      "click " + Page + "BGA", "click " + Page + "Effect",
-                                     "click " + Page + "Restore", "wait 40", "tree UILayer/Canvas", "click " + Box + "Ok", "wait 40",
+                                     "click " + Page + "Restore", "wait 40", "tree UILayer/Canvas",
                                      "click " + Page + "Language/jp", "tree " + Page + "ClearAll/Label",
                                      "click StartUpRoot/Back", "click " + Page + "Calibrate", "wait 150");
 
@@ -64,7 +64,7 @@ public class StartUpTests
             Assert.Contains("\"Setting_EnableBGA\":1", prefs);
             Assert.Contains("\"Setting_EnableEffect\":0", prefs);
             Assert.Contains("\"Setting_Language\":3", prefs);
-            Assert.Contains("[Text \"Error.\"]", output);
+            Assert.DoesNotContain("Box(Clone)", output);
             Assert.Contains("TextMesh \"すべてのデータを削除する\"", output);
             Assert.Contains("LoadSceneAsync(\"MapPlayer\")", output);
         }
@@ -155,6 +155,30 @@ public class StartUpRulesTests
         Assert.True(File.Exists(cache + "_map_song1_hard"));
         Assert.False(File.Exists(cache + "_map_song1_normal"));
         Assert.False(File.Exists(cache + "_map_song2_normal"));
+    }
+
+    // The first press starts billing (nothing owned yet); a purchase paid in the store that the game never heard of
+    // (not consumed) comes back on the next press.
+    [Fact]
+    public void RestorePurchaseRecordsWhatTheStoreStillHolds()
+    {
+        SceneManager.LoadScene("StartUp");
+        Engine.Frames(150);
+        Input.Click(Commands.Find("StartUpRoot/Title/Setting"));
+        Engine.Frames(5);
+        Input.Click(Commands.Find("StartUpRoot/SettingPage/Restore"));
+        Engine.Frames(10);
+        Prime31.GoogleIAB.setTestPaid(true);
+        Prime31.GoogleIAB.purchaseProduct("bits_300");
+        Prime31.GoogleIAB.setTestPaid(false);
+        Engine.Frames(10);
+        Assert.Empty(sd.PlayerInfo.PurchaseRecord.records);
+
+        Input.Click(Commands.Find("StartUpRoot/SettingPage/Restore"));
+        Engine.Frames(10);
+        CSaveFactory2.SaveData saved = new CSaveFactory2().FromString(File.ReadAllText(InGame.File("Save/save.save")));
+        Assert.Equal("bits_300", saved.PlayerInfo.PurchaseRecord.records.Single().ItemSku);
+        Assert.Equal(300, saved.PlayerInfo.Bits);
     }
 
     static CSaveFactory2.SaveData sd { get { return CGlobalMgr.SaveMgr.saveData; } }

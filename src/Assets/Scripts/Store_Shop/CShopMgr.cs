@@ -161,7 +161,7 @@ public class CShopMgr {
 	public void RestorePurchase(OnResult result)
 	{
 		if (result != null)
-			result(null, false);
+			StartShop(result);
 	}
 
 	private ECurrentAction _currentAction = ECurrentAction.NONE;
