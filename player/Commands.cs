@@ -1,4 +1,4 @@
-// The typed commands of the start: wait, click, drag, touch, key, text, tree, quit.
+// The typed commands of the start: wait, click, drag, touch, key, text, home, tree, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -39,6 +39,7 @@ public class Commands
                 case "key": Input.PressKey(Enum.Parse<KeyCode>(w[1], true)); break;
                 case "text" when TouchScreenKeyboard.open == null: GUI.Type(string.Join(" ", w.Skip(1))); break;
                 case "text": TouchScreenKeyboard.Type(string.Join(" ", w.Skip(1))); break;
+                case "home": Engine.ApplicationPause(true); perFrame.Enqueue(() => Engine.ApplicationPause(false)); break;
                 case "tree": Console.Write(Tree(w.Length > 1 ? string.Join(" ", w.Skip(1)) : null)); break;
                 default: Console.WriteLine("unknown command: " + w[0]); break;
             }
@@ -72,7 +73,7 @@ public class Commands
         perFrame.Enqueue(() => { });
     }
 
-    /// <summary>The active object at a hierarchy path such as "Root/Child/Grandchild".</summary>
+    /// <summary>The active object at a hierarchy path such as "Root/Child/Grandchild" ("Child#2": the second active child of that name).</summary>
     public static GameObject Find(string path)
     {
         string[] parts = path.Trim('/').Split('/');
@@ -88,9 +89,16 @@ public class Commands
     static Transform Walk(Transform t, string[] parts, int i)
     {
         if (i == parts.Length) return t;
+        var seen = new Dictionary<string, int>();
         foreach (Transform c in t.Cast<Transform>().Where(c => c.gameObject.activeSelf))
+        {
+            int n = seen[c.name] = seen.GetValueOrDefault(c.name) + 1;
             for (int k = i + 1; k <= parts.Length; k++)
-                if (c.name == string.Join("/", parts, i, k - i) && Walk(c, parts, k) is Transform found) return found;
+            {
+                string part = string.Join("/", parts, i, k - i);
+                if ((part == c.name || part == c.name + "#" + n) && Walk(c, parts, k) is Transform found) return found;
+            }
+        }
         return null;
     }
 

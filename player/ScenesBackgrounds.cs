@@ -96,7 +96,7 @@ public static partial class Scenes
         GameObject invader = Obj("Invader", go, new Vector3(0, 300, 0));
         Picture(invader, "invader");
         invader.AddComponent<BGAInvade.SinMove>().amplty = 50;
-        invader.AddComponent<BoxCollider2D>();
+        invader.AddComponent<BoxCollider2D>().size = new Vector2(800, 100);
         GameObject launcher = Obj("Launcher", go, new Vector3(0, -400, 0));
         IxriTroGOSpawnInOrder spawn = launcher.AddComponent<IxriTroGOSpawnInOrder>();
         spawn.spawnPositions = new[] { Obj("Left", launcher, new Vector3(-300, 0, 0)).transform, Obj("Right", launcher, new Vector3(300, 0, 0)).transform };
@@ -106,6 +106,10 @@ public static partial class Scenes
             GameObject m = Obj("Missile");
             Picture(m, "missile");
             m.AddComponent<Missile>().speed = 600;
+            m.AddComponent<Rigidbody2D>().isKinematic = true;
+            BoxCollider2D box = m.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(20, 60);
+            box.isTrigger = true;
             Particles(m, "Smoke");
             return m;
         });

@@ -67,6 +67,11 @@ public static partial class Scenes
         r.m_songList = list;
 
         CFP_Avator avator = Avator(root, cam, fpui);
+        // Walls just outside the screen's edges, that a flung mascot hits.
+        GameObject walls = Obj("Walls", root);
+        foreach (var (name, x, y, w, h) in new[] { ("Left", -1060, 0, 200, 1280), ("Right", 1060, 0, 200, 1280),
+                                                  ("Top", 0, 640, 2120, 200), ("Bottom", 0, -640, 2120, 200) })
+            Obj(name, walls, new Vector3(x, y, 0)).AddComponent<BoxCollider2D>().size = new Vector2(w, h);
         move.avator = avator;
         move.m_cam = cam;
         move._list = list;
@@ -118,7 +123,7 @@ public static partial class Scenes
 
         GameObject rank = Obj("Rank", go);
         c.typeFree = rank.AddComponent<CFP_CoverType_Rank>();
-        c.typeFree.Set("btn", IconButton("Lock", rank, move)).Set("rankNum", Numbers("RankNumber", rank, 3))
+        c.typeFree.Set("btn", IconButton("Lock", rank, move)).Set("rankNum", Numbers("RankNumber", rank, 7))
             .Set("rankSP", SR(rank, "RankLabel").transform);
 
         GameObject shop = Obj("Package", go);

@@ -271,7 +271,8 @@ public static partial class Scenes
         go.AddComponent<AudioSource>().clip = Sound("result", 2f);
         Animation anim = go.AddComponent<Animation>();
         anim.playAutomatically = false;
-        anim.clip = Curve(Clip("_anim_result", 1f, (0.3f, "PlayGrade"), (0.6f, "showNewBest")), typeof(CNumberViewRoll), "t", 0, 1, 0.1f, 0.5f,
+        anim.clip = Curve(Clip("_anim_result", 1f, (0.3f, "PlayGrade"), (0.6f, "showNewBest"), (0.6f, "showNewCombo"),
+                                    (0.9f, "showRankLocked"), (1f, "endDetecting")), typeof(CNumberViewRoll), "t", 0, 1, 0.1f, 0.5f,
                           "Score", "Perfect", "Good", "Miss", "Combo");
         Curve(Curve(anim.clip, typeof(CNumberViewRoll), "t", 0, 1, 0.6f, 0.9f, "BestScore"), typeof(CMPRS_ExpBar), "faction", 0, 1, 0.5f, 0.9f, "ExpBar");
         CMP_ResultScreen rs = go.AddComponent<CMP_ResultScreen>();
@@ -292,7 +293,8 @@ public static partial class Scenes
         foreach (GameObject n in new[] { rs.newBest, rs.newCombo })
         {
             var c = new RuntimeAnimatorController { name = n.name };
-            c.AddState("_ui3_" + char.ToLower(n.name[0]) + n.name.Substring(1) + "_In", Clip(n.name + "In", 0.5f), false);
+            string state = "_ui3_" + char.ToLower(n.name[0]) + n.name.Substring(1) + "_In";
+            c.AddState(state, Clip(state, 0.5f), false);
             n.AddComponent<Animator>().runtimeAnimatorController = c;
         }
         GameObject grade = Obj("Grade", go);

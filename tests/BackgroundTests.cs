@@ -76,7 +76,10 @@ public class BackgroundTests
         CMapPlayer p = Play("_map_bga_invade");
         Assert.DoesNotContain("ObjectPoolRoot/Missile(Clone)", At(p, 0.5));
         string hit = At(p, 1.0);
-        Assert.Matches(@"ObjectPoolRoot/Missile\(Clone\) \(-300, -[0-9.]+, 0\) \[SpriteRenderer sprite=missile, Missile\]", hit);
+        Assert.Matches(@"ObjectPoolRoot/Missile\(Clone\) \(-300, -[0-9.]+, 0\) \[SpriteRenderer sprite=missile, Missile, Rigidbody2D, BoxCollider2D\]", hit);
+        Missile shot = null;
+        for (int i = 0; i < 120 && shot == null; i++, Engine.Frames(1)) shot = Object.FindObjectsOfType<Missile>().FirstOrDefault(m => !m.GetComponent<SpriteRenderer>().enabled);
+        Assert.True(shot.transform.position.y < 150, "a missile ends on the invader, not at the end of its flight (y 200)");
         Assert.True(Find<BGAInvade.RotateZ>().transform.localRotation.z != 0);
         Assert.Contains("BGA_Invade(Clone) (0, 0, 0) [Animation[off], CMP_BGAnim, BGAInvadeController]", Paused(p));
         Assert.False(Find<BGAInvade.SinMove>().shouldUpdate);

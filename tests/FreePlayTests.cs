@@ -26,12 +26,12 @@ public class FreePlayTests
         using (var run = new PlayerRun())
         {
             string o = Play(run, Up, "wait 200", "tree " + Root.TrimEnd('/'), "click " + Root + "UI/Sort", "wait 40",
-                            "click " + Root + "SortPanel/Bottom", "wait 100", "tree " + Root + "UI/SongBar/Name",
-                            "click " + Root + "SortPanel/Top", "wait 100", "tree " + Root + "UI/SongBar/Name");
+                            "click " + Root + "SortPanel/Bottom", "wait 100", "tree " + Root + "UI/SongBar/NameSprite",
+                            "click " + Root + "SortPanel/Top", "wait 100", "tree " + Root + "UI/SongBar/NameSprite");
             Assert.Contains("FreePlaySelection (0, 0, 0) [AudioSource clip=_preview_song2 playing", o);
             Assert.Contains("Cover/Current/Art (0, 0, 0) [SpriteRenderer sprite=_cover_song2]", o);
-            string[] names = o.Split('\n').Where(l => l.StartsWith(Root + "UI/SongBar/Name ")).ToArray();
-            Assert.Equal(new[] { "Second Song", "Brave Beat", "First Song" }, names.Select(l => l.Split('"')[1]));
+            string[] names = o.Split('\n').Where(l => l.StartsWith(Root + "UI/SongBar/NameSprite ")).ToArray();
+            Assert.Equal(new[] { "_name_song2]", "_name_song4]", "_name_song1]" }, names.Select(l => l.Split("sprite=")[1]));
         }
     }
 
@@ -42,12 +42,12 @@ public class FreePlayTests
         {
             string o = Play(run, "click " + Root + "UI/Sort", "wait 40", "click " + Root + "SortPanel/TITLE", "wait 5", "tree " + Root + "SongList/List",
                             "click " + Root + "SortPanel/TITLE", "wait 5", "tree " + Root + "SongList/List", "click " + Root + "SortPanel/Outside",
-                            "wait 60", "tree " + Root + "SortPanel", "tree " + Root + "UI/SongBar/Name", "click " + Root + "UI/Sort", "wait 40",
+                            "wait 60", "tree " + Root + "SortPanel", "tree " + Root + "UI/SongBar/NameSprite", "click " + Root + "UI/Sort", "wait 40",
                             "click " + Root + "SortBack", "wait 60", "tree " + Root + "SortPanel", "tree " + Root + "UI/Sort");
             string[] order = o.Split('\n').Where(l => l.Contains("Selector(Clone)/Name")).Select(l => l.Split('"')[1]).ToArray();
             Assert.Equal(new[] { "Another Track", "Brave Beat", "First Song", "Second Song", "Second Song", "First Song", "Brave Beat", "Another Track" }, order);
             Assert.DoesNotContain(Root + "SortPanel (", o);
-            Assert.Contains("UI/SongBar/Name (500, -300, 0) [TextMesh \"First Song\"]", o);
+            Assert.Contains("UI/SongBar/NameSprite (500, -300, 0) [SpriteRenderer sprite=_name_song1]", o);
             Assert.Contains("UI/Sort/IsTITLE", o);
         }
     }

@@ -40,5 +40,13 @@ public static class InGame
         typeof(CLoadScene).GetField("sceneToLoad", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, string.Empty);
     }
 
+    /// <summary>Types the player's commands (README), running the frames that each takes, as the player's loop does.</summary>
+    public static void Type(params string[] commands)
+    {
+        var c = new Commands();
+        foreach (string line in commands)
+            for (c.Run(line); !c.Idle; c.FramePassed()) Engine.Frames(1);
+    }
+
     public static string File(string relative) { return Path.Combine(Data, relative); }
 }

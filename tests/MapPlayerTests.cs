@@ -89,6 +89,41 @@ public class MapPlayerTests
         }
     }
 
+    // Song select's way into the first song's normal map, on a device that has downloaded it.
+    static string PlayFromSongSelect(PlayerRun run, params string[] commands)
+    {
+        FreePlayTests.Downloaded(run.Data, "song1");
+        const string Start = "click FreePlaySelection/StartOverlay/Start";
+        return run.PlayScene("FreePlaySelection", new[] { "wait 60", Start, "wait 80", Start }.Concat(commands).ToArray());
+    }
+
+    [Fact]
+    public void LeavingTheAppMidMapPausesIt()
+    {
+        using (var run = new PlayerRun())
+        {
+            string output = PlayFromSongSelect(run, "wait 200", "home", "wait 30", "tree MapPlayer/TimeLine", "tree MapPlayer/Region_System", "wait 60", "tree MapPlayer/TimeLine");
+            Assert.Contains("MapPlayer/Region_System/PauseMenu/Resume (", output);
+            double[] heads = Heads(output);
+            Assert.Equal(heads[0], heads[1]);
+        }
+    }
+
+    // A free player one play short of the rank limit, in a save as the game writes it.
+    [Fact]
+    public void ReachingTheFreeRankLimitTheResultScreenOffersPremiumInTheShop()
+    {
+        const string Box = "UILayer/Canvas/MessageBox(Clone)/Frame/";
+        using (var run = new PlayerRun())
+        {
+            ShopTests.Seed(run, sd => (sd.PlayerInfo.Rank, sd.PlayerInfo.Experience) = (29, CPlayerInfo.getDeltaExp(29) - 1));
+            string output = PlayFromSongSelect(run, "wait 480", "tree " + Box + "Text", "click " + Box + "Yes", "wait 150", "tree Shop/ShopUI(Clone)/Pages/ItemPage");
+            Assert.Contains("[Text \"Reached top rank in free version. Please purchase Premium to support us!\"]", output);
+            Assert.Contains("ItemPage/item - Premium/Item(Clone)/DetailBack/Back", output);
+            Assert.Equal(30, ShopTests.Saved(run).PlayerInfo.Rank);
+        }
+    }
+
     static double[] Heads(string output)
     {
         return Regex.Matches(output, @"MapPlayer/TimeLine/Body[^\n]*\nMapPlayer/TimeLine/Head \((-?[\d.]+),")

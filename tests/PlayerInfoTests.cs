@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -13,8 +15,9 @@ public class PlayerInfoTests
 
     static string Play(PlayerRun run, params string[] commands) { return run.PlayScene("FreePlaySelection", new[] { "wait 60" }.Concat(commands).ToArray()); }
 
+    // The drag ends moving, so it flings the mascot: it flies down to the right and stops against the right wall, above the bottom.
     [Fact]
-    public void MascotTapClosesAndOpensItsBubbleADragMovesItAndBothAreKept()
+    public void MascotTapClosesAndOpensItsBubbleADragFlingsItToTheWallAndBothAreKept()
     {
         using (var run = new PlayerRun())
         {
@@ -22,12 +25,27 @@ public class PlayerInfoTests
                             "drag " + Root + "Avator 288 744 1288 344", "wait 30", "click " + Root + "UI/Title", "wait 100");
             Assert.Contains(Bubble + "Content/PlayerInfo", o);
             Assert.Contains(Bubble.TrimEnd('/') + " (-672, 204.4, 10)", o);
-            Assert.Contains("\"Setting_AvatorOpen\":0,\"Setting_AvatorX\":328,\"Setting_AvatorY\":-196", File.ReadAllText(run.File("PlayerPrefs.json")));
+            string y = Regex.Match(File.ReadAllText(run.File("PlayerPrefs.json")), "\"Setting_AvatorOpen\":0,\"Setting_AvatorX\":960,\"Setting_AvatorY\":(-4[4-9][0-9.]*)").Groups[1].Value;
+            Assert.NotEmpty(y);
 
             o = Play(run, "tree " + Root + "Avator", "tree " + Bubble);
-            Assert.Contains(Root + "Avator (328, -196, 0)", o);
+            Assert.Contains(Root + "Avator (960, " + double.Parse(y, CultureInfo.InvariantCulture).ToString("0.##", CultureInfo.InvariantCulture) + ", 0)", o);
             Assert.DoesNotContain("Content", o);
         }
+    }
+
+    // A signed-in player flings the mascot: it hits the wall, and the mascot's hit reports its achievement.
+    [Fact]
+    public void AFlungMascotHittingTheWallReportsTheAchievement()
+    {
+        var log = new System.Collections.Generic.List<string>();
+        InGame.StartAt("FreePlaySelection");
+        Debug.logged += (line, type) => log.Add(line);
+        Social.localUser.Authenticate(null);
+        InGame.Type("wait 60", "drag " + Root + "Avator 288 744 1288 344", "wait 30");
+        CGooglePlayGameMgr.getPlayGamesPlatform().SignOut();
+        Assert.Contains("[Play Games] achievement ACHIEVEMENT_ID_PLACEHOLDER 100%", log);
+        Assert.StartsWith(Root + "Avator (960, -4", Commands.Tree(Root + "Avator"));
     }
 
     [Fact]
@@ -73,27 +91,26 @@ public class PlayerInfoTests
         }
     }
 
+    // A paid store (this test's own switch) sells bits; the bits buy the second avatar; it is pressed on its page and played.
     [Fact]
-    public void AnAvatarBoughtIsListedAndEquippedAndItsSkillsBoostTheNextMap()
+    public void AnAvatarBoughtWithBitsIsEquippedOnItsPageAndItsSkillBoostsThePlay()
     {
-        InGame.StartAt("FreePlaySelection", () => FreePlayTests.Downloaded(InGame.Data, "song2"));
-        Engine.Frames(10);
-        CSaveFactory2.PlayerInfo player = CGlobalMgr.SaveMgr.saveData.PlayerInfo;
-        Assert.Equal("avator1", player.AvatorID);
-        player.setItemOwned("avator2", true);
-        Input.Click(Commands.Find(Bubble + "Content/PlayerInfo"));
-        Engine.Frames(40);
-        CFP_Avator_Btn[] buttons = Object.FindObjectsOfType<CFP_Avator_Btn>();
-        Assert.Equal(2, buttons.Length);
-        buttons.Single(b => b.info.id == "avator2").Pressed();
-        Engine.Frames(2);
-        Assert.Equal("avator2", player.AvatorID);
+        const string Shop = "Shop/ShopUI(Clone)/";
+        const string Item = Shop + "Pages/ItemPage/item - <color=\"cyan\">[Character]</color> Avator 2/Item(Clone)/";
+        InGame.StartAt("FreePlaySelection", () => FreePlayTests.Downloaded(InGame.Data, "song1"));
+        Prime31.GoogleIAB.setTestPaid(true);
+        try
+        {
+            InGame.Type("wait 60", "click " + Root + "UI/Menu", "wait 30", "click " + Root + "UI/Menu/Store", "wait 150",
+                        "click " + Shop + "Tabs/Bit", "wait 40", "click " + Shop + "Pages/BitPage/bit - 300 Bits/Bit(Clone)/Buy/Buy", "wait 120");
+        }
+        finally { Prime31.GoogleIAB.setTestPaid(false); }
+        InGame.Type("click " + Shop + "Tabs/Item", "wait 40", "click " + Item + "Buy/Buy", "wait 40", "click " + Box + "Yes",
+                    "wait 90", "click " + Shop + "Back", "wait 150", "click " + Bubble + "Content/PlayerInfo", "wait 40", "click " + Info + "Tabs/Character",
+                    "wait 60", "click " + Info + "Pages/Character/AvatorPage/View/AvatorButton(Clone)#2", "wait 20");
         Assert.Equal("Avator 2", Commands.Find(Info + "Pages/Character/AvatorPage/Name").GetComponent<UnityEngine.UI.Text>().text);
-
-        CGlobalMgr.MapPlayer.load("_map_song2_normal", null, null, null);
-        CMP_Mode mode = CGlobalMgr.MapPlayer.get().m_mode;
-        Assert.Equal((20, 10, 0), (mode.ExpMultiple, mode.HpMultiple, mode.HealMultiple));
-        CGlobalMgr.MapPlayer.load("_map_song1_normal", null, null, null);
-        Assert.Equal(0, mode.ExpMultiple);
+        InGame.Type("click " + Info + "Back", "wait 60", "click " + Root + "StartOverlay/Start", "wait 80", "click " + Root + "StartOverlay/Start", "wait 100");
+        CMP_Mode mode = CMapPlayer.Instance.m_mode;
+        Assert.Equal((0, 10, 0), (mode.ExpMultiple, mode.HpMultiple, mode.HealMultiple));
     }
 }

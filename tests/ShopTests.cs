@@ -18,13 +18,21 @@ public class ShopTests
     // A save holding the given bits (as a store purchase record that the save's replay turns into bits).
     static void Seed(PlayerRun run, int bits)
     {
+        Seed(run, sd =>
+        {
+            CSaveFactory2.PurchaseRecord r = sd.PlayerInfo.PurchaseRecord.MakeRecord();
+            r.ShopType = EShopType.GOOGLE_PLAY; r.ItemType = EShopItemType.BITS; r.Content = bits.ToString();
+            r.ItemSku = "bits_1000"; r.OrderID = "seed"; r.Finished = true;
+            sd.PlayerInfo.PurchaseRecord.Add(r);
+        });
+    }
+
+    // A save as the game writes it, after the change, put on the run's device.
+    internal static void Seed(PlayerRun run, System.Action<Save> change)
+    {
         InGame.Start();
         var mgr = new CSaveMgr<Save>(new CSaveFactory2());
-        Save sd = mgr.saveData;
-        CSaveFactory2.PurchaseRecord r = sd.PlayerInfo.PurchaseRecord.MakeRecord();
-        r.ShopType = EShopType.GOOGLE_PLAY; r.ItemType = EShopItemType.BITS; r.Content = bits.ToString();
-        r.ItemSku = "bits_1000"; r.OrderID = "seed"; r.Finished = true;
-        sd.PlayerInfo.PurchaseRecord.Add(r);
+        change(mgr.saveData);
         mgr.Save();
         Directory.CreateDirectory(run.File("Save"));
         foreach (string f in Directory.GetFiles(InGame.File("Save"))) File.Copy(f, run.File("Save/" + Path.GetFileName(f)));

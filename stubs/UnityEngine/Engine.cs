@@ -243,6 +243,7 @@ namespace UnityEngine
 
             foreach (Behaviour b in Running().ToList())
                 if (!b.started && !b.destroyed && b.isActiveAndEnabled) { b.started = true; CallLifecycle(b, "Start"); }
+            Rigidbody2D.Step(Time.deltaTime);
             Input.SendMouseMessages();
             Broadcast("Update", true);
 
@@ -262,6 +263,12 @@ namespace UnityEngine
             foreach (Object o in toDestroy.ToList()) DestroyNow(o);
             toDestroy.Clear();
             Input.EndFrame();
+        }
+
+        /// <summary>The app leaves for the background (true) or comes back (false), as on Android's home button.</summary>
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (GameObject go in Live().Where(g => g.activeInHierarchy)) GameObject.Deliver(go, "OnApplicationPause", paused);
         }
 
         static void StepRoutines(bool endOfFrame)
