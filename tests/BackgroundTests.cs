@@ -23,7 +23,7 @@ public class BackgroundTests
     {
         if (!Directory.Exists(Seeded))
         {
-            InGame.Seed(300, "Package1", 18658, "Premium");
+            InGame.Seed(300, "Package1", Enumerable.Range(1, 19).Sum(CPlayerInfo.getDeltaExp), "Premium");
             InGame.CopySave(InGame.Data, Seeded);
         }
         InGame.StartAt("FreePlaySelection", () => { InGame.CopySave(Seeded, InGame.Data); FreePlayTests.Downloaded(InGame.Data, "song1", "song2", "song3"); });
@@ -110,7 +110,10 @@ public class BackgroundTests
         CMapPlayer p = Play("_map_song1_mega", 0, extra: true);
         Assert.DoesNotContain("ObjectPoolRoot/Missile(Clone)", At(p, 0.5));
         string hit = At(p, 1.0);
-        Assert.Matches(@"ObjectPoolRoot/Missile\(Clone\) \(-300, -[0-9.]+, 0\) \[SpriteRenderer sprite=missile, Missile\]", hit);
+        Assert.Matches(@"ObjectPoolRoot/Missile\(Clone\) \(-300, -[0-9.]+, 0\) \[SpriteRenderer sprite=missile, Missile, Rigidbody2D, BoxCollider2D\]", hit);
+        Missile shot = null;
+        for (int i = 0; i < 120 && shot == null; i++, Engine.Frames(1)) shot = Object.FindObjectsOfType<Missile>().FirstOrDefault(m => !m.GetComponent<SpriteRenderer>().enabled);
+        Assert.True(shot.transform.position.y < 150, "a missile ends on the invader, not at the end of its flight (y 200)");
         Assert.True(Find<BGAInvade.RotateZ>().transform.localRotation.z != 0);
         Assert.Contains("BGA_Invade(Clone) (0, 0, 0) [Animation[off], CMP_BGAnim, BGAInvadeController]", Paused(p));
         Assert.False(Find<BGAInvade.SinMove>().shouldUpdate);

@@ -30,6 +30,9 @@ public class MapPlayerTests
         return new[] { "wait 60", Overlay + "Start", "wait 60" }.Concat(mods.Select(m => Overlay + "Mods/" + m)).Append(Overlay + "Start").ToArray();
     }
 
+    // The first song's normal map played from song select, then the commands.
+    static string Play(PlayerRun run, params string[] commands) { return run.PlayScene("FreePlaySelection", Start().Concat(commands).ToArray()); }
+
     // The number a CNumberView at that path shows (its active digits, in reading order).
     static string Number(string output, string path)
     {
@@ -110,6 +113,34 @@ public class MapPlayerTests
             Assert.Equal((6, 3), (md.Prefect + md.Good, md.Miss));
             Assert.Equal(int.Parse(Number(output, Result + "/Combo")), md.Combo);
             Assert.True(save.PlayerInfo.Experience > 0 || save.PlayerInfo.Rank > 1);
+        }
+    }
+
+    [Fact]
+    public void LeavingTheAppMidMapPausesIt()
+    {
+        using (var run = Device(false))
+        {
+            string output = Play(run, "wait 200", "home", "wait 30", "tree MapPlayer/TimeLine", "tree MapPlayer/Region_System", "wait 60", "tree MapPlayer/TimeLine");
+            Assert.Contains("MapPlayer/Region_System/PauseMenu/Resume (", output);
+            double[] heads = Heads(output);
+            Assert.Equal(heads[0], heads[1]);
+        }
+    }
+
+    // A free player one play short of the rank limit, in a save as the game writes it.
+    [Fact]
+    public void ReachingTheFreeRankLimitTheResultScreenOffersPremiumInTheShop()
+    {
+        const string Box = "UILayer/Canvas/MessageBox(Clone)/Frame/";
+        using (var run = Device(false))
+        {
+            InGame.Seed(0, null, Enumerable.Range(1, 29).Sum(CPlayerInfo.getDeltaExp) - 1);
+            InGame.CopySave(InGame.Data, run.Data);
+            string output = Play(run, "wait 480", "tree " + Box + "Text", "click " + Box + "Yes", "wait 150", "tree Shop/ShopUI(Clone)/Pages/ItemPage");
+            Assert.Contains("[Text \"Reached top rank in free version. Please purchase Premium to support us!\"]", output);
+            Assert.Contains("ItemPage/item - Premium/Item(Clone)/DetailBack/Back", output);
+            Assert.Equal(30, ShopTests.Saved(run).PlayerInfo.Rank);
         }
     }
 
