@@ -11,12 +11,6 @@ public class BackgroundTests
     const string Root = "FreePlaySelection/";
     static readonly string Seeded = Path.Combine(Path.GetTempPath(), "dnx-bga-" + System.Guid.NewGuid().ToString("N"));
 
-    static void Click(string path, int frames)
-    {
-        Input.Click(Commands.Find(Root + path));
-        Engine.Frames(frames);
-    }
-
     // Song select on a song (the list sorted by title, then its Top or Bottom; unsorted, the first song) and a level (that many
     // presses of the level button), on the extra page if asked; then Start, Auto pressed to full, Start; the map must be the one named.
     static CMapPlayer Play(string map, int levels, string end = null, bool extra = false, CSaveFactory2.PlayerSetting.BGAMode bga = CSaveFactory2.PlayerSetting.BGAMode.ON)
@@ -28,23 +22,11 @@ public class BackgroundTests
         }
         InGame.StartAt("FreePlaySelection", () => { InGame.CopySave(Seeded, InGame.Data); FreePlayTests.Downloaded(InGame.Data, "song1", "song2", "song3"); });
         CGlobalMgr.SaveMgr.saveData.Setting.EnableBGA = bga;
-        Engine.Frames(60);
-        if (extra)
-        {
-            Click("UI/Menu", 30);
-            Click("UI/Menu/Extra", 200);
-        }
-        if (end != null)
-        {
-            Click("UI/Sort", 40);
-            Click("SortPanel/TITLE", 5);
-            Click("SortPanel/" + end, 100);
-            Click("SortPanel/Outside", 60);
-        }
-        for (int i = 0; i < levels; i++) Click("UI/Level", 40);
-        Click("StartOverlay/Start", 60);
-        for (int i = 0; i < 4; i++) Click("StartOverlay/Mods/Auto", 2);
-        Click("StartOverlay/Start", 1);
+        InGame.Type("wait 60");
+        if (extra) InGame.Type("click " + Root + "UI/Menu", "wait 30", "click " + Root + "UI/Menu/Extra", "wait 200");
+        if (end != null) InGame.Type(MapPlayerTests.Sorted(end));
+        for (int i = 0; i < levels; i++) InGame.Type("click " + Root + "UI/Level", "wait 40");
+        InGame.Type(MapPlayerTests.Start(MapPlayerTests.Auto));
         for (int i = 0; i < 600 && !(CMapPlayer.Instance != null && CMapPlayer.Instance.m_isPlaying); i++) Engine.Frames(1);
         Assert.Equal(map, CGlobalMgr.MapPlayer.get().m_mapID);
         Assert.True(CMapPlayer.Instance.m_mode.PAuto);

@@ -57,20 +57,22 @@ public static class InGame
     {
         Start();
         var mgr = new CSaveMgr<CSaveFactory2.SaveData>(new CSaveFactory2());
-        Record(mgr.saveData.PlayerInfo, EShopItemType.BITS, "bits_1000", bits.ToString());
-        if (package != null) Record(mgr.saveData.PlayerInfo, EShopItemType.PACKAGE, CGameSetting.getPackageMap(package).sku, package);
+        Record(mgr.saveData, EShopType.GOOGLE_PLAY, EShopItemType.BITS, bits.ToString(), 0, true, "order_bits", "bits_1000");
+        if (package != null)
+            Record(mgr.saveData, EShopType.GOOGLE_PLAY, EShopItemType.PACKAGE, package, 0, true, "order_" + package, CGameSetting.getPackageMap(package).sku);
         mgr.Save();
         CGlobalMgr.SaveMgr.Load();
         if (exp > 0) CPlayerInfo.addExp(exp);
         foreach (string item in items) CShopMgr.PurchaseItemInternal(item, ok => Xunit.Assert.True(ok, item));
     }
 
-    static void Record(CSaveFactory2.PlayerInfo info, EShopItemType type, string sku, string content)
+    /// <summary>Adds a purchase record to a save (its SKU is the content unless named).</summary>
+    public static void Record(CSaveFactory2.SaveData sd, EShopType shop, EShopItemType item, string content, int cost, bool finished, string order, string sku = null)
     {
-        CSaveFactory2.PurchaseRecord r = info.PurchaseRecord.MakeRecord();
-        r.ShopType = EShopType.GOOGLE_PLAY; r.ItemType = type; r.Content = content;
-        r.ItemSku = sku; r.OrderID = "order_" + sku; r.Finished = true;
-        info.PurchaseRecord.Add(r);
+        CSaveFactory2.PurchaseRecord r = sd.PlayerInfo.PurchaseRecord.MakeRecord();
+        r.ShopType = shop; r.ItemType = item; r.Content = content; r.Cost = cost; r.Finished = finished;
+        r.ItemSku = sku ?? content; r.OrderID = order;
+        sd.PlayerInfo.PurchaseRecord.Add(r);
     }
 
     /// <summary>Copies a save from one data folder into another (a device's).</summary>

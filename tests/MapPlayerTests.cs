@@ -24,6 +24,13 @@ public class MapPlayerTests
         return run;
     }
 
+    /// <summary>What a player types on song select to sort the list by title and go to its Top or Bottom song.</summary>
+    internal static string[] Sorted(string end)
+    {
+        return new[] { "click FreePlaySelection/UI/Sort", "wait 40", "click FreePlaySelection/SortPanel/TITLE", "wait 5",
+                       "click FreePlaySelection/SortPanel/" + end, "wait 100", "click FreePlaySelection/SortPanel/Outside", "wait 60" };
+    }
+
     /// <summary>What a player types on song select to play the song shown: Start, the mods, Start.</summary>
     internal static string[] Start(params string[] mods)
     {
@@ -177,10 +184,8 @@ public class MapPlayerTests
     {
         using (var run = Device(true, "Package1"))
         {
-            string output = run.PlayScene("FreePlaySelection", new[] { "wait 60", "click FreePlaySelection/UI/Sort", "wait 40",
-                "click FreePlaySelection/SortPanel/TITLE", "wait 5", "click FreePlaySelection/SortPanel/Bottom", "wait 100",
-                "click FreePlaySelection/SortPanel/Outside", "wait 60", "click FreePlaySelection/UI/Level", "wait 40" }
-                .Concat(Start("Bleed")).Concat(new[] { "wait 450", "tree MapPlayer/GameOverScreen(Clone)",
+            string output = run.PlayScene("FreePlaySelection", new[] { "wait 60" }.Concat(Sorted("Bottom"))
+                .Concat(new[] { "click FreePlaySelection/UI/Level", "wait 40" }).Concat(Start("Bleed")).Concat(new[] { "wait 450", "tree MapPlayer/GameOverScreen(Clone)",
                 "click MapPlayer/GameOverScreen(Clone)/Menu", "wait 100" }).ToArray());
 
             Assert.Contains("clear=False", output);

@@ -109,7 +109,7 @@ public class PlayerInfoTests
                     "wait 90", "click " + Shop + "Back", "wait 150", "click " + Bubble + "Content/PlayerInfo", "wait 40", "click " + Info + "Tabs/Character",
                     "wait 60", "click " + Info + "Pages/Character/AvatorPage/View/AvatorButton(Clone)#2", "wait 20");
         Assert.Equal("Avator 2", Commands.Find(Info + "Pages/Character/AvatorPage/Name").GetComponent<UnityEngine.UI.Text>().text);
-        InGame.Type("click " + Info + "Back", "wait 60", "click " + Root + "StartOverlay/Start", "wait 80", "click " + Root + "StartOverlay/Start", "wait 100");
+        InGame.Type(new[] { "click " + Info + "Back" }.Concat(MapPlayerTests.Start()).Append("wait 100").ToArray());
         CMP_Mode mode = CMapPlayer.Instance.m_mode;
         Assert.Equal((0, 10, 0), (mode.ExpMultiple, mode.HpMultiple, mode.HealMultiple));
     }

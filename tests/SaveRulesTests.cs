@@ -53,26 +53,18 @@ public class SaveRulesTests
         Assert.Equal(777, CGlobalMgr.SaveMgr.saveData.PlayerInfo.Bits);
     }
 
-    static void Record(Save sd, EShopType shop, EShopItemType item, string content, int cost, bool finished, string order)
-    {
-        CSaveFactory2.PurchaseRecord r = sd.PlayerInfo.PurchaseRecord.MakeRecord();
-        r.ShopType = shop; r.ItemType = item; r.Content = content; r.Cost = cost; r.Finished = finished;
-        r.ItemSku = content; r.OrderID = order;
-        sd.PlayerInfo.PurchaseRecord.Add(r);
-    }
-
     [Fact]
     public void MergeReplaysPurchaseRecordsIntoBitsFullVersionAndInventory()
     {
         var factory = new CSaveFactory2();
         Save local = factory.Create();
-        Record(local, EShopType.GOOGLE_PLAY, EShopItemType.BITS, "500", 0, true, "o1");
-        Record(local, EShopType.GOOGLE_PLAY, EShopItemType.BITS, "1000", 0, false, "o2");
-        Record(local, EShopType.BITS, EShopItemType.PREMIUM, "premium", 300, true, "o3");
-        Record(local, EShopType.GOOGLE_PLAY, EShopItemType.PACKAGE, "Package1", 0, true, "o4");
+        InGame.Record(local, EShopType.GOOGLE_PLAY, EShopItemType.BITS, "500", 0, true, "o1");
+        InGame.Record(local, EShopType.GOOGLE_PLAY, EShopItemType.BITS, "1000", 0, false, "o2");
+        InGame.Record(local, EShopType.BITS, EShopItemType.PREMIUM, "premium", 300, true, "o3");
+        InGame.Record(local, EShopType.GOOGLE_PLAY, EShopItemType.PACKAGE, "Package1", 0, true, "o4");
         Save other = factory.Create();
-        Record(other, EShopType.BITS, EShopItemType.ITEM, "avator2", 150, true, "o5");
-        Record(other, EShopType.GOOGLE_PLAY, EShopItemType.BITS, "500", 0, true, "o1");
+        InGame.Record(other, EShopType.BITS, EShopItemType.ITEM, "avator2", 150, true, "o5");
+        InGame.Record(other, EShopType.GOOGLE_PLAY, EShopItemType.BITS, "500", 0, true, "o1");
         local.PlayerInfo.Bits = 99999;
 
         Save merged = factory.Merge(local, other);

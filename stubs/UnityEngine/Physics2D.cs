@@ -41,14 +41,16 @@ namespace UnityEngine
             List<GameObject> live = Engine.Live().Where(g => g.activeInHierarchy).ToList();
             foreach (Rigidbody2D b in live.SelectMany(g => g.components.OfType<Rigidbody2D>()).Where(b => !b.isKinematic && !b.sleeping).ToList())
                 b.transform.position += (Vector3)(b.velocity * dt);
-            List<BoxCollider2D> boxes = live.SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(c => c.enabled && !c.destroyed).ToList();
+            // Each box once with its body and its rect; a pair needs a body on one side.
+            var boxes = live.SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(c => c.enabled && !c.destroyed)
+                            .Select(c => (box: c, body: c.GetComponent<Rigidbody2D>(), rect: c.Box())).ToList();
             var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
-                    BoxCollider2D a = boxes[i], c = boxes[j];
-                    Rigidbody2D ba = a.GetComponent<Rigidbody2D>(), bc = c.GetComponent<Rigidbody2D>();
-                    if (a.gameObject == c.gameObject || (ba == null && bc == null) || !a.Box().Overlaps(c.Box())) continue;
+                    BoxCollider2D a = boxes[i].box, c = boxes[j].box;
+                    Rigidbody2D ba = boxes[i].body, bc = boxes[j].body;
+                    if (a.gameObject == c.gameObject || (ba == null && bc == null) || !boxes[i].rect.Overlaps(boxes[j].rect)) continue;
                     now.Add((a, c));
                     if (touching.Contains((a, c))) continue;
                     if (a.isTrigger || c.isTrigger)
