@@ -128,7 +128,7 @@ public class Commands
         {
             if (c is Transform) continue;
             string s = c.GetType().Name;
-            if (c is Behaviour b && !b.enabled) s += "[off]";
+            if ((c is Behaviour b && !b.enabled) || (c is Renderer r && !r.enabled)) s += "[off]";
             if (c is TextMesh tm) s += " \"" + tm.text + "\"";
             if (c is UnityEngine.UI.Text t) s += " \"" + t.text + "\"";
             if (c is SpriteRenderer sr && sr.sprite != null) s += " sprite=" + sr.sprite.name + Alpha(sr.color);

@@ -71,6 +71,7 @@ public class MapPlayerTests
             Assert.Equal("0", Number(output, Result + "/Miss"));
             Assert.Equal("9", Number(output, Result + "/Combo"));
             Assert.Equal("0", Number(output, Result + "/BestScore"));
+            Assert.Contains("/NewBest (0, 0, 0) [SpriteRenderer[off] sprite=NewBest", output);
             Assert.Equal(0, Saved(run).Maps["_map_song1_normal"].HighScore);
         }
     }
@@ -114,6 +115,7 @@ public class MapPlayerTests
 
             Assert.Equal(6, int.Parse(Number(output, Result + "/Perfect")) + int.Parse(Number(output, Result + "/Good")));
             Assert.Equal("3", Number(output, Result + "/Miss"));
+            Assert.Contains("/NewBest (0, 0, 0) [SpriteRenderer sprite=NewBest", output);
             CSaveFactory2.SaveData save = Saved(run);
             CSaveFactory2.MapData md = save.Maps["_map_song1_normal"];
             Assert.Equal(Number(output, Result + "/Score"), md.HighScore.ToString());
