@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 using Save = CSaveFactory2.SaveData;
 
@@ -35,5 +36,45 @@ public class CloudSaveTests
                 Assert.Equal(700000, merged.Maps["_map_song2_normal"].HighScore);
             }
         }
+    }
+
+    // A saved game that another device left empty is not read as a synced save: the old-save start offers the retry.
+    [Fact]
+    public void OldSaveWithAnUnreadableSavedGameReportsTheLoadFailed()
+    {
+        InGame.Start();
+        using (var run = new PlayerRun { Device = "DEVICE-A" })
+        {
+            string cloud = run.File("GooglePlayGames/gtest");
+            Directory.CreateDirectory(cloud);
+            File.WriteAllText(run.File("GooglePlayGames/account"), "gtest");
+            File.WriteAllText(Path.Combine(cloud, "DNXSAVE_DEVICE-B.sav"), new CSaveFactory2().toString(new CSaveFactory2().Create()));
+            File.WriteAllText(Path.Combine(cloud, "DNXSAVE_DEVICE-C.sav"), "");
+
+            string o = run.Play("wait 5", "click Prepare/First/Language/eng", "click Prepare/First/Language/OK", "wait 70",
+                                "click Prepare/First/Save/Old", "click Prepare/First/Save/OK", "wait 100", "tree UILayer");
+
+            Assert.Contains("Load: FAIL", o);
+            Assert.DoesNotContain("LoadSceneAsync(\"StartUp\")", o);
+            Assert.Contains("MessageBox(Clone)/Frame/Yes", o);
+        }
+    }
+
+    // A save tried while signed out (a map ends, the shop buys) is refused, and the next one after signing in is written.
+    [Fact]
+    public void ASaveRefusedWhileSignedOutLeavesTheNextSaveToBeWritten()
+    {
+        InGame.Start();
+        Directory.CreateDirectory(InGame.File("GooglePlayGames"));
+        File.WriteAllText(InGame.File("GooglePlayGames/account"), "gsaver");
+        CGlobalMgr.SaveMgr.saveData.PlayerInfo.Rank = 6;
+        CGlobalMgr.NetworkSave.Save(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.WRITE, false, r => Assert.Equal(ENetworkSaveResult.FAIL, r));
+        Social.localUser.Authenticate(null);
+        CGlobalMgr.NetworkSave.Save(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.WRITE, false, null);
+        CGooglePlayGameMgr.getPlayGamesPlatform().SignOut();
+
+        string[] saved = Directory.GetFiles(InGame.File("GooglePlayGames/gsaver"), "DNXSAVE_*.sav");
+        Assert.Single(saved);
+        Assert.Equal(6, new CSaveFactory2().FromString(File.ReadAllText(saved[0])).PlayerInfo.Rank);
     }
 }

@@ -294,6 +294,8 @@ public class CNetworkSave<S> where S : CSaveDataBase{
                                                                    }
                                                                }else if(res == ENetworkSaveResult.DATA_VERSION_INVALID){
                                                                    _result = ENetworkSaveResult.DATA_VERSION_INVALID;
+                                                               }else{
+                                                                   _result = res;
                                                                }
                                                                
                                                                _loaderCount--;
@@ -339,6 +341,7 @@ public class CNetworkSave<S> where S : CSaveDataBase{
                                                    }
                                                    DebugConsole.Log("Fatch Ended");
                                                }else{
+                                                   _resultDelegate = null;
                                                    if(result!=null){
                                                        result.Invoke(ENetworkSaveResult.FAIL);
                                                    }
@@ -372,6 +375,9 @@ public class CNetworkSave<S> where S : CSaveDataBase{
 
             ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
             if(savedGameClient == null){
+                if(_networkSave._saver == this){
+                    _networkSave._saver=null;
+                }
                 if(_dresult != null){
                     _dresult.Invoke(ENetworkSaveResult.FAIL);
                 }
@@ -409,6 +415,9 @@ public class CNetworkSave<S> where S : CSaveDataBase{
                     savedGameClient.ReadBinaryData(game, OnSavedGameDataRead);
                 }
             }else{
+                if(_networkSave._saver == this){
+                    _networkSave._saver=null;
+                }
                 if(_dresult != null){
                     _dresult.Invoke(ENetworkSaveResult.FAIL);
                 }
