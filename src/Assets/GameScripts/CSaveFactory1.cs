@@ -926,7 +926,8 @@ public class CSaveFactory1
 
     public SysInfo()
     {
-      this.identifier = new AndroidJavaObject("android.os.Build").GetStatic<string>("SERIAL").GetHashCode();
+      using (AndroidJavaObject buildObject = new AndroidJavaObject("android.os.Build"))
+        this.identifier = buildObject.GetStatic<string>("SERIAL").GetHashCode();
       this.os = SystemInfo.operatingSystem;
       this.model = SystemInfo.deviceModel;
     }

@@ -161,8 +161,9 @@ public class CSaveFactory2 : CSaveFactory<CSaveFactory2.SaveData>
 		public readonly string os;
 		public readonly string model;
 		public SysInfo(){
-			AndroidJavaObject buildObject = new AndroidJavaObject("android.os.Build");
-			identifier = buildObject.GetStatic<string>("SERIAL").GetHashCode();
+			using(AndroidJavaObject buildObject = new AndroidJavaObject("android.os.Build")){
+				identifier = buildObject.GetStatic<string>("SERIAL").GetHashCode();
+			}
 			os = SystemInfo.operatingSystem;
 			model = SystemInfo.deviceModel;
 		}
@@ -170,8 +171,9 @@ public class CSaveFactory2 : CSaveFactory<CSaveFactory2.SaveData>
 			return new SysInfo();
 		}
 		public string getLongIdentifier(){
-			AndroidJavaObject buildObject = new AndroidJavaObject("android.os.Build");
-			return buildObject.GetStatic<string>("SERIAL");
+			using(AndroidJavaObject buildObject = new AndroidJavaObject("android.os.Build")){
+				return buildObject.GetStatic<string>("SERIAL");
+			}
 		}
 	} 
 	[Serializable]
@@ -235,8 +237,8 @@ public class CSaveFactory2 : CSaveFactory<CSaveFactory2.SaveData>
 		}
 		
 		public int CompareTo (MapData other) {
-			if(other == this || other.i.Equals(mapID)) return 0;
-			else if(other == null || string.IsNullOrEmpty(other.mapID)) return 1;
+			if(other == null || string.IsNullOrEmpty(other.mapID)) return 1;
+			else if(other == this || other.i.Equals(i)) return 0;
 			return mapID.CompareTo (other.mapID);
 		}
 		
@@ -704,7 +706,7 @@ public class CSaveFactory2 : CSaveFactory<CSaveFactory2.SaveData>
 		
 		if(sdr.SaveTime == -1){
 			CSaveFactory2.SaveData swap = sdr;
-			sdc = sdr;
+			sdr = sdc;
 			sdc = swap;
 		}
 		
