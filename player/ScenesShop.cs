@@ -202,6 +202,7 @@ public static partial class Scenes
         anim.previewDescriptionText = Label("Preview", go, new Vector3(0, 0, 0));
         anim.previewDescriptionText.gameObject.AddComponent<C4_ShopUI_ItemPage_SetItemPreviewDescription>();
         anim.detailDescriptionText = Label("DetailText", go, new Vector3(-300, -200, 0));
+        anim.detailDescriptionText.gameObject.AddComponent<MeshRenderer>();
         anim.detailDescriptionSprite = Obj("DetailSprite", go, new Vector3(-300, -200, 0)).AddComponent<SpriteRenderer>();
         anim.bottomWhiteLine = Picture(Obj("BottomLine", go, new Vector3(0, -138, 0)), "white_line").gameObject;
         buttons.buyButtonHolder = BuyButton(go, new Vector3(700, -72, 0));

@@ -74,6 +74,19 @@ public class ShopTests
         }
     }
 
+    // A second tap before the covers' fade ends: the latest switch alone fades them, at one fade's pace.
+    [Fact]
+    public void ASecondTapDuringTheCoverFadeFadesTheCoversOnce()
+    {
+        InGame.StartAt("Shop");
+        Engine.Frames(150);
+        Input.Click(Commands.Find(Package + "SongIcon(Clone)"));
+        Engine.Frames(4);
+        Input.Click(Commands.Find(Package + "SongIcon(Clone)"));
+        for (float time = 0; time < 1f; time += Time.deltaTime) Engine.Frames(1);
+        Assert.True(Commands.Find(UI + "Cover/Old").GetComponent<SpriteRenderer>().color.a > 0.25f);
+    }
+
     [Fact]
     public void BuyingBitsOrAPackageIsRefusedByTheStoreAndRecordsNothing()
     {
@@ -125,6 +138,20 @@ public class ShopTests
             Assert.Equal(1200L, sd.PlayerInfo.DoubleExpTimeLeft);
             Assert.True(sd.PlayerInfo.isItemOwned("avator2"));
             Assert.Equal(4, sd.PlayerInfo.PurchaseRecord.records.Count);
+        }
+    }
+
+    // Bought from its open detail (its preview line hidden), the avatar's row is refreshed whole.
+    [Fact]
+    public void AnItemBoughtFromItsOpenDetailIsRefreshedWithoutAnError()
+    {
+        const string avator = "<color=\"cyan\">[Character]</color> Avator 2";
+        using (var run = new PlayerRun())
+        {
+            Seed(run, 300);
+            string output = run.PlayScene("Shop avator2", new[] { "wait 180" }.Concat(Buy(avator)).Concat(new[] { "tree " + Item(avator) + "Buy" }).ToArray());
+            Assert.Contains(Item(avator) + "Buy/Owned", output);
+            Assert.DoesNotContain("NullReferenceException", output);
         }
     }
 

@@ -51,7 +51,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManager<ConcreteManagerForSingl
 
     void updateBuyButtonIfAlreadyPurchased(int row)
     {
-        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_BuyButtonManager>().AlreadyPurchased =
+        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_BuyButtonManager>(true).AlreadyPurchased =
             concreteBuyableScriptableObjectList[row].alreadyFullyPurchased;
     }
 

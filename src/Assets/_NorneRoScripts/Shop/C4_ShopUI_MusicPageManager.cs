@@ -35,7 +35,7 @@ public class C4_ShopUI_MusicPageManager : C4_ShopUI_BuyableObjectBaseManager<C4_
         var holder = holderGameObjectList[row];
         var buyData = concreteBuyableScriptableObjectList[row];
 
-        var holderManager = holder.GetComponentInChildren<C4_ShopUI_MusicHolderManager>();
+        var holderManager = holder.GetComponentInChildren<C4_ShopUI_MusicHolderManager>(true);
         holder.name = "music - " + buyData.musicNameString;
 
         holderManager.setNameTextMeshScript.SetName(buyData.musicNameString);

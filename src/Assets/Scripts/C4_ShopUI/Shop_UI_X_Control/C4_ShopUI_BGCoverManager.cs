@@ -29,6 +29,7 @@ public class C4_ShopUI_BGCoverManager : CSingleton<C4_ShopUI_BGCoverManager>
 
   public void SwitchTo(string BGCoverID)
   {
+    this.StopAllCoroutines();
     this.oldSpriteRenderer.sprite = this.currentSpriteRenderer.sprite;
 
     StartCoroutine(this.loadNewCoverThenFadeIn(BGCoverID));

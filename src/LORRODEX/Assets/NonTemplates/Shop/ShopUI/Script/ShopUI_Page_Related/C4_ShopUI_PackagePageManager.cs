@@ -166,7 +166,7 @@ public class C4_ShopUI_PackagePageManager : C4_ShopUI_BuyableObjectBaseManagerWi
 
         GameObject rowGameObject = holderGameObjectList[row];
         C4_ShopUI_PackageDataScriptableObject rowScriptableObject = concreteBuyableScriptableObjectList[row];
-        C4_ShopUI_PackageHolderManager holderManager = rowGameObject.GetComponentInChildren<C4_ShopUI_PackageHolderManager>();
+        C4_ShopUI_PackageHolderManager holderManager = rowGameObject.GetComponentInChildren<C4_ShopUI_PackageHolderManager>(true);
 
         rowGameObject.name = ("package - " + rowScriptableObject.packageNameString);
 
