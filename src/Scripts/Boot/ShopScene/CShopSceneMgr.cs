@@ -130,6 +130,15 @@ public class CShopSceneMgr : CSingleton<CShopSceneMgr>
                     LoadingMB.Dismiss();
                     LoadingMB = null;
                 }
+
+                CGlobalMgr.SaveMgr.Load();
+                setBit.SetBit(CGlobalMgr.SaveMgr.saveData.PlayerInfo.Bits);
+
+                if (res)
+                {
+                    music.alreadyFullyPurchased = true;
+                    CSingleton<C4_ShopUI_MasterManager>.Instance.UpdateMusicPageData();
+                }
             });
         };
 

@@ -75,7 +75,7 @@ public class CShop_PageItem : MonoBehaviour
                 }
             }
 
-            if (speed > 0.0f && _timer > 0.1f * (items.Count - 1) + 0.3f + 0.5f)
+            if (speed > 0.0f && _timer >= 0.1f * (items.Count - 1) + 0.3f + 0.5f)
             {
                 gameObject.SetActive(false);
             }

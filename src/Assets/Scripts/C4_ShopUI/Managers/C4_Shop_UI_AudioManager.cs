@@ -72,7 +72,7 @@ public class C4_Shop_UI_AudioManager : CSingleton<C4_Shop_UI_AudioManager>
 
     while(audioSource.volume < 1f)
     {
-      audioSource.volume += Time.deltaTime * fadeDuration;
+      audioSource.volume += Time.deltaTime / fadeDuration;
       yield return null;
     }
 

@@ -26,6 +26,12 @@ public class C4_ShopUI_MultiLangCUIButton : MonoBehaviour
     C4_ShopUI_MultiLangManager.Instance.onChangeLang += this.setSpriteToNewLang;
   }
 
+  void OnDestroy()
+  {
+    if (C4_ShopUI_MultiLangManager.Instance != null)
+      C4_ShopUI_MultiLangManager.Instance.onChangeLang -= this.setSpriteToNewLang;
+  }
+
   void setSpriteToNewLang()
   {
     C4_ShopUI_MultiLangManager.Language targetLang = C4_ShopUI_MultiLangManager.Instance.LanguageOption;
