@@ -89,7 +89,9 @@ public static partial class Scenes
     static GameObject InvadeBGA()
     {
         GameObject go = Obj("BGA_Invade");
-        go.AddComponent<Animation>().clip = Clip("_anim_invade", 16);
+        Animation anim = go.AddComponent<Animation>();
+        anim.clip = Clip("_anim_invade", 16);
+        anim.AddClip(anim.clip, anim.clip.name);
         go.AddComponent<CMP_BGAnim>();
         go.AddComponent<BGAInvade.BGAInvadeController>().shouldSpawnMissile = true;
         Picture(Obj("Planet", go), "planet").gameObject.AddComponent<BGAInvade.RotateZ>().speed = 30;

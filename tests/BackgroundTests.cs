@@ -74,6 +74,8 @@ public class BackgroundTests
         Assert.Contains(Rose + "Sand (0, 0, 0) [ParticleSystem]", off);
         Assert.Contains(Rose + "Character (0, 0, 0) [Animation]", off);
         Assert.Equal(0, Find<ParticlePlayground.PlaygroundParticlesC>().particleTimescale);
+        p.m_isPlaying = true;
+        Assert.Contains(Rose + "Character (0, 0, 0) [Animation playing]", At(p, p.barTime + 0.5));
 
         p = Play("_map_song3_hard", 2, "Top");
         Assert.Contains("BGA_ceonguk(Clone)/Fragment (0, 0, 0) [Animation]", At(p, 1.5));

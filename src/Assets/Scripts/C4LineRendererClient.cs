@@ -59,9 +59,9 @@ public class C4LineRendererClient : MonoBehaviour {
             c4LineRenderer.pointDatas[i].width = lineWidth;
         }
         
-        mat = c4LineRenderer.GetComponent<MeshRenderer>().sharedMaterial;
-
         c4LineRenderer.Init ();
+
+        mat = c4LineRenderer.GetComponent<MeshRenderer>().sharedMaterial;
     }
 
     void Update() {

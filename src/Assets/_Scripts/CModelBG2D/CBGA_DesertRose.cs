@@ -20,6 +20,7 @@ public class CBGA_DesertRose : MonoBehaviour {
         bga.onPlay += delegate ()
         {
             particle.Play(true);
+            if (lastBarTime >= 15) playAnimation(character);
             updateTime();
         };
 
