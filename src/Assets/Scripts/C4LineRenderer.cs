@@ -149,7 +149,7 @@ public class C4LineRenderer : MonoBehaviour {
 
     private void updateUVs () {
         for (int i = 0; i < pointDatas.Length; i++) {
-            float u = (float)i / (float)(pointDatas.Length);
+            float u = (float)i / (float)(pointDatas.Length - 1);
             uvs[2 * i] = new Vector2(u, 0f);
             uvs[2 * i + 1] = new Vector2(u, 1f);
         }

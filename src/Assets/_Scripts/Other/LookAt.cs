@@ -11,7 +11,8 @@ public class LookAt : MonoBehaviour {
     public GameObject lookAtObject;
 	void LateUpdate () {
 
-        transform.LookAt(lookAtObject.transform.position);
+        if (lookAtObject != null)
+            transform.LookAt(lookAtObject.transform.position);
         
 	}
 }

@@ -35,7 +35,7 @@ public class CRandom20_Anim : MonoBehaviour {
             
 			if(CSingleton<CMapPlayer>.Instance.barTime != 0)
 			{
-				m_Animation[m_Animation.clip.name].time = (float)CSingleton<CMapPlayer>.Instance.barTime;
+				m_Animation[m_Animation.clip.name].time = (float)(CSingleton<CMapPlayer>.Instance.barTime / (CSingleton<CMapPlayer>.Instance.m_mapAsset.m_barPerMin / 60f));
 			}
 			else
 			{
