@@ -57,6 +57,34 @@ public class FreePlayRulesTests
     }
 
     [Fact]
+    public void CoversQueuedTogetherAllLoadAndAMissingCoverHoldsUpNoLaterOne()
+    {
+        Start();
+        Engine.Frames(90);
+        CFP_SongAssetMgr assets = Mgr._ref.songAseetMgr;
+        assets.loadCover(new CSongList.SongData { id = "song9", Cover = new CSongList.CoverData { id = "_cover_song9" } }, null, 0);
+        Engine.Frames(30);
+        CSongList.SongData[] later = CSongList.songList.Songs.Skip(2).ToArray();
+        foreach (CSongList.SongData sd in later) assets.loadCover(sd, null, 0);
+        Engine.Frames(120);
+        Assert.Contains(later, sd => assets.getCoverFromCache(sd, false) != null);
+        Assert.All(later, sd => Assert.Equal(sd.Cover.id, assets.getCoverFromCache(sd, false).name));
+    }
+
+    [Fact]
+    public void TheDownloadRingReleasesTheMeshItReplacesAsItFills()
+    {
+        InGame.StartAt("FreePlaySelection");
+        Engine.Frames(60);
+        Click("Cover/Current/Download/Lock", 40);
+        Click("UILayer/Canvas/MessageBox(Clone)/Frame/Yes", 2);
+        MeshFilter bar = Commands.Find("FreePlaySelection/Cover/Current/Download/Icon/Ring/Bar").GetComponent<MeshFilter>();
+        Mesh first = bar.sharedMesh;
+        Engine.Frames(30);
+        Assert.True(bar.sharedMesh && !first);
+    }
+
+    [Fact]
     public void PagesListTheirSongsAndLeaveOutGiftSongsNotOwned()
     {
         Start();
@@ -65,6 +93,10 @@ public class FreePlayRulesTests
         CGlobalMgr.SaveMgr.saveData.PlayerInfo.setPackageOwned("Gift1", true);
         Mgr.SortSong(EFreePlaySort.DEFAULT, true);
         Assert.Equal(new[] { "song1", "song2", "song3", "song4", "song5" }, Listed());
+        CGlobalMgr.SaveMgr.saveData.PlayerInfo.setPackageOwned("Gift1", false);
+        Mgr.SortSong(EFreePlaySort.DEFAULT, true);
+        Engine.Frames(1);
+        Assert.Equal(4, Mgr._ref.m_songList.m_list.childCount);
 
         Start(EFreePlayPage.EXTRA);
         Assert.Equal(new[] { "song1", "song2", "song3", "song4" }, Listed());

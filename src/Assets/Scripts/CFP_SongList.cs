@@ -41,6 +41,10 @@ public class CFP_SongList : MonoBehaviour
 		}
 		else if (this.m_selector.Count > array.Length)
 		{
+			for (int i = array.Length; i < this.m_selector.Count; i++)
+			{
+				UnityEngine.Object.Destroy(this.m_selector[i].gameObject);
+			}
 			this.m_selector.RemoveRange(array.Length, this.m_selector.Count - array.Length);
 		}
 		this.TestTextMesh.gameObject.SetActive(true);

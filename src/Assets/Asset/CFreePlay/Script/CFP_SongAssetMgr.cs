@@ -95,7 +95,7 @@ public class CFP_SongAssetMgr : MonoBehaviour {
 				bool existInLoadQ = false;
 				for(int lq=0; lq<loadq.Count; lq++)
 				{
-					if(loadq[lq].songData.Cover.id == spq[spq.Count-1].sd.Cover.id)
+					if(loadq[lq].songData.Cover.id == spq[i].sd.Cover.id)
 					{
 						existInLoadQ = true;
 						break;
@@ -109,8 +109,8 @@ public class CFP_SongAssetMgr : MonoBehaviour {
 					continue;
 				}
 
-				Sprite spd = spq[spq.Count - 1].sp;
-				spq.RemoveAt(spq.Count-1);
+				Sprite spd = spq[i].sp;
+				spq.RemoveAt(i);
 				
 				if (spd != null)
 				{
@@ -145,10 +145,10 @@ public class CFP_SongAssetMgr : MonoBehaviour {
 			//Callback
 			if(loadRequest.bg != null)
 				loadRequest.bg.coverLoaded(sp, loadRequest.songData);
-			
-			loadRequest.loadingCorotine = null;
-			loadq.Remove(loadRequest);
 		}
+
+		loadRequest.loadingCorotine = null;
+		loadq.Remove(loadRequest);
 
 		yield return new WaitForSeconds (0.1f);
 		//Load next..
@@ -180,7 +180,7 @@ public class CFP_SongAssetMgr : MonoBehaviour {
 		
 		public bool Equals(LoadRequest obj)
 		{
-			return (piror == obj.piror);
+			return (this == obj);
 		}
 		public int CompareTo(LoadRequest obj)
 		{

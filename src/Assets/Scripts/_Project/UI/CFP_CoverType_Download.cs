@@ -64,8 +64,7 @@ public class CFP_CoverType_Download : MonoBehaviour
                     cover.startBtn.Show(true, true);
                 }
             }
-
-            if (CPlayerInfo.checkPackageAvailable(songData.Package)
+            else if (CPlayerInfo.checkPackageAvailable(songData.Package)
                 && !CGlobalMgr.AssetBundleManagerUI.IsSongDownloading(songData))
             {
                 cover.setInfo(CSongList.SongType.DOWNLOAD, songData);

@@ -87,6 +87,7 @@ public class CGeo2D_Cricle : CGeo2D
             }
         }
     }
+    private Mesh _mesh;
     private int _sidesGenerated = 8;
     private int _sidesOfCircle = 8;
 
@@ -208,6 +209,9 @@ public class CGeo2D_Cricle : CGeo2D
             mesh.Optimize();
 
         MeshFilter meshFilter = this.GetComponent<MeshFilter>();
+        if (_mesh != null)
+            DestroyImmediate(_mesh);
+        _mesh = mesh;
         meshFilter.sharedMesh = mesh;
     }
 
