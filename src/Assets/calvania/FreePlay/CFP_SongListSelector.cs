@@ -118,11 +118,11 @@ public class CFP_SongListSelector : MonoBehaviour {
                     int score = CGlobalMgr.SaveMgr.saveData.Maps[mds.id].HighScore;
                     if (score == 0)
                     {
-                        m_extraInfo.text = CSingleton<CFreePlaySceneMgr>.Instance.m_currentLeveName.ToString() + "\n --";
+                        m_extraInfo.text = (CSingleton<CFreePlaySceneMgr>.Instance.m_currentLeveName == ELevel.NONE ? "CASUAL" : CSingleton<CFreePlaySceneMgr>.Instance.m_currentLeveName.ToString()) + "\n --";
                     }
                     else if (score == 1000000)
                     {
-                        m_extraInfo.text = CSingleton<CFreePlaySceneMgr>.Instance.m_currentLeveName.ToString() + "\n1 000 000";
+                        m_extraInfo.text = (CSingleton<CFreePlaySceneMgr>.Instance.m_currentLeveName == ELevel.NONE ? "CASUAL" : CSingleton<CFreePlaySceneMgr>.Instance.m_currentLeveName.ToString()) + "\n1 000 000";
                     }
                     else
                     {

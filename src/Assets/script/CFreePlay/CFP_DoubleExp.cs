@@ -36,7 +36,7 @@ public class CFP_DoubleExp : MonoBehaviour
 					sec = (sec - _s) / 60;
 					int _m = (int)(sec % 60);
 					sec = (sec - _m) / 60;
-					int _h = (int)(sec % 60);
+					int _h = (int)sec;
 
 					s.number = string.Format("{0:00}",_s);
 					m.number = string.Format("{0:00}",_m);

@@ -748,6 +748,7 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
             case EFreePlaySort.BPM:
             case EFreePlaySort.LEVEL:
             case EFreePlaySort.SCORE:
+            case EFreePlaySort.MISS:
                 SortSong(sortType, sortAscend);
                 break;
         }

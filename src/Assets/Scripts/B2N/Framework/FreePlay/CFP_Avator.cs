@@ -182,6 +182,7 @@ public class CFP_Avator : CSingleton<CFP_Avator>
 
     IEnumerator setAvatorCoroutine(string id)
     {        
+        string requestedId = id;
         if (!CGlobalMgr.SaveMgr.saveData.PlayerInfo.isItemOwned(CAvatorList.g_avatorList.avators[0].id))
         {
             CSaveFactory2.PurchaseRecord record = CGlobalMgr.SaveMgr.saveData.PlayerInfo.PurchaseRecord.MakeRecord();
@@ -208,7 +209,7 @@ public class CFP_Avator : CSingleton<CFP_Avator>
 		CLoadPkgMgr.CLoadPkgAsynOp<GameObject> loadClass = new CLoadPkgMgr.CLoadPkgAsynOp<GameObject>();
 		yield return StartCoroutine(loadClass.getAsyn(info.prefabId));
 
-        if (loadClass.obj != null)
+        if (loadClass.obj != null && requestedId == lastid)
         {
             if (PlayerInfoAvatorGO != null)
             {
