@@ -127,7 +127,7 @@ public static partial class Scenes
         GameObject go = Obj("Pad");
         go.AddComponent<Animation>().clip = Clip("_anim_pad_in", 0.5f);
         CObjectPool pool = Pool(go, ("Normal", Engine.Asset(() => NormalNote<CN_PadNormal>("PadNormal", PadStart, PadEnd, PadExit))),
-            ("Hold", Engine.Asset(() => HoldNote<CN_PadHold>("PadHold", -PadStart, -PadEnd, -PadExit, 90))),
+            ("Hold", Engine.Asset(() => HoldNote<CN_PadHold>("PadHold", new Vector3(0, -PadStart.x, 0), new Vector3(0, -PadEnd.x, 0), new Vector3(0, -PadExit.x, 0), 90))),
             ("PerfectHit", Engine.Asset(() => Effect<CNE_PadEffect>("PerfectHit"))), ("GoodHit", Engine.Asset(() => Effect<CNE_PadEffect>("GoodHit"))),
             ("MissHit", Engine.Asset(() => Effect<CNE_PadEffect>("MissHit"))));
         go.AddComponent<CMP_RegionPad>().Set("m_pool", pool).Set("_hitRegion", new Bounds(new Vector3(900, 0, 0), new Vector3(300, 720, 1)));

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -18,7 +19,7 @@ public class MapPlayerRulesTests
     // The MapPlayer scene with a map loaded, as the Loading scene hands it over (Bleed, a Premium mod, on a save that bought Premium).
     static CMapPlayer Load(string mapId, CMP_Mode mode)
     {
-        if (mode.Bleed) InGame.Seed(300, null, 0, "Premium");
+        if (mode.Bleed || mode.Accel != 0) InGame.Seed(300, null, 0, "Premium");
         else InGame.Start();
         CGlobalMgr.MapPlayer.get().m_asset = Resources.Load<CMapAsset>(mapId);
         CGlobalMgr.MapPlayer.get().m_mode = mode;
@@ -31,6 +32,7 @@ public class MapPlayerRulesTests
     [InlineData("_map_song1_normal", 0.0390625 * 1.5, 0.125 * 1.5, 0.15625 * 1.5)]   // NORMAL, 60 bars a minute
     [InlineData("_map_song1_hard", 0.0390625 * 1.5, 0.1015625 * 1.5, 0.15625 * 1.5)]  // HARD
     [InlineData("_map_tutorial", 0.0390625 * 22.5, 0.1015625 * 22.5, 0.15625 * 22.5)] // no song: HARD, 900 bars a minute
+    [InlineData("_map_none", 0.0390625, 0.1015625, 0.15625)]                          // no map (back to song select): HARD
     public void JudgingWindowsFollowTheLevelNameAndTheBarsPerMinute(string mapId, double perfect, double good, double miss)
     {
         Load(mapId, new CMP_Mode());
@@ -48,6 +50,32 @@ public class MapPlayerRulesTests
 
         Assert.Equal(920000 * 2 / 9 + 552000 / 9 + 80000 * 3 / 9, mp.m_score);
         Assert.Equal((3, 0), (mp.m_combo_peak, mp.m_combo));
+
+        // the score meter rolls up to the score and stops there, on a device drawing up to 250 frames a second
+        Engine.Frames(30);
+        mp.pianoPrefect(new Note());
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int f = 1; f <= 150; f++)
+            for (Engine.Frame(); clock.Elapsed.TotalMilliseconds < f * 4;) System.Threading.Thread.Yield();
+        Assert.Equal(mp.m_score.ToString("0000000"), GameObject.Find("MapPlayer/Score").GetComponent<CMP_ScoreMeter>().m_numberView.number);
+    }
+
+    [Fact]
+    public void PlayingFromABarSeeksTheSongToThatBarLessTheMapsOffset()
+    {
+        CMapPlayer mp = Load("_map_song3_hard", new CMP_Mode());   // 60 bars a minute, starts at bar 1
+        mp.play(2.5f);
+        Assert.Equal(1.5f, mp.GetComponent<AudioSource>().time, 2);
+    }
+
+    [Fact]
+    public void WithAccelANoteLeavesTheHitLineFromWhereItStopped()
+    {
+        Load("_map_song1_normal", new CMP_Mode { Accel = 1 });
+        CNoteMovement m = null;
+        for (int i = 0; i < 400 && m == null; i++, Engine.Frames(1))
+            m = Object.FindObjectsOfType<CNoteMovement>().FirstOrDefault(n => n.m_exitingTime > 0 && n.m_exitingTime < 1);
+        Assert.Equal(Vector3.Lerp(m.m_endLoc, m.m_exitLoc, m.m_exitingTime).y, m.transform.localPosition.y, 1);
     }
 
     [Fact]

@@ -56,12 +56,18 @@ public class MapPlayerTests
             {
                 live.Send(Start(Auto));
                 live.At(1.3, "tree MapPlayer/Left", "tree MapPlayer/Right");
+                live.At(1.6, "tree MapPlayer/Left/Pad(Clone)/PadHold(Clone)/Front");
                 live.At(1.9, "tree MapPlayer/Center", "tree MapPlayer/Grade", "wait 250", "tree " + Result);
                 output = live.End();
             }
 
             Assert.Contains("MapPlayer/Center/Piano/PianoHold(Clone)", output);
             Assert.Contains("MapPlayer/Left/Pad(Clone)/PadHold(Clone)", output);
+            // the pad hold's head runs along its lane (lane 1-2) toward the hit region at the screen's edge
+            var front = Regex.Matches(output, @"PadHold\(Clone\)/Front \((-?[\d.]+), (-?[\d.]+),")
+                             .Select(m => (x: Coord(m.Groups[1].Value), y: Coord(m.Groups[2].Value))).ToArray();
+            Assert.Equal((-216.0, -216.0), (front[0].y, front[1].y));
+            Assert.InRange(front[0].x - front[1].x, 100, 850);
             Assert.Contains("MapPlayer/Right/Mixer(Clone)/MixerChain(Clone)", output);
             Assert.Contains("MapPlayer/Grade/Grade1/Wrap/PERFECT (", output);
             Assert.DoesNotContain("/Wrap/MISS (", output);
@@ -75,6 +81,8 @@ public class MapPlayerTests
             Assert.Equal(0, Saved(run).Maps["_map_song1_normal"].HighScore);
         }
     }
+
+    static double Coord(string s) { return double.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 
     // The save that a run wrote, read back in this process.
     static CSaveFactory2.SaveData Saved(PlayerRun run)

@@ -90,7 +90,7 @@ public class CMP_RegionMixer : CMP_NoteRegion {
 				noteObj.m_width *= n;
 				if(noteObj.m_type == EMapNoteType.HOLD) {
 					noteObj.m_subNote = noteObj.m_subNote.clone();
-					noteObj.m_subNote.m_position += noteObj.m_width * (1 - n) * 0.5f;
+					noteObj.m_subNote.m_position += noteObj.m_subNote.m_width * (1 - n) * 0.5f;
 					noteObj.m_subNote.m_width *= n;
 				}
 			}

@@ -221,7 +221,7 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
         systemTimeStart = stopWatch.ElapsedMilliseconds;
         systemTimeStartF = Time.timeSinceLevelLoad;
 
-        if (m_mapAsset.songData != null)
+        if (m_mapAsset != null && m_mapAsset.songData != null)
         {
             EMapLevelName mln = m_mapAsset.songData[m_mapAsset.m_mapID].LevelName;
             if (mln == EMapLevelName.BASIC)
@@ -266,7 +266,7 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
             m_mode.ExpMultiple = 0;
             CPlayerInfo.checkDoubleExp();
             if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.DoubleExpTimeLeft > 0)
-                m_mode.ExpMultiple = 0;
+                m_mode.ExpMultiple = 100;
         }
         if (m_mode.Accel == 2)
             m_mode.speed *= 0.68f;
@@ -833,7 +833,7 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
 
         _reference.m_audioSource.Stop();
         _reference.m_audioSource.Play();
-        _reference.m_audioSource.time = m_mapAsset.m_timeOffset + unit / (m_mapAsset.m_barPerMin / 60);
+        _reference.m_audioSource.time = (unit - m_mapAsset.m_timeOffset) / (m_mapAsset.m_barPerMin / 60);
         _reference.m_audioSource.Pause();
 
         StartCoroutine(resume());

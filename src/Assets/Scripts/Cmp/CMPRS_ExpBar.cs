@@ -39,9 +39,9 @@ public class CMPRS_ExpBar : MonoBehaviour {
         expMulti = multi;
 
         rankNow = rankFrom;
-        expFromNow = expAddFrom;
+        expFromNow = expFrom;
 
-        setExp((int)(expAddNow / (1 + expMulti/100f)));
+        setExp((int)(expAddFrom / (1 + expMulti/100f)));
         setRank(rankNow);
         setExpBar(((float)(expFromNow) / (float)CPlayerInfo.getDeltaExp(rankNow)) % 1f);
 

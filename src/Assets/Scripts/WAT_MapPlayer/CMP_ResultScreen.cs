@@ -204,6 +204,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
         {
 			modes[0].sprite = modeBlue;
 			modeCaption[0].sprite = modeAutoSprite[3];
+			modesFlick[0].SetActive(true);
         }
         else if (Mode.LAuto && Mode.RAuto)
         {

@@ -19,9 +19,9 @@ public class CMP_ScoreMeter : MonoBehaviour {
 	}
 
 	void Update() {
-		if ((int)_current != _target) {
+		if (Mathf.RoundToInt(_current) != _target) {
 			_current = Mathf.Lerp(_current, _target, 31.249998f * Time.deltaTime);
-			_setNumbers((int)_current);
+			_setNumbers(Mathf.RoundToInt(_current));
 		}
 	}
 

@@ -72,6 +72,8 @@ public class CNoteMovement : MonoBehaviour {
 			enterT = -CMapPlayer.PREFECT_TIME * 0.5f;
 
 			enterT = 1.0 - enterT * m_enterSpeed;
+			if (accel == 1 || accel == 2)
+				enterT = Mathf.Clamp01((float)enterT);
 			
 			exitT = ((float)now - m_noteAsset.m_time) * m_exitSpeed;
 			exitT = Mathf.Clamp01(exitT);

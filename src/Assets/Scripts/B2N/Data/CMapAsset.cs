@@ -291,6 +291,10 @@ public class CMapTxtReader
 		{
 			timeText = fields[TIME].Split('/')[0];
 		}
+		else
+		{
+			divisor = noteDivision;
+		}
 		if (int.TryParse(timeText, out timeValue))
 		{
 			lastTIME = timeValue;
