@@ -157,6 +157,33 @@ public class StartUpRulesTests
         Assert.False(File.Exists(cache + "_map_song2_normal"));
     }
 
+    // After Clear All, a start fetches the bundles that the server's new data version lists, those the old one lacked too.
+    [Fact]
+    public void AfterClearingTheCacheStartFetchesTheNewDataVersionsBundles()
+    {
+        SceneManager.LoadScene("StartUp");
+        Engine.Frame();
+        var downloader = Object.FindObjectOfType<CStartUp_Downloader>();
+        bool done = false;
+        downloader.StartDownload(false, false, r => done = true);
+        while (!done) Engine.Frame();
+
+        string server = InGame.File("Server2/");
+        Directory.CreateDirectory(server + "2");
+        File.WriteAllText(server + "version", "{\"version\":\"2\"}");
+        File.WriteAllText(server + "2/manifest.json", "{\"avator1\":[],\"_cover_song1_s\":[]}");
+        File.WriteAllText(server + "2/avator1", "{\"avator1\":{}}");
+        File.WriteAllText(server + "2/_cover_song1_s", "{\"_cover_song1_S\":{}}");
+        CGlobalMgr.AssetBundleManagerUI.ClearCache();
+        CGlobalMgr.AssetBundleManagerUI.andReleaseServerURL = "file://" + server;
+        CGlobalMgr.AssetBundleManagerUI.andReleaseServerVersionLink = "file://" + server + "version";
+        done = false;
+        downloader.StartDownload(false, false, r => done = true);
+        while (!done) Engine.Frame();
+
+        Assert.True(File.Exists(InGame.File("AssetBundles/2/_cover_song1_s")));
+    }
+
     // The first press starts billing (nothing owned yet); a purchase paid in the store that the game never heard of
     // (not consumed) comes back on the next press.
     [Fact]
@@ -180,6 +207,23 @@ public class StartUpRulesTests
         Assert.Equal("bits_300", saved.PlayerInfo.PurchaseRecord.records.Single().ItemSku);
         Assert.Equal(300, saved.PlayerInfo.Bits);
     }
+
+    // A map load runs the unload that its caller hands in, then loads the map (as calibration does from the settings).
+    [Fact]
+    public void MapLoadRunsTheCallersUnloadAndLoadsTheMap()
+    {
+        SceneManager.LoadScene("StartUp");
+        Engine.Frame();
+        bool unloaded = false;
+        GameObject root = GameObject.Find("StartUpRoot");
+        CGlobalMgr.MapPlayer.load("_map_calibration", root, () => Unload(() => unloaded = true), null);
+        for (int i = 0; i < 600 && root != null; i++) Engine.Frames(1);
+
+        Assert.True(unloaded);
+        Assert.Equal("_map_calibration", CGlobalMgr.MapPlayer.get().m_asset.m_mapID);
+    }
+
+    static IEnumerator Unload(System.Action done) { yield return null; done(); }
 
     static CSaveFactory2.SaveData sd { get { return CGlobalMgr.SaveMgr.saveData; } }
 

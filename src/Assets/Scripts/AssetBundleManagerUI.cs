@@ -290,6 +290,9 @@ public class AssetBundleManagerUI : MonoBehaviour {
         if (string.IsNullOrEmpty(versionCode)) {
 			yield return StartCoroutine(Initialize());
         }
+        if (AssetBundles.AssetBundleManager.AssetBundleManifestObject == null) {
+            yield break;
+        }
         if (abList == null) {
             abList = new List<string>(AssetBundles.AssetBundleManager.AssetBundleManifestObject.GetAllAssetBundles());
         }
@@ -330,5 +333,6 @@ public class AssetBundleManagerUI : MonoBehaviour {
         CSongPackageList.Clear();
         PlayerPrefs.DeleteKey("DataVersionCode");
         versionCode = string.Empty;
+        abList = null;
     }
 }

@@ -24,8 +24,8 @@ public class CLoadScene : MonoBehaviour {
     private static Sprite _background;
     
     public static void load(string loadSceneName, GameObject unloadObj, OnUnload unload, Sprite background, bool showAds) {
-        g_showAds = showAds;
         if (sceneToLoad == string.Empty) {
+            g_showAds = showAds;
             sceneToLoad = loadSceneName;
             _unloadObj = unloadObj;
             _unload = unload;
@@ -92,7 +92,9 @@ public class CLoadScene : MonoBehaviour {
     IEnumerator UnloadScene() {
         // Unload first.
         if (_unload != null) {
-            yield return StartCoroutine(_unload());
+            foreach (OnUnload unload in _unload.GetInvocationList()) {
+                yield return StartCoroutine(unload());
+            }
             _unload = null;
         }
 

@@ -21,13 +21,16 @@ public class CLoadPkgMgr
 			get { return obj; }
 		}
 
-		// A bundle that the bundle server lists and the device lacks is downloaded first (a song's download waits on it).
+		// A bundle that the bundle server lists and the device lacks is downloaded first (a song's download waits on it); an asset that only the bundle holds is taken from it.
 		public IEnumerator getAsyn(string name)
 		{
 			AssetBundles.AssetBundleManifest manifest = AssetBundles.AssetBundleManager.AssetBundleManifestObject;
+			AssetBundles.AssetBundleLoadAssetOperation load = null;
 			if (manifest != null && !AssetBundles.AssetBundleManager.isCached(name) && Array.IndexOf(manifest.GetAllAssetBundles(), name.ToLower()) >= 0)
-				yield return AssetBundles.AssetBundleManager.LoadAssetAsync(name, name, typeof(T));
+				yield return load = AssetBundles.AssetBundleManager.LoadAssetAsync(name, name, typeof(T));
 			obj = CLoadPkgMgr.get<T>(name);
+			if (obj == null && load != null)
+				obj = load.GetAsset<T>();
 			progress = 1f;
 			isDone = true;
 			yield break;
