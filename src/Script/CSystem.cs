@@ -54,6 +54,7 @@ public class CSystem : MonoBehaviour
  
 		tex.Apply();
 		byte[] screenshot = tex.EncodeToPNG();
+		Destroy(tex);
 
 		act(screenshot);
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIContent, GUISkin, GUIStyle, Event): draws nothing; it keeps
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIContent, GUISkin, GUIStyle, Event, EventType): draws nothing; it keeps
 // the controls drawn in the last frame (for `tree`), and a button pressed or a line typed by the player goes to the next one.
 using System.Collections.Generic;
 
@@ -44,7 +44,7 @@ namespace UnityEngine
         {
             Event.current = new Event();
             foreach (KeyCode k in System.Enum.GetValues(typeof(KeyCode)))
-                if (k != KeyCode.None && Input.GetKeyDown(k)) Event.current = new Event { isKey = true, keyCode = k };
+                if (k != KeyCode.None && Input.GetKeyDown(k)) Event.current = new Event { isKey = true, type = EventType.KeyDown, keyCode = k };
             drawing = new List<string>();
             onGUI();
             drawn = drawing;
@@ -93,10 +93,14 @@ namespace UnityEngine
         public static void Space(float pixels) { }
     }
 
+    // A frame's event: a key's press, or the layout pass when no key was pressed.
+    public enum EventType { Layout, KeyDown }
+
     public class Event
     {
         public static Event current = new Event();
         public bool isKey;
+        public EventType type;
         public KeyCode keyCode;
     }
 }

@@ -14,6 +14,7 @@ public class CSoundFade : MonoBehaviour
     float _origin;
     float _time;
     float _timer;
+    bool _fading;
     public void play(AudioClip clip, float volume, float time)
     {
         m_audioSource.volume = 0;
@@ -28,6 +29,7 @@ public class CSoundFade : MonoBehaviour
         _origin = m_audioSource.volume;
         _target = volume;
         _timer = 0;
+        _fading = true;
         _action = EFadeEndAction.NO;
     }
     public void stop(float time)
@@ -42,13 +44,14 @@ public class CSoundFade : MonoBehaviour
     }
     void Update()
     {
-        if (_timer < _time)
+        if (_fading)
         {
             _timer += Time.deltaTime;
             _timer = Mathf.Clamp(_timer, 0, _time);
-            m_audioSource.volume = Mathf.Lerp(_origin, _target, _timer / _time);
+            m_audioSource.volume = _time > 0 ? Mathf.Lerp(_origin, _target, _timer / _time) : _target;
             if (_timer >= _time)
             {
+                _fading = false;
                 if (_action == EFadeEndAction.STOP)
                 {
                     m_audioSource.Stop();

@@ -208,7 +208,7 @@ public class CStandAloneMapEditor : MonoBehaviour
 
         GUILayout.BeginHorizontal();
         barNum = GUILayout.TextField(barNum, GUILayout.Width(80));
-        if (Event.current.isKey && Event.current.keyCode == KeyCode.Return)
+        if (Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return)
         {
             go();
         }

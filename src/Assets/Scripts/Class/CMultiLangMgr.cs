@@ -246,7 +246,7 @@ public class CMultiLangMgr
                 case "_mess_sync_retry":
                     return "セーブの同期が失敗しました。リトライしてみますか？";
                 case "_mess_open_cloud_sync_tip":
-                    return "Do you want to use Cloud Sync to backup data?";
+                    return "クラウド同期でデータをバックアップしますか？";
                 case "_mess_code_added_bit":
                     return "Bits が {0} 個増えました。";
                 case "_mess_code_added_package":
@@ -258,7 +258,7 @@ public class CMultiLangMgr
                 case "_mess_code_added_rank":
                     return "ランクを修正しました。";
                 case "_article_screenShot_share":
-                    return "{0}[{1}]で{2}ランク、{3}点を獲得しました。 http://dl.rhythm.example\n#Dynamix";
+                    return "{0}[{1}]で{2}ランク、{3:0000000}点を獲得しました。 http://dl.rhythm.example\n#Dynamix";
                 case "_article_screenShot_share_pure":
                     return "{0}[{1}]で{2}ランク、{3:0000000}点を獲得しました。";
                 case "_setting_BGA_Enable":

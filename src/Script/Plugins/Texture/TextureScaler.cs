@@ -9,6 +9,9 @@ public class TextureScaler {
 		Texture2D result = new Texture2D(width, height, TextureFormat.ARGB32, true);
 		result.Resize(width, height);
 		result.ReadPixels(texR, 0, 0, true);
+		RenderTexture rtt = RenderTexture.active;
+		RenderTexture.active = null;
+		Object.Destroy(rtt);
 		return result;
 	}
 
@@ -19,6 +22,9 @@ public class TextureScaler {
 		// Update new texture
 		tex.Resize(width, height);
 		tex.ReadPixels(texR, 0, 0, true);
+		RenderTexture rtt = RenderTexture.active;
+		RenderTexture.active = null;
+		Object.Destroy(rtt);
 		tex.Apply(true);	//Remove this if you only want to scale CPU-side
 	}
 	

@@ -57,6 +57,7 @@ public class CTwitter : MonoBehaviour
 		
 		TextureScaler.scale(t, 500, 500 * t.height / t.width);
 		txData = t.EncodeToPNG();
+		Destroy(t);
 
 		if(File.Exists(pathSm))
 			File.Delete(pathSm);

@@ -78,7 +78,8 @@ public abstract class CAnim : MonoBehaviour {
 		{	
 			float saveTimer = timer;
 			float saveLast = _timerLast;
-			float saveSpeed = speed;
+			float saveSpeed = animateSpeed;
+			animateSpeed = speed;
 			
 			timer = now;
 			_timerLast = -1;
@@ -86,13 +87,14 @@ public abstract class CAnim : MonoBehaviour {
 			
 			timer = saveTimer;
 			_timerLast = saveLast;
-			speed = saveSpeed;
+			animateSpeed = saveSpeed;
 		}
 		else if(speed < 0)
 		{
 			float saveTimer = timer;
 			float saveLast = _timerLast;
-			float saveSpeed = speed;
+			float saveSpeed = animateSpeed;
+			animateSpeed = speed;
 			
 			timer = now;
 			_timerLast = length+1;
@@ -100,7 +102,7 @@ public abstract class CAnim : MonoBehaviour {
 			
 			timer = saveTimer;
 			_timerLast = saveLast;
-			speed = saveSpeed;
+			animateSpeed = saveSpeed;
 		}
 	}
 

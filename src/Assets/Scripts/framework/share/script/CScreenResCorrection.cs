@@ -28,6 +28,11 @@ public class CScreenResCorrection : MonoBehaviour
 		setSize ();
 	}
 
+	void OnDestroy ()
+	{
+		DestroyImmediate (texture);
+	}
+
 	void Update ()
 	{
 		if (Time.frameCount % 10 == 0) {
