@@ -24,7 +24,11 @@ public class MapPlayerRulesTests
         CGlobalMgr.MapPlayer.get().m_asset = Resources.Load<CMapAsset>(mapId);
         CGlobalMgr.MapPlayer.get().m_mode = mode;
         SceneManager.LoadScene("MapPlayer");
-        Engine.Run(0.5f);
+        Engine.Frame();
+        // until its load has set up the map and started the opening animation (with no map it goes back to song select)
+        Animation opening = CMapPlayer.Instance.GetComponent<Animation>();
+        for (int f = 0; f < 600 && CMapPlayer.Instance.m_mapAsset != null && !opening.isPlaying && opening["_anim_MapPlayer_start"].time == 0; f++)
+            Engine.Frames(1);
         return CMapPlayer.Instance;
     }
 
