@@ -83,7 +83,7 @@ public class CStartUp_Setting : MonoBehaviour
             {
                 CUILayer.MessageBox(CMultiLangMgr.getString("_mess_download_alldata"), CUI_MessageBox.MB_Type.YES_NO,(mb, yes) =>
                     {
-                        if (yes == 0)
+                        if (yes == CUI_MessageBox.MB_ActionType.YES)
                         {
                             CSingleton<CStartScene_Mgr>.Instance.SceneState = EStartSceneState.TITLE;
                             downloader.StartDownload(true, false, (result) =>
@@ -104,7 +104,7 @@ public class CStartUp_Setting : MonoBehaviour
             {
                 CUILayer.MessageBox(CMultiLangMgr.getString("_mess_clear_alldata"), CUI_MessageBox.MB_Type.YES_NO, (mb, yes) =>
                     {
-                        if (yes == 0)
+                        if (yes == CUI_MessageBox.MB_ActionType.YES)
                         {
                             CGlobalMgr.AssetBundleManagerUI.ClearCache();
                             CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_clear_complete"));
