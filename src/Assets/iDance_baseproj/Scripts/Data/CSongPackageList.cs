@@ -24,9 +24,9 @@ public class CSongPackageList : CScriptableObject
 
 	public static IEnumerator LoadAsync()
 	{
-		var songlistLC = new CLoadPkgMgr.CLoadPkgAsynOp<CSongPackageList>();
-		yield return CGlobalMgr.get().StartCoroutine(songlistLC.getAsyn("_songPackageList"));
-		_packageList = songlistLC.obj;
+		var packageListLC = new CLoadPkgMgr.CLoadPkgAsynOp<CSongPackageList>();
+		yield return CGlobalMgr.get().StartCoroutine(packageListLC.getAsyn("_songPackageList"));
+		_packageList = packageListLC.obj;
 	}
 
 	public List<CSongPackageData> shopPackages
