@@ -115,8 +115,7 @@ public class CLoadScene : MonoBehaviour {
         yield return 0;
         
         // Clear resources
-        AsyncOperation recycle = Resources.UnloadUnusedAssets();
-        yield return recycle;
+        yield return Resources.UnloadUnusedAssets();
         
         // Ads
         if (CPlayerInfo.isFullVersion() == false && g_showAds == true) {
