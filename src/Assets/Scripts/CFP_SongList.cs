@@ -30,36 +30,35 @@ public class CFP_SongList : MonoBehaviour
 
 	public void setUp()
 	{
-		CSongList.SongData[] array = CSingleton<CFreePlaySceneMgr>.Instance.m_songs.ToArray();
-		if (this.m_selector.Count < array.Length)
+		CSongList.SongData[] songs = CSingleton<CFreePlaySceneMgr>.Instance.m_songs.ToArray();
+		if (this.m_selector.Count < songs.Length)
 		{
-			for (int i = this.m_selector.Count; i < array.Length; i++)
+			for (int i = this.m_selector.Count; i < songs.Length; i++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_songSelectorPrefab);
-				this.m_selector.Add(gameObject.GetComponent<CFP_SongListSelector>());
+				GameObject selectorObject = UnityEngine.Object.Instantiate<GameObject>(this.m_songSelectorPrefab);
+				this.m_selector.Add(selectorObject.GetComponent<CFP_SongListSelector>());
 			}
 		}
-		else if (this.m_selector.Count > array.Length)
+		else if (this.m_selector.Count > songs.Length)
 		{
-			for (int i = array.Length; i < this.m_selector.Count; i++)
+			for (int i = songs.Length; i < this.m_selector.Count; i++)
 			{
 				UnityEngine.Object.Destroy(this.m_selector[i].gameObject);
 			}
-			this.m_selector.RemoveRange(array.Length, this.m_selector.Count - array.Length);
+			this.m_selector.RemoveRange(songs.Length, this.m_selector.Count - songs.Length);
 		}
 		this.TestTextMesh.gameObject.SetActive(true);
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < songs.Length; j++)
 		{
-			GameObject gameObject2 = this.m_selector[j].gameObject;
-			gameObject2.transform.parent = this.m_list;
-			gameObject2.transform.localPosition = new Vector3(this.widthOffset * (float)j, this.heightOffset * (float)j, 0f);
-			string name = array[j].Name;
-			float x = 1f;
+			GameObject selectorObject = this.m_selector[j].gameObject;
+			selectorObject.transform.parent = this.m_list;
+			selectorObject.transform.localPosition = new Vector3(this.widthOffset * j, this.heightOffset * j, 0f);
+			string name = songs[j].Name;
 			this.TestTextMesh.text = name;
-			x = Mathf.Clamp01(280f / this.TestTextMesh.GetComponent<Renderer>().bounds.extents.x);
+			float widthScale = Mathf.Clamp01(280f / this.TestTextMesh.GetComponent<Renderer>().bounds.extents.x);
 			this.m_selector[j].m_text.text = name;
-			this.m_selector[j].m_text.transform.localScale = new Vector3(x, 1f, 1f);
-			this.m_selector[j].SetUp(array[j]);
+			this.m_selector[j].m_text.transform.localScale = new Vector3(widthScale, 1f, 1f);
+			this.m_selector[j].SetUp(songs[j]);
 		}
 		this.setSongNumber(0, 0f);
 		this.TestTextMesh.gameObject.SetActive(false);
@@ -71,8 +70,8 @@ public class CFP_SongList : MonoBehaviour
 		{
 			return;
 		}
-		List<CSongList.SongData> arrayList2 = CSingleton<CFreePlaySceneMgr>.Instance.m_songs;
-		for (int i = 0; i < arrayList2.Count; i++)
+		List<CSongList.SongData> songs = CSingleton<CFreePlaySceneMgr>.Instance.m_songs;
+		for (int i = 0; i < songs.Count; i++)
 		{
 			if (i >= index + 8 || i <= index - 4)
 			{
@@ -86,20 +85,20 @@ public class CFP_SongList : MonoBehaviour
 				{
 					alpha = 1f;
 				}
-				if ((float)i - offset <= (float)index - 2f)
+				if (i - offset <= index - 2f)
 				{
-					alpha = 0.25f * Mathf.Abs((float)index - 4f - ((float)i - offset));
+					alpha = 0.25f * Mathf.Abs(index - 4f - (i - offset));
 				}
-				if ((float)i - offset >= (float)index + 6f)
+				if (i - offset >= index + 6f)
 				{
-					alpha = 0.25f * Mathf.Abs((float)index + 8f - ((float)i - offset));
+					alpha = 0.25f * Mathf.Abs(index + 8f - (i - offset));
 				}
 				float extends = 4.8f;
 				if (i <= index + 1 && i >= index - 1)
 				{
-					extends = 4.8f + 2.2f * Mathf.Clamp01(1f - Mathf.Abs((float)index - (float)i + offset));
+					extends = 4.8f + 2.2f * Mathf.Clamp01(1f - Mathf.Abs(index - i + offset));
 				}
-				this.m_selector[i].setTo(arrayList2[i], new Vector3(-28f + this.widthOffset * ((float)i - (float)index - offset), this.heightOffset * ((float)i - (float)index - offset), 0f), extends, new Color(1f, 1f, 1f, alpha));
+				this.m_selector[i].setTo(songs[i], new Vector3(-28f + this.widthOffset * (i - index - offset), this.heightOffset * (i - index - offset), 0f), extends, new Color(1f, 1f, 1f, alpha));
 			}
 		}
 	}
@@ -133,12 +132,12 @@ public class CFP_SongList : MonoBehaviour
 			if (effect)
 			{
 				int songCounter = CSingleton<CFreePlaySceneMgr>.Instance.m_songCounter;
-				CSongList.SongData[] array = CSingleton<CFreePlaySceneMgr>.Instance.m_songs.ToArray();
-				for (int i = 0; i < songCounter && i < array.Length; i++)
+				CSongList.SongData[] songs = CSingleton<CFreePlaySceneMgr>.Instance.m_songs.ToArray();
+				for (int i = 0; i < songCounter && i < songs.Length; i++)
 				{
 					this.m_selector[i].fadeInnerTo(new Vector3(50f, 0f, 0f), new Color(0f, 0f, 0f, 0f), 0f);
 				}
-				for (int j = songCounter; j < array.Length; j++)
+				for (int j = songCounter; j < songs.Length; j++)
 				{
 					this.m_selector[j].fadeInnerTo(new Vector3(50f, 0f, 0f), new Color(0f, 0f, 0f, 0f), 0f);
 				}
@@ -147,7 +146,6 @@ public class CFP_SongList : MonoBehaviour
 			}
 			else
 			{
-				int songCounter2 = CSingleton<CFreePlaySceneMgr>.Instance.m_songCounter;
 				CSongList.SongData[] songs = CSingleton<CFreePlaySceneMgr>.Instance.m_songs.ToArray();
 				for (int k = 0; k < songs.Length; k++)
 				{
@@ -211,10 +209,10 @@ public class CFP_SongList : MonoBehaviour
 		else if (this.timer < 0.4f)
 		{
 			this.timer += Time.deltaTime;
-			float t2 = Mathf.Clamp01(this.timer / 0.4f);
-			t2 = 1f - (1f - t2) * (1f - t2);
-			this.m_listBackgroundTrs.localPosition = Vector3.Lerp(Vector3.zero, new Vector3(84.3f, -88f), t2);
-			this.m_listBackground.color = Color.Lerp(Color.white, new Color(1f, 1f, 1f, 0f), t2);
+			float t = Mathf.Clamp01(this.timer / 0.4f);
+			t = 1f - (1f - t) * (1f - t);
+			this.m_listBackgroundTrs.localPosition = Vector3.Lerp(Vector3.zero, new Vector3(84.3f, -88f), t);
+			this.m_listBackground.color = Color.Lerp(Color.white, new Color(1f, 1f, 1f, 0f), t);
 			this.m_listValueBackground.color = this.m_listBackground.color;
 		    this.fpui.Show(1f,false);
             this.m_playBtn.gameObject.SetActive(true);
@@ -237,7 +235,7 @@ public class CFP_SongList : MonoBehaviour
 		{
 			if (index + i < songs.Length || index - i >= 0)
 			{
-				float waitTime = 0.1f - 0.007f * (float)i;
+				float waitTime = 0.1f - 0.007f * i;
 				waitTime *= 0.3f;
 				if (waitTime > 0f)
 				{
@@ -284,7 +282,7 @@ public class CFP_SongList : MonoBehaviour
 			}
 			if (i < 15)
 			{
-				float waitTime = 0.005f * (float)i;
+				float waitTime = 0.005f * i;
 				waitTime *= 0.3f;
 				if (waitTime > 0f)
 				{
