@@ -32,11 +32,11 @@ public class CFP_Avator : CSingleton<CFP_Avator>
     void Start()
     {
         _visible = true;
-        bool temp = CGlobalMgr.SaveMgr.saveData.Setting.AvatorOpen;
+        bool wasOpen = CGlobalMgr.SaveMgr.saveData.Setting.AvatorOpen;
         setGUIVisible(false, false, 1);
         m_collider.enabled = false;      
         gameObject.transform.localPosition = new Vector3(CGlobalMgr.SaveMgr.saveData.Setting.AvatorX, CGlobalMgr.SaveMgr.saveData.Setting.AvatorY, 0);
-        setGUIVisible(temp, true, 1);
+        setGUIVisible(wasOpen, true, 1);
         startPos = transform.localPosition;
     }
 
@@ -79,17 +79,17 @@ public class CFP_Avator : CSingleton<CFP_Avator>
         if (_visible)
         {
             GetComponent<Rigidbody2D>().isKinematic = true;
-            Vector3 p1 = transform.localPosition;
-            p1.z = -3000;
-            transform.localPosition = p1;
+            Vector3 pos = transform.localPosition;
+            pos.z = -3000;
+            transform.localPosition = pos;
             frame.showPlayerContent(fade, speed);
         }
         else
         {
             GetComponent<Rigidbody2D>().isKinematic = false;
-            Vector3 p2 = transform.localPosition;
-            p2.z = 0;
-            transform.localPosition = p2;
+            Vector3 pos = transform.localPosition;
+            pos.z = 0;
+            transform.localPosition = pos;
             frame.showPlayerContent(fade, -speed);
         }
     }
@@ -109,18 +109,18 @@ public class CFP_Avator : CSingleton<CFP_Avator>
 
     void OnMouseDrag()
     {
-        Vector3 p2 = m_camera.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 p1 = p2 - _mousePos;
-        Vector2 speed = p1 / (Time.time - _lastDragTime);
+        Vector3 currentMouse = m_camera.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 delta = currentMouse - _mousePos;
+        Vector2 speed = delta / (Time.time - _lastDragTime);
         _speedBuffer.Add(speed);
         while (_speedBuffer.Count > 3)
         {
             _speedBuffer.RemoveAt(0);
         }
-        transform.localPosition += p2 - _mousePos;
-        _mousePos = p2;
+        transform.localPosition += currentMouse - _mousePos;
+        _mousePos = currentMouse;
         _lastDragTime = Time.time;
-        if (Time.time - _mouseDowntime > 0.2f || Vector3.Distance(p2, _mouseDownPos) > 15f)
+        if (Time.time - _mouseDowntime > 0.2f || Vector3.Distance(currentMouse, _mouseDownPos) > 15f)
         {
             setGUIVisible(false, true, 5);
         }
@@ -128,8 +128,8 @@ public class CFP_Avator : CSingleton<CFP_Avator>
 
     void OnMouseUp()
     {
-        Vector3 p1 = m_camera.ScreenToWorldPoint(Input.mousePosition);
-        if (Time.time - _mouseDowntime <= 0.2f && Vector3.Distance(p1, _mouseDownPos) < 15f)
+        Vector3 currentMouse = m_camera.ScreenToWorldPoint(Input.mousePosition);
+        if (Time.time - _mouseDowntime <= 0.2f && Vector3.Distance(currentMouse, _mouseDownPos) < 15f)
         {
             setGUIVisible(!_visible, true, 2.5f);
         }
@@ -137,17 +137,17 @@ public class CFP_Avator : CSingleton<CFP_Avator>
         {
             setGUIVisible(false, true, 5);
             m_rigidbody.WakeUp();
-            Vector2 p2 = p1 - _mousePos;
-            Vector2 speed = p2 / (Time.time - _lastDragTime);
+            Vector2 delta = currentMouse - _mousePos;
+            Vector2 speed = delta / (Time.time - _lastDragTime);
             _speedBuffer.Add(speed);
             while (_speedBuffer.Count > 3)
             {
                 _speedBuffer.RemoveAt(0);
             }
             Vector2 speedAverage = Vector2.zero;
-            foreach (Vector2 click in _speedBuffer)
+            foreach (Vector2 bufferedSpeed in _speedBuffer)
             {
-                speedAverage += click;
+                speedAverage += bufferedSpeed;
             }
             speedAverage /= _speedBuffer.Count;
             m_rigidbody.velocity = speedAverage;
