@@ -117,13 +117,13 @@ public class CFP_StartOverlay : CAnim {
 		bleedBtn.onPressed = delegate(CFP_LoopBtn btn, int index) {
             var mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
 
-		if (index == 1){
+		if (index == BLEED_OFF){
                 mod.Bleed = true;
-			btn.setBtnSprite(2); 
+			btn.setBtnSprite(BLEED_ON); 
             }
-		else if (index == 2) {
+		else if (index == BLEED_ON) {
                 mod.Bleed = false;
-			btn.setBtnSprite(1);
+			btn.setBtnSprite(BLEED_OFF);
             }
         };
 
@@ -358,7 +358,7 @@ public class CFP_StartOverlay : CAnim {
             CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
 			//auto btn
 			if (mod.PAuto) {
-				autoBtn.setBtnSprite(5);
+				autoBtn.setBtnSprite(AUTO_FULL);
             } else if (mod.LAuto && mod.RAuto) {
 				autoBtn.setBtnSprite(AUTO_LR);
             } else if (mod.LAuto) {
@@ -404,9 +404,9 @@ public class CFP_StartOverlay : CAnim {
 
 
             if (mod.Bleed) {
-                bleedBtn.setBtnSprite(2);
+                bleedBtn.setBtnSprite(BLEED_ON);
             } else {
-                bleedBtn.setBtnSprite(1);
+                bleedBtn.setBtnSprite(BLEED_OFF);
             }
             
 			line.setSpeed( CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType).speed);
