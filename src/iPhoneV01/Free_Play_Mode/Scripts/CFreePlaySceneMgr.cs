@@ -588,7 +588,6 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
         }
         
         CGlobalMgr.FreePlay.get().songID = m_currentSong.id;
-        CSongList.SongData _currentSong = m_currentSong;
        
         //setting cover
         if (m_songCounter - 1 >= 0)
@@ -685,7 +684,6 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
         }
 
         CGlobalMgr.FreePlay.get().songID = m_currentSong.id;
-        CSongList.SongData _currentSong = m_currentSong;
 
         //setting cover
         if (m_songCounter - 1 >= 0)
