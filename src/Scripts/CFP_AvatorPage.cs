@@ -106,44 +106,44 @@ public class CFP_AvatorPage : MonoBehaviour
                 case CAvatorList.EAvatorSkill.NONE:
                     break;
                 case CAvatorList.EAvatorSkill.EXP_BOOST:
-                    var spec = skill.GetEXPBoost();
-                    if(spec != null)
+                    var expBoost = skill.GetEXPBoost();
+                    if(expBoost != null)
                     {
                         SKillType[i].text = "Exp";
                         SKillType[i].gameObject.SetActive(true);
-                        SKillInfo[i].text = "+" + spec.percent +"%";
+                        SKillInfo[i].text = "+" + expBoost.percent +"%";
                         SKillInfo[i].gameObject.SetActive(true);
                     }
                     break;
                 case CAvatorList.EAvatorSkill.EXP_BOOST_GENRE:
-                    var spec1 = skill.GetEXPGenreBoost();
-                    if (spec1 != null)
+                    var genreBoost = skill.GetEXPGenreBoost();
+                    if (genreBoost != null)
                     {
                         SKillType[i].text = "Exp";
                         SKillType[i].gameObject.SetActive(true);
-                        SKillInfo[i].text = "+" + spec1.percent + "%";
+                        SKillInfo[i].text = "+" + genreBoost.percent + "%";
                         SKillInfo[i].gameObject.SetActive(true);
-                        SKillDesc[i].text = "(" + spec1.genre + ")";
+                        SKillDesc[i].text = "(" + genreBoost.genre + ")";
                         SKillDesc[i].gameObject.SetActive(true);
                     }
                     break;
                 case CAvatorList.EAvatorSkill.HP_BOOST:
-                    var spec2 = skill.GetHpBoost();
-                    if (spec2 != null)
+                    var hpBoost = skill.GetHpBoost();
+                    if (hpBoost != null)
                     {
                         SKillType[i].text = "Hp";
                         SKillType[i].gameObject.SetActive(true);
-                        SKillInfo[i].text = "+" + spec2.percent + "%";
+                        SKillInfo[i].text = "+" + hpBoost.percent + "%";
                         SKillInfo[i].gameObject.SetActive(true);
                     }
                     break;
                 case CAvatorList.EAvatorSkill.HEAL_BOOST:
-                    var spec3 = skill.GetHealBoost();
-                    if (spec3 != null)
+                    var healBoost = skill.GetHealBoost();
+                    if (healBoost != null)
                     {
                         SKillType[i].text = "Heal";
                         SKillType[i].gameObject.SetActive(true);
-                        SKillInfo[i].text = "+" + spec3.percent + "%";
+                        SKillInfo[i].text = "+" + healBoost.percent + "%";
                         SKillInfo[i].gameObject.SetActive(true);
                     }
                     break;
