@@ -145,16 +145,16 @@ public class CFP_AvatorFrame : CAnim
 			else
 				side = SIDE.RIGHT;
 
-			float arrowLoc1 = 0;
+			float arrowLocation = 0;
 			if (avator.transform.position.y > 0) {
 				float left = 540 - avator.transform.position.y;
-				arrowLoc1 = -Mathf.Max (195 - left + 150, 0);
+				arrowLocation = -Mathf.Max (195 - left + 150, 0);
 			} else {
 				float left = 540 + avator.transform.position.y;
-				arrowLoc1 = Mathf.Max (195 - left + 150, 0);
+				arrowLocation = Mathf.Max (195 - left + 150, 0);
 			}
 
-			setSize (new Vector3 (953, 390, 0), arrowLoc1, anim, speed);
+			setSize (new Vector3 (953, 390, 0), arrowLocation, anim, speed);
 
 			frameSize0 = new Vector2(84, 84);
 			arrowLoc0 = 0;
