@@ -31,7 +31,7 @@ public class C4_ShopUI_ItemPageManager : C4_ShopUI_BuyableObjectBaseManagerWithD
         holderGameObjectList[row] = rowGameObject;
 
         //set position
-        Vector3 position = new Vector3(0, C4_ShopUI_Utility.GetWorldHeight(row, 316), 0);
+        Vector3 position = new Vector3(0, C4_ShopUI_Utility.GetWorldHeight(row, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT), 0);
         rowGameObject.transform.parent = this.transform;
         rowGameObject.transform.localPosition = position;
 

@@ -8,11 +8,11 @@ public class C4_ShopUI_UpdateScrollerLimit_Music : MonoBehaviour {
 	void Update()
 	{
 		scrollerScript.upperLimit = 0f;
-		scrollerScript.lowerLimit = - C4_ShopUI_Utility.GetWorldHeight(musicPagemanager.concreteBuyableScriptableObjectList.Length, 316);
+		scrollerScript.lowerLimit = - C4_ShopUI_Utility.GetWorldHeight(musicPagemanager.concreteBuyableScriptableObjectList.Length, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT);
 
 		if(musicPagemanager.concreteBuyableScriptableObjectList.Length == 1)
 		{
-			scrollerScript.lowerLimit = - C4_ShopUI_Utility.GetWorldHeight(2, 316);
+			scrollerScript.lowerLimit = - C4_ShopUI_Utility.GetWorldHeight(2, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT);
 		}
 	}
 }

@@ -56,7 +56,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<Concret
 
         float pushSpeed = 10;
 
-        float targetY = row * 316;
+        float targetY = row * C4_ShopUI_Utility.DEFAULT_ROWHEIGHT;
 
         while (Mathf.Abs(base.transform.position.y - targetY) > 10)
         {
@@ -88,7 +88,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<Concret
             {
                 var newLocalPosition = holderGameObjectList[i].transform.localPosition;
 
-                newLocalPosition.y = Mathf.Lerp(newLocalPosition.y, C4_ShopUI_Utility.GetWorldHeight(i + 1, 316) - 150, Time.deltaTime * speed);
+                newLocalPosition.y = Mathf.Lerp(newLocalPosition.y, C4_ShopUI_Utility.GetWorldHeight(i + 1, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT) - 150, Time.deltaTime * speed);
 
                 holderGameObjectList[i].transform.localPosition = newLocalPosition;
             }
@@ -118,7 +118,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<Concret
             {
                 var newLocalPosition = holderGameObjectList[i].transform.localPosition;
 
-                newLocalPosition.y = Mathf.Lerp(newLocalPosition.y, C4_ShopUI_Utility.GetWorldHeight( i, 316), Time.deltaTime * speed);
+                newLocalPosition.y = Mathf.Lerp(newLocalPosition.y, C4_ShopUI_Utility.GetWorldHeight( i, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT), Time.deltaTime * speed);
 
                 holderGameObjectList[i].transform.localPosition = newLocalPosition;
             }
@@ -143,7 +143,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<Concret
             {
                 var newScrollPosition = this.transform.position;
 
-                newScrollPosition.y = Mathf.Lerp(this.transform.position.y, ((row - 1) * 316), Time.deltaTime * speed);
+                newScrollPosition.y = Mathf.Lerp(this.transform.position.y, ((row - 1) * C4_ShopUI_Utility.DEFAULT_ROWHEIGHT), Time.deltaTime * speed);
 
                 this.transform.position = newScrollPosition;
 
@@ -153,7 +153,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<Concret
             }
 
             var newPosition = this.transform.position;
-            newPosition.y = (row - 1) * 316;
+            newPosition.y = (row - 1) * C4_ShopUI_Utility.DEFAULT_ROWHEIGHT;
             this.transform.position = newPosition;
         }
 

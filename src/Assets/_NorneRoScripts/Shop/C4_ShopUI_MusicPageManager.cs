@@ -9,7 +9,7 @@ public class C4_ShopUI_MusicPageManager : C4_ShopUI_BuyableObjectBaseManager<C4_
         GameObject holder = new GameObject();
         holderGameObjectList[row] = (holder);
         
-        Vector3 holderIniPosition = new Vector3(0, C4_ShopUI_Utility.GetWorldHeight(row, 316), 0);
+        Vector3 holderIniPosition = new Vector3(0, C4_ShopUI_Utility.GetWorldHeight(row, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT), 0);
 
         holder.transform.parent = base.transform;
         holder.transform.localPosition = holderIniPosition;

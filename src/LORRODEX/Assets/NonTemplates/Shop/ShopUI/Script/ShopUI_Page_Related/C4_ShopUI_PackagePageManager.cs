@@ -47,7 +47,7 @@ public class C4_ShopUI_PackagePageManager : C4_ShopUI_BuyableObjectBaseManagerWi
         //A. create template empty gameObject (begin)
         GameObject templateGameObject = new GameObject();
         holderGameObjectList[row] = templateGameObject;
-        Vector3 templateGameObjectLocalPosition = new Vector3(0, C4_ShopUI_Utility.GetWorldHeight(row, 316), 0);
+        Vector3 templateGameObjectLocalPosition = new Vector3(0, C4_ShopUI_Utility.GetWorldHeight(row, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT), 0);
         templateGameObject.transform.parent = this.transform;
         templateGameObject.transform.localPosition = templateGameObjectLocalPosition;
         //A. create template empty gameObject (end)
