@@ -7,7 +7,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManager<ConcreteManagerForSingl
    where ConcreteBuyableScriptableObject : C4_ShopUI_BuyableScriptableObject
 
 {
-    public delegate void OnBuyButtonPressed(ConcreteBuyableScriptableObject buyPackageData);
+    public delegate void OnBuyButtonPressed(ConcreteBuyableScriptableObject buyData);
 
     public event OnBuyButtonPressed onBuyButtonPressedEvent;
 

@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class C4_ShopUI_BitPrefabButtonsReference : MonoBehaviour
 {
-    public delegate void OnPackageButtonPressEvent(C4_ShopUI_BitDataScriptableObject packageData);
+    public delegate void OnBitButtonPressEvent(C4_ShopUI_BitDataScriptableObject bitData);
 
-    public event OnPackageButtonPressEvent onBuyButtonPressEvent;
+    public event OnBitButtonPressEvent onBuyButtonPressEvent;
 
     [HideInInspector]
     public C4_ShopUI_BitDataHolder dataHolder;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class C4_ShopUI_ItemPrefabButtonsReference : MonoBehaviour
 {
     public delegate void OnItemButtonPressEvent(
-        C4_ShopUI_ItemDataScriptableObject packageData);
+        C4_ShopUI_ItemDataScriptableObject itemData);
     [HideInInspector]
     public C4_ShopUI_ItemDataHolder dataHolder;
     

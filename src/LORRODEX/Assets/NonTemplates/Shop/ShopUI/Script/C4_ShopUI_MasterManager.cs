@@ -41,7 +41,7 @@ public class C4_ShopUI_MasterManager : CSingleton<C4_ShopUI_MasterManager >
     public event OnItemBuyButtonPressed onItemBuyButtonPressedEvent;
     public delegate void OnMusicBuyButtonPressed(C4_ShopUI_MusicDataScriptableObject buyMusicData);
     public event OnMusicBuyButtonPressed onMusicBuyButtonPressedEvent;
-    public delegate void OnBitBuyButtonPressed(C4_ShopUI_BitDataScriptableObject buyPackageData);
+    public delegate void OnBitBuyButtonPressed(C4_ShopUI_BitDataScriptableObject buyBitData);
     public event OnBitBuyButtonPressed onBitBuyButtonPressedEvent;
     public event Action onAllLoadingFinish;
 
