@@ -19,12 +19,12 @@ public class C4_ShopUI_AutoScaleSongNameSprite : MonoBehaviour {
 		float spriteWidth = songNameSprite.bounds.extents.x * 2f;
 		float spriteHeight = songNameSprite.bounds.extents.y * 2f;
 
-		float scaleRatio = maxWidth - spriteWidth;
+		float spareWidth = maxWidth - spriteWidth;
 
-		Vector3 tePos = originalLocalPosition;
-		tePos.x = tePos.x - scaleRatio/2;
+		Vector3 pos = originalLocalPosition;
+		pos.x = pos.x - spareWidth/2;
 
-		transform.localPosition = tePos;
+		transform.localPosition = pos;
 
 		transform.localScale = new Vector3(.45F, .45F, .45F);
 	}
