@@ -45,10 +45,10 @@ public class CShop_PageItem : MonoBehaviour
     {
         _ta = a;
         _tb = b;
-        var fa = _timer >= a && _timer <= b;
-        var fb = _timerLast >= a && _timerLast <= b;
+        var now = _timer >= a && _timer <= b;
+        var last = _timerLast >= a && _timerLast <= b;
 
-        return fa || fb;
+        return now || last;
     }
 
     float t
