@@ -32,35 +32,35 @@ public class CMP_RegionPiano : CMP_NoteRegion
 
 	private void spawnNote(CMapNoteAsset n)
 	{
-		GameObject gameObject = null;
+		GameObject noteObject = null;
 		if (n.m_type == EMapNoteType.SUB)
 		{
 			return;
 		}
 		if (n.m_type == EMapNoteType.HOLD)
 		{
-			gameObject = this.m_pool.getObject("Hold").gameObject;
-			CN_PianoHold component = gameObject.GetComponent<CN_PianoHold>();
-			component.setup(this, n);
-			this._holds.Add(component);
-			this._notesNC.Add(component);
+			noteObject = this.m_pool.getObject("Hold").gameObject;
+			CN_PianoHold hold = noteObject.GetComponent<CN_PianoHold>();
+			hold.setup(this, n);
+			this._holds.Add(hold);
+			this._notesNC.Add(hold);
 		}
 		if (n.m_type == EMapNoteType.NORMAL)
 		{
-			gameObject = this.m_pool.getObject("Normal").gameObject;
-			CN_PianoNormal component2 = gameObject.GetComponent<CN_PianoNormal>();
-			component2.setup(this, n);
-			this._notesNC.Add(component2);
+			noteObject = this.m_pool.getObject("Normal").gameObject;
+			CN_PianoNormal normal = noteObject.GetComponent<CN_PianoNormal>();
+			normal.setup(this, n);
+			this._notesNC.Add(normal);
 		}
 		else if (n.m_type == EMapNoteType.CHAIN)
 		{
-			gameObject = this.m_pool.getObject("Chain").gameObject;
-			CN_PianoChain component3 = gameObject.GetComponent<CN_PianoChain>();
-			component3.setup(this, n);
-			this._notesNC.Add(component3);
+			noteObject = this.m_pool.getObject("Chain").gameObject;
+			CN_PianoChain chain = noteObject.GetComponent<CN_PianoChain>();
+			chain.setup(this, n);
+			this._notesNC.Add(chain);
 		}
-		gameObject.transform.parent = base.transform;
-		gameObject.SetActive(true);
+		noteObject.transform.parent = base.transform;
+		noteObject.SetActive(true);
 	}
 
 	public override void resetNoteTime(double time)
@@ -70,22 +70,22 @@ public class CMP_RegionPiano : CMP_NoteRegion
 			note.destroy();
 		}
 		this._notesNC.Clear();
-		foreach (INote note2 in this._holds.ToArray())
+		foreach (INote hold in this._holds.ToArray())
 		{
-			note2.destroy();
+			hold.destroy();
 		}
 		this._holds.Clear();
 		this.noteCounter = 0;
 		while (this._notesList.Count > this.noteCounter / 50 && this.noteCounter % 50 < this._notesList[this.noteCounter / 50].Length)
 		{
-			CMapNoteAsset cmapNoteAsset = this._notesList[this.noteCounter / 50][this.noteCounter % 50];
-			if (cmapNoteAsset.m_time - time > (double)this.spawnNoteTime)
+			CMapNoteAsset noteAsset = this._notesList[this.noteCounter / 50][this.noteCounter % 50];
+			if (noteAsset.m_time - time > this.spawnNoteTime)
 			{
 				break;
 			}
-			if (cmapNoteAsset.m_time - time > 0.0)
+			if (noteAsset.m_time - time > 0.0)
 			{
-				this.spawnNote(cmapNoteAsset);
+				this.spawnNote(noteAsset);
 			}
 			this.noteCounter++;
 		}
@@ -95,14 +95,14 @@ public class CMP_RegionPiano : CMP_NoteRegion
 	{
 		while (this._notesList.Count > this.noteCounter / 50 && this.noteCounter % 50 < this._notesList[this.noteCounter / 50].Length)
 		{
-			CMapNoteAsset cmapNoteAsset = this._notesList[this.noteCounter / 50][this.noteCounter % 50];
-			if (cmapNoteAsset.m_time - time > (double)this.spawnNoteTime)
+			CMapNoteAsset noteAsset = this._notesList[this.noteCounter / 50][this.noteCounter % 50];
+			if (noteAsset.m_time - time > this.spawnNoteTime)
 			{
 				break;
 			}
-			if (cmapNoteAsset.m_time - time > 0.0)
+			if (noteAsset.m_time - time > 0.0)
 			{
-				this.spawnNote(cmapNoteAsset);
+				this.spawnNote(noteAsset);
 			}
 			this.noteCounter++;
 		}
@@ -120,55 +120,55 @@ public class CMP_RegionPiano : CMP_NoteRegion
 	{
 		foreach (Touch touch in CInput.getTouches())
 		{
-			Vector3 vector = CMP_Camera.g_camera.ScreenToWorldPoint(touch.position);
-			vector.z = 0f;
-			if (this._hitRegion1.Contains(vector) || this._hitRegion2.Contains(vector))
+			Vector3 touchPosition = CMP_Camera.g_camera.ScreenToWorldPoint(touch.position);
+			touchPosition.z = 0f;
+			if (this._hitRegion1.Contains(touchPosition) || this._hitRegion2.Contains(touchPosition))
 			{
-				float num = vector.x - base.transform.position.x + this._width / 2f;
-				num = num / this._width * 5f;
-				Rect rect = new Rect();
-				rect.x = num - 0.3f;
-				rect.width = 0.6f;
-				rect.height = 1f;
+				float position = touchPosition.x - base.transform.position.x + this._width / 2f;
+				position = position / this._width * 5f;
+				Rect touchRect = new Rect();
+				touchRect.x = position - 0.3f;
+				touchRect.width = 0.6f;
+				touchRect.height = 1f;
 				foreach (INote note in this._notesNC.ToArray())
 				{
 					if (!note.m_noteDetection)
 					{
 						continue;
 					}
-					float num2 = note.m_noteAsset.m_time - time;
-					if (num2 > CMapPlayer.MISS_TIME)
+					float dt = note.m_noteAsset.m_time - time;
+					if (dt > CMapPlayer.MISS_TIME)
 					{
 						break;
 					}
-					if (num2 < -CMapPlayer.MISS_TIME)
+					if (dt < -CMapPlayer.MISS_TIME)
 					{
 						continue;
 					}
 					if (note.m_noteAsset.m_type == EMapNoteType.CHAIN)
 					{
-						this.checkChainHit(note as CN_PianoChain, num2, time, touch, rect);
+						this.checkChainHit(note as CN_PianoChain, dt, time, touch, touchRect);
 					}
 					else if (note.m_noteAsset.m_type == EMapNoteType.NORMAL)
 					{
 						if (touch.phase == TouchPhase.Began)
 						{
-							this.checkNormalHit(note as CN_PianoNormal, num2, time, touch, rect);
+							this.checkNormalHit(note as CN_PianoNormal, dt, time, touch, touchRect);
 						}
 					}
 					else if (note.m_noteAsset.m_type == EMapNoteType.HOLD && touch.phase == TouchPhase.Began)
 					{
-						this.checkHoldSingleHit(note as CN_PianoHold, num2, time, touch, rect);
+						this.checkHoldSingleHit(note as CN_PianoHold, dt, time, touch, touchRect);
 					}
 				}
-				this.checkHoldHit(time, touch, rect);
+				this.checkHoldHit(time, touch, touchRect);
 			}
 		}
 	}
 
 	private void checkChainHit(CN_PianoChain note, float dt, float time, Touch touch, Rect touchRect)
 	{
-		Rect rect = new Rect((float)note.m_noteAsset.m_position, 0f, (float)note.m_noteAsset.m_width, 1f);
+		Rect rect = new Rect(note.m_noteAsset.m_position, 0f, note.m_noteAsset.m_width, 1f);
 		if (!touchRect.Overlaps(rect))
 		{
 			return;
@@ -203,7 +203,7 @@ public class CMP_RegionPiano : CMP_NoteRegion
 		else if (dt <= CMapPlayer.PREFECT_TIME && touch.phase == TouchPhase.Began && (this.hitCountFastN < 1 && this.hitCountSlowN < 1 || this.hitFastTime == note.m_noteAsset.m_time))
 		{
 			this.hitCountFastN++;
-			this.hitFastTime = (float)note.m_noteAsset.m_time;
+			this.hitFastTime = note.m_noteAsset.m_time;
 			note.noteHit(touch, ENoteHitGrade.PERFECT);
 		}
 		else if (dt <= CMapPlayer.PREFECT_TIME / 2f)
@@ -214,9 +214,9 @@ public class CMP_RegionPiano : CMP_NoteRegion
 
 	private void checkHoldSingleHit(CN_PianoHold note, float dt, float time, Touch touch, Rect touchRect)
 	{
-		Rect rect = new Rect((float)note.m_noteAsset.m_position, 0f, (float)note.m_noteAsset.m_width, 1f);
-		bool flag = note.m_noteDetection && touchRect.Overlaps(rect);
-		if (!flag)
+		Rect rect = new Rect(note.m_noteAsset.m_position, 0f, note.m_noteAsset.m_width, 1f);
+		bool touched = note.m_noteDetection && touchRect.Overlaps(rect);
+		if (!touched)
 		{
 			return;
 		}
@@ -256,7 +256,7 @@ public class CMP_RegionPiano : CMP_NoteRegion
 				if (note.noteHit(touch, ENoteHitGrade.PERFECT))
 				{
 					this.hitCountFastN++;
-					this.hitFastTime = (float)note.m_noteAsset.m_time;
+					this.hitFastTime = note.m_noteAsset.m_time;
 				}
 			}
 		}
@@ -267,7 +267,7 @@ public class CMP_RegionPiano : CMP_NoteRegion
 				if (note.noteHit(touch, ENoteHitGrade.GOOD))
 				{
 					this.hitCountFastN++;
-					this.hitFastTime = (float)note.m_noteAsset.m_time;
+					this.hitFastTime = note.m_noteAsset.m_time;
 				}
 			}
 		}
@@ -278,7 +278,7 @@ public class CMP_RegionPiano : CMP_NoteRegion
 				if (note.noteHit(touch, ENoteHitGrade.MISS))
 				{
 					this.hitCountFastN++;
-					this.hitFastTime = (float)note.m_noteAsset.m_time;
+					this.hitFastTime = note.m_noteAsset.m_time;
 				}
 			}
 		}
@@ -326,20 +326,20 @@ public class CMP_RegionPiano : CMP_NoteRegion
 
 	private void checkHoldHit(float time, Touch touch, Rect touchRect)
 	{
-		foreach (CN_PianoHold cn_PianoHold in this._holds.ToArray())
+		foreach (CN_PianoHold hold in this._holds.ToArray())
 		{
-			Rect rect = new Rect((float)cn_PianoHold.m_noteAsset.m_position, 0f, (float)cn_PianoHold.m_noteAsset.m_width, 1f);
-			bool flag = cn_PianoHold.m_noteDetection && touchRect.Overlaps(rect);
-			if (flag)
+			Rect rect = new Rect(hold.m_noteAsset.m_position, 0f, hold.m_noteAsset.m_width, 1f);
+			bool touched = hold.m_noteDetection && touchRect.Overlaps(rect);
+			if (touched)
 			{
-				cn_PianoHold.holding();
+				hold.holding();
 			}
 		}
 	}
 
 	private void checkNormalHit(CN_PianoNormal note, float dt, float time, Touch touch, Rect touchRect)
 	{
-		Rect rect = new Rect((float)note.m_noteAsset.m_position, 0f, (float)note.m_noteAsset.m_width, 1f);
+		Rect rect = new Rect(note.m_noteAsset.m_position, 0f, note.m_noteAsset.m_width, 1f);
 		if (!touchRect.Overlaps(rect))
 		{
 			return;
@@ -368,7 +368,7 @@ public class CMP_RegionPiano : CMP_NoteRegion
 			{
 				this.hitCountFastN++;
 				note.noteHit(touch, ENoteHitGrade.PERFECT);
-				this.hitFastTime = (float)note.m_noteAsset.m_time;
+				this.hitFastTime = note.m_noteAsset.m_time;
 			}
 		}
 		else if (dt <= CMapPlayer.GOOD_TIME)
@@ -377,14 +377,14 @@ public class CMP_RegionPiano : CMP_NoteRegion
 			{
 				this.hitCountFastN++;
 				note.noteHit(touch, ENoteHitGrade.GOOD);
-				this.hitFastTime = (float)note.m_noteAsset.m_time;
+				this.hitFastTime = note.m_noteAsset.m_time;
 			}
 		}
 		else if (this.hitCountFastN < 1 && this.hitCountSlowN < 1 || this.hitFastTime == note.m_noteAsset.m_time)
 		{
 			this.hitCountFastN++;
 			note.noteHit(touch, ENoteHitGrade.MISS);
-			this.hitFastTime = (float)note.m_noteAsset.m_time;
+			this.hitFastTime = note.m_noteAsset.m_time;
 		}
 	}
 
@@ -393,31 +393,31 @@ public class CMP_RegionPiano : CMP_NoteRegion
 		List<CMapNoteAsset> list = new List<CMapNoteAsset>();
 		for (int i = 0; i < notesList.m_notes.Count; i++)
 		{
-			CMapNoteAsset cmapNoteAsset = notesList.m_notes[i];
+			CMapNoteAsset noteAsset = notesList.m_notes[i];
 			if (CSingleton<CMapPlayer>.Instance.m_mode.Narrow != 100)
 			{
-				float num = Mathf.Clamp01((float)CSingleton<CMapPlayer>.Instance.m_mode.Narrow / 100f);
-				cmapNoteAsset = cmapNoteAsset.clone();
-				cmapNoteAsset.m_position += cmapNoteAsset.m_width * (1f - num) * 0.5f;
-				cmapNoteAsset.m_width *= num;
-				if (cmapNoteAsset.m_type == EMapNoteType.HOLD)
+				float narrow = Mathf.Clamp01(CSingleton<CMapPlayer>.Instance.m_mode.Narrow / 100f);
+				noteAsset = noteAsset.clone();
+				noteAsset.m_position += noteAsset.m_width * (1f - narrow) * 0.5f;
+				noteAsset.m_width *= narrow;
+				if (noteAsset.m_type == EMapNoteType.HOLD)
 				{
-					cmapNoteAsset.m_subNote = cmapNoteAsset.m_subNote.clone();
-					cmapNoteAsset.m_subNote.m_position += cmapNoteAsset.m_subNote.m_width * (1f - num) * 0.5f;
-					cmapNoteAsset.m_subNote.m_width *= num;
+					noteAsset.m_subNote = noteAsset.m_subNote.clone();
+					noteAsset.m_subNote.m_position += noteAsset.m_subNote.m_width * (1f - narrow) * 0.5f;
+					noteAsset.m_subNote.m_width *= narrow;
 				}
 			}
 			if (CSingleton<CMapPlayer>.Instance.m_mode.Mirror)
 			{
-				cmapNoteAsset = cmapNoteAsset.clone();
-				cmapNoteAsset.m_position = 5f - cmapNoteAsset.m_position - cmapNoteAsset.m_width;
-				if (cmapNoteAsset.m_type == EMapNoteType.HOLD)
+				noteAsset = noteAsset.clone();
+				noteAsset.m_position = 5f - noteAsset.m_position - noteAsset.m_width;
+				if (noteAsset.m_type == EMapNoteType.HOLD)
 				{
-					cmapNoteAsset.m_subNote = cmapNoteAsset.m_subNote.clone();
-					cmapNoteAsset.m_subNote.m_position = 5f - cmapNoteAsset.m_subNote.m_position - cmapNoteAsset.m_subNote.m_width;
+					noteAsset.m_subNote = noteAsset.m_subNote.clone();
+					noteAsset.m_subNote.m_position = 5f - noteAsset.m_subNote.m_position - noteAsset.m_subNote.m_width;
 				}
 			}
-			list.Add(cmapNoteAsset);
+			list.Add(noteAsset);
 		}
 		this._notesList.Clear();
 		for (int j = 0; j * 50 < list.Count; j++)
@@ -429,9 +429,9 @@ public class CMP_RegionPiano : CMP_NoteRegion
 			}
 			else
 			{
-				int num2 = list.Count - j * 50;
-				this._notesList.Add(new CMapNoteAsset[num2]);
-				list.CopyTo(j * 50, this._notesList[j], 0, num2);
+				int count = list.Count - j * 50;
+				this._notesList.Add(new CMapNoteAsset[count]);
+				list.CopyTo(j * 50, this._notesList[j], 0, count);
 			}
 		}
 		this.hitNotes = new bool[list.Count];
@@ -461,9 +461,9 @@ public class CMP_RegionPiano : CMP_NoteRegion
 		{
 			this._effectQueue.Dequeue().m_poolObject.returnToPool();
 		}
-		CObjectPoolObject @object = this.m_pool.getObject("PerfectHit");
-		@object.transform.parent = base.transform;
-		CNE_PianoEffect component = @object.GetComponent<CNE_PianoEffect>();
+		CObjectPoolObject effectObject = this.m_pool.getObject("PerfectHit");
+		effectObject.transform.parent = base.transform;
+		CNE_PianoEffect component = effectObject.GetComponent<CNE_PianoEffect>();
 		component.setup(note, this);
 		this._effectQueue.Enqueue(component);
 	}
@@ -478,9 +478,9 @@ public class CMP_RegionPiano : CMP_NoteRegion
 		{
 			CSingleton<CMapPlayer>.Instance.pianoGood(note);
 		}
-		CObjectPoolObject @object = this.m_pool.getObject("GoodHit");
-		@object.transform.parent = base.transform;
-		CNE_PianoEffect component = @object.GetComponent<CNE_PianoEffect>();
+		CObjectPoolObject effectObject = this.m_pool.getObject("GoodHit");
+		effectObject.transform.parent = base.transform;
+		CNE_PianoEffect component = effectObject.GetComponent<CNE_PianoEffect>();
 		component.setup(note, this);
 		this._effectQueue.Enqueue(component);
 	}
@@ -497,9 +497,9 @@ public class CMP_RegionPiano : CMP_NoteRegion
 			{
 				this._effectQueue.Dequeue().m_poolObject.returnToPool();
 			}
-			CObjectPoolObject @object = this.m_pool.getObject("MissHit");
-			@object.transform.parent = base.transform;
-			CNE_PianoEffect component = @object.GetComponent<CNE_PianoEffect>();
+			CObjectPoolObject effectObject = this.m_pool.getObject("MissHit");
+			effectObject.transform.parent = base.transform;
+			CNE_PianoEffect component = effectObject.GetComponent<CNE_PianoEffect>();
 			component.setup(note, this);
 			this._effectQueue.Enqueue(component);
 		}
@@ -520,9 +520,9 @@ public class CMP_RegionPiano : CMP_NoteRegion
 
 	private void OnDrawGizmosSelected()
 	{
-		Color gray = Color.yellow;
-		gray.a = 0.2f;
-		Gizmos.color = gray;
+		Color color = Color.yellow;
+		color.a = 0.2f;
+		Gizmos.color = color;
 		Gizmos.DrawCube(this._hitRegion1.center, this._hitRegion1.size);
 		Gizmos.DrawCube(this._hitRegion2.center, this._hitRegion2.size);
 	}
