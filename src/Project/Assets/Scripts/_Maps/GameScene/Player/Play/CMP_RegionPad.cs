@@ -35,52 +35,52 @@ public class CMP_RegionPad : CMP_NoteRegion
 
     private void spawnNote(CMapNoteAsset n)
     {
-        GameObject gameObject = null;
+        GameObject noteObject = null;
         if (n.m_type == EMapNoteType.NORMAL)
         {
-            gameObject = m_pool.getObject("Normal").gameObject;
-            gameObject.transform.parent = transform;
-            CN_PadNormal component = gameObject.GetComponent<CN_PadNormal>();
-            component.setup(this, n);
-            _normals.Add(component);
-            gameObject.SetActive(true);
+            noteObject = m_pool.getObject("Normal").gameObject;
+            noteObject.transform.parent = transform;
+            CN_PadNormal normal = noteObject.GetComponent<CN_PadNormal>();
+            normal.setup(this, n);
+            _normals.Add(normal);
+            noteObject.SetActive(true);
         }
         else if (n.m_type == EMapNoteType.HOLD)
         {
-            gameObject = m_pool.getObject("Hold").gameObject;
-            gameObject.transform.parent = transform;
-            gameObject.transform.localScale = Vector3.one;
-            CN_PadHold component2 = gameObject.GetComponent<CN_PadHold>();
-            component2.setup(this, n);
-            _holds.Add(component2);
-            _normals.Add(component2);
-            gameObject.SetActive(true);
+            noteObject = m_pool.getObject("Hold").gameObject;
+            noteObject.transform.parent = transform;
+            noteObject.transform.localScale = Vector3.one;
+            CN_PadHold hold = noteObject.GetComponent<CN_PadHold>();
+            hold.setup(this, n);
+            _holds.Add(hold);
+            _normals.Add(hold);
+            noteObject.SetActive(true);
         }
     }
 
     public override void resetNoteTime(double time)
     {
-        foreach (INote item in _normals.ToArray())
+        foreach (INote note in _normals.ToArray())
         {
-            item.destroy();
+            note.destroy();
         }
         _normals.Clear();
-        foreach (INote item2 in _holds.ToArray())
+        foreach (INote hold in _holds.ToArray())
         {
-            item2.destroy();
+            hold.destroy();
         }
         _holds.Clear();
         noteCounter = 0;
         while (noteCounter < _notesList.Count)
         {
-            CMapNoteAsset cMapNoteAsset = _notesList[noteCounter];
-            if (cMapNoteAsset.m_time - time > spawnNoteTime)
+            CMapNoteAsset noteAsset = _notesList[noteCounter];
+            if (noteAsset.m_time - time > spawnNoteTime)
             {
                 break;
             }
-            if (cMapNoteAsset.m_time - time > 0.0)
+            if (noteAsset.m_time - time > 0.0)
             {
-                spawnNote(cMapNoteAsset);
+                spawnNote(noteAsset);
                 lastSpawnTime = time;
             }
             noteCounter++;
@@ -91,26 +91,26 @@ public class CMP_RegionPad : CMP_NoteRegion
     {
         while (noteCounter < _notesList.Count)
         {
-            CMapNoteAsset cMapNoteAsset = _notesList[noteCounter];
-            if (cMapNoteAsset.m_type != EMapNoteType.SUB && cMapNoteAsset.m_time - time < spawnNoteTime + 1.0 && time - lastSpawnTime > spawnNoteTime + 1.0)
+            CMapNoteAsset noteAsset = _notesList[noteCounter];
+            if (noteAsset.m_type != EMapNoteType.SUB && noteAsset.m_time - time < spawnNoteTime + 1.0 && time - lastSpawnTime > spawnNoteTime + 1.0)
             {
                 lastSpawnTime = time;
                 GetComponent<Animation>().Play();
             }
-            if (cMapNoteAsset.m_time - time > spawnNoteTime)
+            if (noteAsset.m_time - time > spawnNoteTime)
             {
                 break;
             }
-            if (cMapNoteAsset.m_time - time > 0.0)
+            if (noteAsset.m_time - time > 0.0)
             {
-                spawnNote(cMapNoteAsset);
+                spawnNote(noteAsset);
                 lastSpawnTime = time;
             }
             noteCounter++;
         }
-        foreach (INote item in _normals.ToArray())
+        foreach (INote note in _normals.ToArray())
         {
-            item.updateNoteTime(time);
+            note.updateNoteTime(time);
         }
         if (!m_autoPlay)
         {
@@ -156,17 +156,17 @@ public class CMP_RegionPad : CMP_NoteRegion
 
     private void checkHits(float time)
     {
-        foreach (Touch item in CInput.getTouches())
+        foreach (Touch touch in CInput.getTouches())
         {
-            Vector3 point = CMP_Camera.g_camera.ScreenToWorldPoint(item.position);
+            Vector3 point = CMP_Camera.g_camera.ScreenToWorldPoint(touch.position);
             point.z = 0f;
             if (!_hitRegionInGame.Contains(point))
             {
                 continue;
             }
-            float num = (point.y - base.transform.position.y + 360f) / 144f;
+            float position = (point.y - base.transform.position.y + 360f) / 144f;
             Rect touchRect = default(Rect);
-            touchRect.x = num - 0.3f;
+            touchRect.x = position - 0.3f;
             touchRect.width = 0.6f;
             touchRect.height = 1f;
             foreach (INote note in _normals.ToArray())
@@ -175,25 +175,25 @@ public class CMP_RegionPad : CMP_NoteRegion
                 {
                     continue;
                 }
-                float num3 = note.m_noteAsset.m_time - time;
-                if (num3 > CMapPlayer.MISS_TIME)
+                float dt = note.m_noteAsset.m_time - time;
+                if (dt > CMapPlayer.MISS_TIME)
                 {
                     break;
                 }
-                if (num3 < (0f - CMapPlayer.MISS_TIME))
+                if (dt < -CMapPlayer.MISS_TIME)
                 {
                     continue;
                 }
                 if (note.m_noteAsset.m_type == EMapNoteType.NORMAL)
                 {
-                    checkNormalHit(note as CN_PadNormal, num3, time, item, touchRect);
+                    checkNormalHit(note as CN_PadNormal, dt, time, touch, touchRect);
                 }
                 else if (note.m_noteAsset.m_type == EMapNoteType.HOLD)
                 {
-                    checkHoldSingleHit(note as CN_PadHold, num3, time, item, touchRect);
+                    checkHoldSingleHit(note as CN_PadHold, dt, time, touch, touchRect);
                 }
             }
-            checkHoldHit(time, item, touchRect);
+            checkHoldHit(time, touch, touchRect);
         }
     }
 
@@ -207,21 +207,21 @@ public class CMP_RegionPad : CMP_NoteRegion
         note.holding();
         if (dt < 0f)
         {
-            if (dt >= (0f - CMapPlayer.PREFECT_TIME))
+            if (dt >= -CMapPlayer.PREFECT_TIME)
             {
                 if (note.noteHit(touch, ENoteHitGrade.PERFECT))
                 {
                     hitCountSlowN++;
                 }
             }
-            else if (dt >= (0f - CMapPlayer.GOOD_TIME))
+            else if (dt >= -CMapPlayer.GOOD_TIME)
             {
                 if (note.noteHit(touch, ENoteHitGrade.GOOD))
                 {
                     hitCountSlowN++;
                 }
             }
-            else if (dt >= (0f - CMapPlayer.MISS_TIME))
+            else if (dt >= -CMapPlayer.MISS_TIME)
             {
                 if (note.noteHit(touch, ENoteHitGrade.MISS))
                 {
@@ -285,12 +285,12 @@ public class CMP_RegionPad : CMP_NoteRegion
         }
         if (dt < 0f)
         {
-            if (dt >= (0f - CMapPlayer.PREFECT_TIME))
+            if (dt >= -CMapPlayer.PREFECT_TIME)
             {
                 hitCountSlowN++;
                 note.noteHit(touch, ENoteHitGrade.PERFECT);
             }
-            else if (dt >= (0f - CMapPlayer.GOOD_TIME))
+            else if (dt >= -CMapPlayer.GOOD_TIME)
             {
                 hitCountSlowN++;
                 note.noteHit(touch, ENoteHitGrade.GOOD);
@@ -329,12 +329,12 @@ public class CMP_RegionPad : CMP_NoteRegion
 
     private void checkHoldHit(float time, Touch touch, Rect touchRect)
     {
-        foreach (CN_PadHold cN_PadHold in _holds.ToArray())
+        foreach (CN_PadHold hold in _holds.ToArray())
         {
-            Rect rect = new Rect(cN_PadHold.m_noteAsset.m_position, 0f, cN_PadHold.m_noteAsset.m_width, 1f);
-            if (cN_PadHold.m_noteDetection && touchRect.Overlaps(rect))
+            Rect rect = new Rect(hold.m_noteAsset.m_position, 0f, hold.m_noteAsset.m_width, 1f);
+            if (hold.m_noteDetection && touchRect.Overlaps(rect))
             {
-                cN_PadHold.holding();
+                hold.holding();
             }
         }
     }
@@ -355,21 +355,21 @@ public class CMP_RegionPad : CMP_NoteRegion
         _notesList = new List<CMapNoteAsset>();
         for (int i = 0; i < notesList.m_notes.Count; i++)
         {
-            CMapNoteAsset cMapNoteAsset = notesList.m_notes[i];
+            CMapNoteAsset noteAsset = notesList.m_notes[i];
             if (CSingleton<CMapPlayer>.Instance.m_mode.Narrow != 100)
             {
-                float num = Mathf.Clamp01((float)CSingleton<CMapPlayer>.Instance.m_mode.Narrow / 100f);
-                cMapNoteAsset = cMapNoteAsset.clone();
-                cMapNoteAsset.m_position += cMapNoteAsset.m_width * (1f - num) * 0.5f;
-                cMapNoteAsset.m_width *= num;
-                if (cMapNoteAsset.m_type == EMapNoteType.HOLD)
+                float narrow = Mathf.Clamp01(CSingleton<CMapPlayer>.Instance.m_mode.Narrow / 100f);
+                noteAsset = noteAsset.clone();
+                noteAsset.m_position += noteAsset.m_width * (1f - narrow) * 0.5f;
+                noteAsset.m_width *= narrow;
+                if (noteAsset.m_type == EMapNoteType.HOLD)
                 {
-                    cMapNoteAsset.m_subNote = cMapNoteAsset.m_subNote.clone();
-                    cMapNoteAsset.m_subNote.m_position += cMapNoteAsset.m_subNote.m_width * (1f - num) * 0.5f;
-                    cMapNoteAsset.m_subNote.m_width *= num;
+                    noteAsset.m_subNote = noteAsset.m_subNote.clone();
+                    noteAsset.m_subNote.m_position += noteAsset.m_subNote.m_width * (1f - narrow) * 0.5f;
+                    noteAsset.m_subNote.m_width *= narrow;
                 }
             }
-            _notesList.Add(cMapNoteAsset);
+            _notesList.Add(noteAsset);
         }
         if (noteSide == EMapPlayRegionSide.LEFT)
         {
@@ -414,9 +414,9 @@ public class CMP_RegionPad : CMP_NoteRegion
         {
             _effectQueue.Dequeue().m_poolObject.returnToPool();
         }
-        CObjectPoolObject @object = m_pool.getObject("PerfectHit");
-        @object.transform.parent = base.transform;
-        CNE_PadEffect component = @object.GetComponent<CNE_PadEffect>();
+        CObjectPoolObject effectObject = m_pool.getObject("PerfectHit");
+        effectObject.transform.parent = base.transform;
+        CNE_PadEffect component = effectObject.GetComponent<CNE_PadEffect>();
         component.setup(note, this);
         _effectQueue.Enqueue(component);
     }
@@ -431,9 +431,9 @@ public class CMP_RegionPad : CMP_NoteRegion
         {
             CSingleton<CMapPlayer>.Instance.padGood(note);
         }
-        CObjectPoolObject @object = m_pool.getObject("GoodHit");
-        @object.transform.parent = base.transform;
-        CNE_PadEffect component = @object.GetComponent<CNE_PadEffect>();
+        CObjectPoolObject effectObject = m_pool.getObject("GoodHit");
+        effectObject.transform.parent = base.transform;
+        CNE_PadEffect component = effectObject.GetComponent<CNE_PadEffect>();
         component.setup(note, this);
         _effectQueue.Enqueue(component);
     }
@@ -450,9 +450,9 @@ public class CMP_RegionPad : CMP_NoteRegion
             {
                 _effectQueue.Dequeue().m_poolObject.returnToPool();
             }
-            CObjectPoolObject @object = m_pool.getObject("MissHit");
-            @object.transform.parent = base.transform;
-            CNE_PadEffect component = @object.GetComponent<CNE_PadEffect>();
+            CObjectPoolObject effectObject = m_pool.getObject("MissHit");
+            effectObject.transform.parent = base.transform;
+            CNE_PadEffect component = effectObject.GetComponent<CNE_PadEffect>();
             component.setup(note, this);
             _effectQueue.Enqueue(component);
         }
