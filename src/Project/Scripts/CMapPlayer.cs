@@ -62,8 +62,8 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
     {
         get
         {
-            CMP_Mode _get = CGlobalMgr.MapPlayer.get().m_mode;
-            if (_get == null)
+            CMP_Mode mode = CGlobalMgr.MapPlayer.get().m_mode;
+            if (mode == null)
                 CGlobalMgr.MapPlayer.get().m_mode = new CMP_Mode();
             return CGlobalMgr.MapPlayer.get().m_mode;
         }
@@ -608,14 +608,14 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
 
             if (_reference.m_regionPiano != null)
             {
-                foreach (var pair in m_mapAsset.m_notes.m_notes)
+                foreach (var note in m_mapAsset.m_notes.m_notes)
                 {
-                    if (pair.m_type == EMapNoteType.NORMAL || pair.m_type == EMapNoteType.HOLD || pair.m_type == EMapNoteType.SUB || pair.m_type == EMapNoteType.CHAIN)
+                    if (note.m_type == EMapNoteType.NORMAL || note.m_type == EMapNoteType.HOLD || note.m_type == EMapNoteType.SUB || note.m_type == EMapNoteType.CHAIN)
                     {
                         TOTAL_NOTES++;
-                        if (pair.m_subId != -1)
+                        if (note.m_subId != -1)
                         {
-                            pair.m_subNote = m_mapAsset.m_notes.getByID(pair.m_subId);
+                            note.m_subNote = m_mapAsset.m_notes.getByID(note.m_subId);
                         }
                     }
                 }
@@ -627,13 +627,13 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
                 CMapNoteListAsset noteList = m_mapAsset.m_notesLeft;
                 if (m_mode.Mirror)
                     noteList = m_mapAsset.m_notesRight;
-                foreach (var pair in noteList.m_notes)
+                foreach (var note in noteList.m_notes)
                 {
-                    if (pair.m_type == EMapNoteType.NORMAL || pair.m_type == EMapNoteType.HOLD || pair.m_type == EMapNoteType.SUB || pair.m_type == EMapNoteType.CHAIN)
+                    if (note.m_type == EMapNoteType.NORMAL || note.m_type == EMapNoteType.HOLD || note.m_type == EMapNoteType.SUB || note.m_type == EMapNoteType.CHAIN)
                     {
-                        if (pair.m_subId != -1)
+                        if (note.m_subId != -1)
                         {
-                            pair.m_subNote = noteList.getByID(pair.m_subId);
+                            note.m_subNote = noteList.getByID(note.m_subId);
                         }
                         TOTAL_NOTES++;
                     }
@@ -646,13 +646,13 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
                 CMapNoteListAsset noteList = m_mapAsset.m_notesRight;
                 if (m_mode.Mirror)
                     noteList = m_mapAsset.m_notesLeft;
-                foreach (var pair in noteList.m_notes)
+                foreach (var note in noteList.m_notes)
                 {
-                    if (pair.m_type == EMapNoteType.NORMAL || pair.m_type == EMapNoteType.HOLD || pair.m_type == EMapNoteType.SUB || pair.m_type == EMapNoteType.CHAIN)
+                    if (note.m_type == EMapNoteType.NORMAL || note.m_type == EMapNoteType.HOLD || note.m_type == EMapNoteType.SUB || note.m_type == EMapNoteType.CHAIN)
                     {
-                        if (pair.m_subId != -1)
+                        if (note.m_subId != -1)
                         {
-                            pair.m_subNote = noteList.getByID(pair.m_subId);
+                            note.m_subNote = noteList.getByID(note.m_subId);
                         }
                         TOTAL_NOTES++;
                     }
@@ -822,18 +822,18 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
             _reference.m_bgAnim.noteMiss(note);
     }
 
-    public void play(float unit)
+    public void play(float bar)
     {
         if (_reference.m_regionPiano != null)
-            _reference.m_regionPiano.resetNoteTime(unit);
+            _reference.m_regionPiano.resetNoteTime(bar);
         if (_reference.m_regionLeft != null)
-            _reference.m_regionLeft.resetNoteTime(unit);
+            _reference.m_regionLeft.resetNoteTime(bar);
         if (_reference.m_regionRight != null)
-            _reference.m_regionRight.resetNoteTime(unit);
+            _reference.m_regionRight.resetNoteTime(bar);
 
         _reference.m_audioSource.Stop();
         _reference.m_audioSource.Play();
-        _reference.m_audioSource.time = (unit - m_mapAsset.m_timeOffset) / (m_mapAsset.m_barPerMin / 60);
+        _reference.m_audioSource.time = (bar - m_mapAsset.m_timeOffset) / (m_mapAsset.m_barPerMin / 60);
         _reference.m_audioSource.Pause();
 
         StartCoroutine(resume());
@@ -863,7 +863,7 @@ public class CMapPlayer : CSingleton<CMapPlayer> {
         _reference.m_audioSource.Play();
 
         double timeN = systemTimeNow;
-        AudioTimeOffset = timeN - (float)(_reference.m_audioSource.timeSamples / (float)_reference.m_audioSource.clip.frequency);
+        AudioTimeOffset = timeN - _reference.m_audioSource.timeSamples / (float)_reference.m_audioSource.clip.frequency;
         _isPlaying = true;
 
         double now = timeN - AudioTimeOffset + calibration;
