@@ -304,9 +304,9 @@ public class CStandAloneMapEditor : MonoBehaviour
 
         //Load txt
 
-        string content1 = string.Empty;
-        string content2 = string.Empty;
-        string content3 = string.Empty;
+        string pianoText = string.Empty;
+        string leftText = string.Empty;
+        string rightText = string.Empty;
 
         try
         {
@@ -314,7 +314,7 @@ public class CStandAloneMapEditor : MonoBehaviour
             {
                 using (StreamReader sr = new StreamReader(path + "/Map_Piano.txt"))
                 {
-                    content1 = sr.ReadToEnd();
+                    pianoText = sr.ReadToEnd();
                 }
             }
             else
@@ -326,7 +326,7 @@ public class CStandAloneMapEditor : MonoBehaviour
             {
                 using (StreamReader sr = new StreamReader(path + "/Map_Left.txt"))
                 {
-                    content2 = sr.ReadToEnd();
+                    leftText = sr.ReadToEnd();
                 }
             }
             else
@@ -338,7 +338,7 @@ public class CStandAloneMapEditor : MonoBehaviour
             {
                 using (StreamReader sr = new StreamReader(path + "/Map_Right.txt"))
                 {
-                    content3 = sr.ReadToEnd();
+                    rightText = sr.ReadToEnd();
                 }
             }
             else
@@ -357,7 +357,7 @@ public class CStandAloneMapEditor : MonoBehaviour
 
         try
         {
-            CGlobalMgr.MapPlayer.get().m_asset.m_notes.m_notes = CMapTxtReader.Read(content1);
+            CGlobalMgr.MapPlayer.get().m_asset.m_notes.m_notes = CMapTxtReader.Read(pianoText);
         }
         catch (System.Exception ex)
         {
@@ -366,7 +366,7 @@ public class CStandAloneMapEditor : MonoBehaviour
 
         try
         {
-            CGlobalMgr.MapPlayer.get().m_asset.m_notesLeft.m_notes = CMapTxtReader.Read(content2);
+            CGlobalMgr.MapPlayer.get().m_asset.m_notesLeft.m_notes = CMapTxtReader.Read(leftText);
         }
         catch (System.Exception ex)
         {
@@ -375,7 +375,7 @@ public class CStandAloneMapEditor : MonoBehaviour
 
         try
         {
-            CGlobalMgr.MapPlayer.get().m_asset.m_notesRight.m_notes = CMapTxtReader.Read(content3);
+            CGlobalMgr.MapPlayer.get().m_asset.m_notesRight.m_notes = CMapTxtReader.Read(rightText);
         }
         catch (System.Exception ex)
         {
@@ -394,17 +394,17 @@ public class CStandAloneMapEditor : MonoBehaviour
     void go()
     {
         reloadTxt();
-        float num;
+        float bar;
 
-        if (float.TryParse(barNum, out num))
+        if (float.TryParse(barNum, out bar))
         {
-            if (num <= 0)
+            if (bar <= 0)
             {
-                num = 0.01f;
+                bar = 0.01f;
             }
-            lastBarInput = num;
+            lastBarInput = bar;
 
-            CSingleton<CMapPlayer>.Instance.play(num);
+            CSingleton<CMapPlayer>.Instance.play(bar);
         }
     }
 }
