@@ -116,11 +116,11 @@ public class CN_MixerChain : MonoBehaviour, INote {
 			m_rendRM.color = c;
 			m_rendC.color = c;
 			
-			var p = _slowMiss;
+			var wasMissed = _slowMiss;
 			if (m_noteAsset.m_time - time < -CMapPlayer.MISS_TIME) {
 				_slowMiss = true;
 			}
-			if( p != _slowMiss ) {
+			if( wasMissed != _slowMiss ) {
 				_mixer.noteMiss(this, m_noteAsset);
 				gradeGot = ENoteHitGrade.MISS;
 			}

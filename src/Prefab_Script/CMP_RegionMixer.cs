@@ -84,14 +84,14 @@ public class CMP_RegionMixer : CMP_NoteRegion {
 		for(int i = 0; i < notesList.m_notes.Count; ++i) {
 			var noteObj = notesList.m_notes[i];
 			if(CSingleton<CMapPlayer>.Instance.m_mode.Narrow != 100) {
-				var n = Mathf.Clamp01(CSingleton<CMapPlayer>.Instance.m_mode.Narrow / 100f);
+				var narrow = Mathf.Clamp01(CSingleton<CMapPlayer>.Instance.m_mode.Narrow / 100f);
 				noteObj = noteObj.clone();
-				noteObj.m_position += noteObj.m_width * (1 - n) * 0.5f;
-				noteObj.m_width *= n;
+				noteObj.m_position += noteObj.m_width * (1 - narrow) * 0.5f;
+				noteObj.m_width *= narrow;
 				if(noteObj.m_type == EMapNoteType.HOLD) {
 					noteObj.m_subNote = noteObj.m_subNote.clone();
-					noteObj.m_subNote.m_position += noteObj.m_subNote.m_width * (1 - n) * 0.5f;
-					noteObj.m_subNote.m_width *= n;
+					noteObj.m_subNote.m_position += noteObj.m_subNote.m_width * (1 - narrow) * 0.5f;
+					noteObj.m_subNote.m_width *= narrow;
 				}
 			}
 			_notesList.Add( noteObj );
@@ -125,9 +125,9 @@ public class CMP_RegionMixer : CMP_NoteRegion {
 		case EMapNoteType.CHAIN:
 			note = m_pool.getObject("Chain").gameObject;
 			note.transform.parent = transform;
-			var ni = note.GetComponent<CN_MixerChain> ();
-			ni.setup(this, n);
-			_chains.Add(ni);
+			var chain = note.GetComponent<CN_MixerChain> ();
+			chain.setup(this, n);
+			_chains.Add(chain);
 			break;
 		default:
 			return;
@@ -178,10 +178,10 @@ public class CMP_RegionMixer : CMP_NoteRegion {
 			}
 			if(pushed == 0) {
 				if(_holdingFinger != -1) {
-					var f = false;
+					var found = false;
 					foreach( var touch in touches) {
 						if(touch.fingerId == _holdingFinger)  {
-							f = true;
+							found = true;
 							var touchPosition = CMP_Camera.g_camera.ScreenToWorldPoint(touch.position);
 							var p = m_slider.transform.position;
 							p.y = touchPosition.y;
@@ -192,7 +192,7 @@ public class CMP_RegionMixer : CMP_NoteRegion {
 							
 						}
 					}
-					if(!f) {
+					if(!found) {
 						_holdingFinger = -1;
 					}
 				}

@@ -234,7 +234,7 @@ public class CN_PianoHold : MonoBehaviour, INote // hold note class
 			// already missed does no more checking
 			if(!_slowMiss)
 			{
-				bool b = _slowMiss;
+				bool wasMissed = _slowMiss;
 				// check if it missed earlier
 				if(m_noteAsset.m_time - time < -CMapPlayer.MISS_TIME)
 				{
@@ -242,7 +242,7 @@ public class CN_PianoHold : MonoBehaviour, INote // hold note class
 				}
 
 				// if first time => trigger Miss event
-				if(b != _slowMiss)
+				if(wasMissed != _slowMiss)
 				{
 					if(gradeGotBack != ENoteHitGrade.MISS) 
 					{

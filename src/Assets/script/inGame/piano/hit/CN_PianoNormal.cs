@@ -97,7 +97,7 @@ public class CN_PianoNormal : MonoBehaviour, INote
 		
 		if(!_slowMiss) // already missed does no more checking
 		{
-			bool b = _slowMiss;
+			bool wasMissed = _slowMiss;
 			// check if it missed earlier
 			if(m_noteAsset.m_time - time < -CMapPlayer.MISS_TIME)
 			{
@@ -105,7 +105,7 @@ public class CN_PianoNormal : MonoBehaviour, INote
 			}
 			
 			// if first time => trigger Miss event
-			if(b != _slowMiss)
+			if(wasMissed != _slowMiss)
 			{
 				_piano.noteMiss(this, m_noteAsset);
 				gradeGot = ENoteHitGrade.MISS;
