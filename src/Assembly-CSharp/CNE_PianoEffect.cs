@@ -39,8 +39,8 @@ public class CNE_PianoEffect : MonoBehaviour
 	{
 		this.reset();
 		float d = 5000f * (Time.time % 0.01f) - 25f;
-		base.transform.localPosition = note.m_noteMovement.m_endLoc + new Vector3((float)note.m_noteAsset.m_width * CMP_RegionPiano.WIDTH / 10f + d, 0f, 0f);
-		base.transform.localScale = new Vector3((float)note.m_noteAsset.m_width * CMP_RegionPiano.WIDTH / 5f / 310f, 1f, 1f);
+		base.transform.localPosition = note.m_noteMovement.m_endLoc + new Vector3(note.m_noteAsset.m_width * CMP_RegionPiano.WIDTH / 10f + d, 0f, 0f);
+		base.transform.localScale = new Vector3(note.m_noteAsset.m_width * CMP_RegionPiano.WIDTH / 5f / 310f, 1f, 1f);
 		this._piano = piano;
 		if (this.particle_effect != null && CGlobalMgr.SaveMgr.saveData.Setting.EnableEffect)
 		{

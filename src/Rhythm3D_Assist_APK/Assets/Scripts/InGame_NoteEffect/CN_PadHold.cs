@@ -180,8 +180,8 @@ public class CN_PadHold : MonoBehaviour, INote
 
             if (this.m_noteAsset.m_time - time < -CMapPlayer.MISS_TIME * 0.5f)
             {
-                float str = Mathf.Clamp(1 - (tm - this.m_noteAsset.m_time), 0, 1);
-                var col = new Color(1, 1, 1, str);
+                float alpha = Mathf.Clamp(1 - (tm - this.m_noteAsset.m_time), 0, 1);
+                var col = new Color(1, 1, 1, alpha);
                 _frame1.color = col; _frame2.color = col; _frame3.color = col; _frame4.color = col;
                 _frame6.color = col; _frame7.color = col; _frame8.color = col; _frame9.color = col;
                 this._patternRend.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, 0.5f * col.a));
@@ -367,12 +367,12 @@ public class CN_PadHold : MonoBehaviour, INote
         if (this._fadeOut)
         {
             this._timer += 2 * Time.deltaTime;
-            var str = 1 - this._timer;
-            str = Mathf.Clamp01(str);
-            this._frame1.color = new Color(1, 1, 1, str); this._frame2.color = new Color(1, 1, 1, str);
-            this._frame3.color = new Color(1, 1, 1, str); this._frame4.color = new Color(1, 1, 1, str); this._frame6.color = new Color(1, 1, 1, str);
-            this._frame7.color = new Color(1, 1, 1, str); this._frame8.color = new Color(1, 1, 1, str); this._frame9.color = new Color(1, 1, 1, str);
-            this._patternRend.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, str * 0.5f));
+            var alpha = 1 - this._timer;
+            alpha = Mathf.Clamp01(alpha);
+            this._frame1.color = new Color(1, 1, 1, alpha); this._frame2.color = new Color(1, 1, 1, alpha);
+            this._frame3.color = new Color(1, 1, 1, alpha); this._frame4.color = new Color(1, 1, 1, alpha); this._frame6.color = new Color(1, 1, 1, alpha);
+            this._frame7.color = new Color(1, 1, 1, alpha); this._frame8.color = new Color(1, 1, 1, alpha); this._frame9.color = new Color(1, 1, 1, alpha);
+            this._patternRend.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, alpha * 0.5f));
 
             if (this._timer >= 1f)
             {

@@ -17,7 +17,7 @@ public class CNE_PadEffect : MonoBehaviour
 
     private void ObjectPoolPreload()
     {
-        if ((bool)particle_effect && CGlobalMgr.SaveMgr.saveData.Setting.EnableEffect)
+        if (particle_effect && CGlobalMgr.SaveMgr.saveData.Setting.EnableEffect)
         {
             particle_effect.Emit(20);
             particle_effect.Clear();
@@ -46,7 +46,7 @@ public class CNE_PadEffect : MonoBehaviour
         base.transform.localPosition = new Vector3(850f, note.m_noteAsset.m_position * 144f - 360f, 0f);
         base.transform.localScale = new Vector3(1f, note.m_noteAsset.m_width * 144f / 310f, 1f);
         _pad = pad;
-        if ((bool)particle_effect && CGlobalMgr.SaveMgr.saveData.Setting.EnableEffect)
+        if (particle_effect && CGlobalMgr.SaveMgr.saveData.Setting.EnableEffect)
         {
             particle_effect.Emit((int)(10f * note.m_noteAsset.m_width));
         }

@@ -88,7 +88,7 @@ public class CN_PadNormal : MonoBehaviour, INote
         }
         if (!_fadeOut)
         {
-            if (m_noteAsset.m_time - time < (double)(-CMapPlayer.PREFECT_TIME * 0.5f))
+            if (m_noteAsset.m_time - time < -CMapPlayer.PREFECT_TIME * 0.5f)
             {
                 float a = 1f - m_noteMovement.m_exitingTime;
                 m_rendL.color = new Color(1f, 1f, 1f, a);
@@ -105,7 +105,7 @@ public class CN_PadNormal : MonoBehaviour, INote
             if (!_slowMiss)
             {
                 bool slowMiss = _slowMiss;
-                if (m_noteAsset.m_time - time < (double)(-CMapPlayer.MISS_TIME))
+                if (m_noteAsset.m_time - time < -CMapPlayer.MISS_TIME)
                 {
                     _slowMiss = true;
                 }
@@ -167,10 +167,10 @@ public class CN_PadNormal : MonoBehaviour, INote
         if (_fadeOut)
         {
             _fadeTimer += 2f * Time.deltaTime;
-            float num = Mathf.Clamp01(1f - _fadeTimer);
-            m_rendL.color = new Color(1f, 1f, 1f, num);
-            m_rendM.color = new Color(1f, 1f, 1f, num);
-            m_rendR.color = new Color(1f, 1f, 1f, num);
+            float alpha = Mathf.Clamp01(1f - _fadeTimer);
+            m_rendL.color = new Color(1f, 1f, 1f, alpha);
+            m_rendM.color = new Color(1f, 1f, 1f, alpha);
+            m_rendR.color = new Color(1f, 1f, 1f, alpha);
             if (_fadeTimer > 1f)
             {
                 destroy();
