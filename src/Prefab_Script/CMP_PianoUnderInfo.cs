@@ -23,9 +23,9 @@ public class CMP_PianoUnderInfo : MonoBehaviour {
 
 		var currentSong = CSongList.songList.getByMapID (CSingleton<CMapPlayer>.Instance.m_mapAsset.m_mapID);
 		if (currentSong != null) {
-			var currentLevelIndex = currentSong[ CSingleton<CMapPlayer>.Instance.m_mapAsset.m_mapID ];
+			var currentMap = currentSong[ CSingleton<CMapPlayer>.Instance.m_mapAsset.m_mapID ];
 
-			var levelindex = (int)currentLevelIndex.LevelName;
+			var levelindex = (int)currentMap.LevelName;
 			level.sprite = levelName[levelindex];
 			songName.sprite = CSongList.songList.getByMapID(CSingleton<CMapPlayer>.Instance.m_mapAsset.m_mapID).Asset.m_songNameSprite;
 			if(songName.sprite != null) {

@@ -187,14 +187,14 @@ public class CMapTxtReader
 		return list;
 	}
 
-	private static void readBar(List<CMapNoteAsset> note, int barNumber, string bar)
+	private static void readBar(List<CMapNoteAsset> notes, int barNumber, string bar)
 	{
 		string[] noteTexts = bar.Split(';');
 		foreach (string noteText in noteTexts)
 		{
 			if (noteText.Length > 1)
 			{
-				readNote(note, barNumber, noteText.Trim());
+				readNote(notes, barNumber, noteText.Trim());
 			}
 		}
 	}
