@@ -30,10 +30,10 @@ public class CMP_GradeMeter : MonoBehaviour
         {
             if (_timer > 1)
             {
-                Color _t = new Color(1, 1, 1, 2 - _timer);
-                _p.color = _t;
-                _m.color = _t;
-                _g.color = _t;
+                Color fade = new Color(1, 1, 1, 2 - _timer);
+                _p.color = fade;
+                _m.color = fade;
+                _g.color = fade;
             }
 
             if ((currentGrade == ENoteHitGrade.PERFECT) && (lastGrade == currentGrade) && (_timer < 1))

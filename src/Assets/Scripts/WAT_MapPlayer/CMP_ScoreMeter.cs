@@ -12,7 +12,7 @@ public class CMP_ScoreMeter : MonoBehaviour {
 
 	float _current;
 
-	int fake9U;
+	int _plainTarget;
 
 	void Start() {
 		_target = 0;
@@ -28,7 +28,7 @@ public class CMP_ScoreMeter : MonoBehaviour {
 	public void setNumbers(int num) {
 		_target = num;
 
-		fake9U = num;
+		_plainTarget = num;
 	}
 
 	private void _setNumbers(int num) {
