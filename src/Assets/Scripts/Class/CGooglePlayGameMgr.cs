@@ -70,9 +70,9 @@ public class CGooglePlayGameMgr : MonoBehaviour {
         }
         
 
-        System.Action<bool> function = delegate(bool resss)
+        System.Action<bool> function = delegate(bool authenticated)
         {
-            if (!resss)
+            if (!authenticated)
             {
                 act(false);
                 if (mb != null) mb.Dismiss();
@@ -141,14 +141,14 @@ public class CGooglePlayGameMgr : MonoBehaviour {
                 else
                 {
                     CGlobalMgr.NetworkSave.Load(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.READ_DEFER, false, null);
-                    act(resss);
+                    act(authenticated);
                     if (mb != null)
                         mb.Dismiss();
                 }
             }
             else
             {
-                act(resss);
+                act(authenticated);
                 if (mb != null)
                     mb.Dismiss();
             }
