@@ -706,17 +706,17 @@ public class CServer : MonoBehaviour {
     /////
     IEnumerator showError(bool userInput, string errCode, CShowErrorResult res)
     {
-        bool lo = false;
-        CUILayer.MessageBox(CMultiLangMgr.getString(errCode), userInput ? CUI_MessageBox.MB_Type.YES_NO : CUI_MessageBox.MB_Type.NONE, (CUI_MessageBox mb, CUI_MessageBox.MB_ActionType yes) => {
-            if (yes == CUI_MessageBox.MB_ActionType.YES) {
+        bool closed = false;
+        CUILayer.MessageBox(CMultiLangMgr.getString(errCode), userInput ? CUI_MessageBox.MB_Type.YES_NO : CUI_MessageBox.MB_Type.NONE, (CUI_MessageBox mb, CUI_MessageBox.MB_ActionType action) => {
+            if (action == CUI_MessageBox.MB_ActionType.YES) {
                 res.yes = true;
-            } else if (yes == CUI_MessageBox.MB_ActionType.NO) {
+            } else if (action == CUI_MessageBox.MB_ActionType.NO) {
                 res.yes = false;
             }
             mb.Dismiss();
-            lo = true;
+            closed = true;
         });
-        while (!lo) {
+        while (!closed) {
             yield return 0;
         }
     }
@@ -916,14 +916,14 @@ public class CServer : MonoBehaviour {
         else if (sd.LocalData.LoginType == sd.LocalData.LoginType_Google)
         {
             ut = C4ID.UserType.GoogleID;
-            GetGooglePlayIdAndAuthCode_Result getGooglePlay_reult = new GetGooglePlayIdAndAuthCode_Result();
-			yield return StartCoroutine(GetGooglePlayIdAndAuthCode(false, getGooglePlay_reult));
-            if (!String.IsNullOrEmpty(getGooglePlay_reult.err)) {
-                rc.err = getGooglePlay_reult.err;
+            GetGooglePlayIdAndAuthCode_Result google_result = new GetGooglePlayIdAndAuthCode_Result();
+			yield return StartCoroutine(GetGooglePlayIdAndAuthCode(false, google_result));
+            if (!String.IsNullOrEmpty(google_result.err)) {
+                rc.err = google_result.err;
                 yield break;
             }
-            ac = getGooglePlay_reult.googleId;
-            pw = getGooglePlay_reult.authcode;
+            ac = google_result.googleId;
+            pw = google_result.authcode;
         }
         else
         {
