@@ -879,14 +879,14 @@ public class CSaveFactory2 : CSaveFactory<CSaveFactory2.SaveData>
 	}
 	
     public CSaveFactory2.SaveData FromString (string encryptedXML)	{
-		string[] frapt = encryptedXML.Split(new string[]{"###"}, StringSplitOptions.None);
-        if(frapt.Length > 0){
+		string[] parts = encryptedXML.Split(new string[]{"###"}, StringSplitOptions.None);
+        if(parts.Length > 0){
 			int ver;
-			if(frapt.Length == 2 && int.TryParse(frapt[0],out ver)){
+			if(parts.Length == 2 && int.TryParse(parts[0],out ver)){
 				if( ver == VersionCode){
 				
 					string decXML = CSaveEncode.Decrypt(
-						frapt[1], 
+						parts[1], 
 						CSingletonGlobal<CSaveDep2>.Instance.B, 
 						CSingletonGlobal<CSaveDep2>.Instance.A, 
 						CSingletonGlobal<CSaveDep2>.Instance.C);
@@ -942,14 +942,14 @@ public class CSaveFactory2 : CSaveFactory<CSaveFactory2.SaveData>
 		obj.SaveTime = System.DateTime.UtcNow.Ticks;
 		
 		XmlSerializer serializer = new XmlSerializer(typeof(CSaveFactory2.SaveData));
-		string loadxml = string.Empty;
+		string plainXml = string.Empty;
 		using(StringWriter writer = new StringWriter()) {
 			serializer.Serialize(writer, obj);
-			loadxml = writer.ToString();
+			plainXml = writer.ToString();
 		}
 		string result = string.Format("{0:000}###",VersionCode) + 
 			CSaveEncode.Encrypt(
-				loadxml, 
+				plainXml, 
 			CSingletonGlobal<CSaveDep2>.Instance.B, 
 			CSingletonGlobal<CSaveDep2>.Instance.A,
 			CSingletonGlobal<CSaveDep2>.Instance.C);
