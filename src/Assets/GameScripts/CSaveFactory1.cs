@@ -109,7 +109,7 @@ public class CSaveFactory1
   public CSaveFactory1.SaveData toSaveClass(CSaveDataBase a)
   {
     if (a == null)
-      return (CSaveFactory1.SaveData) null;
+      return null;
     return a as CSaveFactory1.SaveData;
   }
 
@@ -345,39 +345,38 @@ public class CSaveFactory1
 
   public CSaveFactory1.SaveData FromString(string encryptedXML)
   {
-    string[] strArray = encryptedXML.Split(new string[1]{ "###" }, StringSplitOptions.None);
-    if (strArray.Length > 0)
+    string[] parts = encryptedXML.Split(new string[1]{ "###" }, StringSplitOptions.None);
+    if (parts.Length > 0)
     {
-      int result = 0;
-      if (strArray.Length == 2 && int.TryParse(strArray[0], out result))
+      int version = 0;
+      if (parts.Length == 2 && int.TryParse(parts[0], out version))
       {
-        if (result == this.VersionCode)
+        if (version == this.VersionCode)
         {
-          string Content = CSaveEncode.Decrypt(strArray[1], CSingletonGlobal<CSaveDep1>.Instance.B, CSingletonGlobal<CSaveDep1>.Instance.A, CSingletonGlobal<CSaveDep1>.Instance.C);
-          if (Content == null)
-            return (CSaveFactory1.SaveData) null;
-          CSaveFactory1.SaveData source = (CSaveFactory1.SaveData) null;
+          string plainXml = CSaveEncode.Decrypt(parts[1], CSingletonGlobal<CSaveDep1>.Instance.B, CSingletonGlobal<CSaveDep1>.Instance.A, CSingletonGlobal<CSaveDep1>.Instance.C);
+          if (plainXml == null)
+            return null;
+          CSaveFactory1.SaveData source = null;
           XmlSerializer xmlSerializer = new XmlSerializer(typeof (CSaveFactory1.SaveData));
-          using (StringReader stringReader = new StringReader(Content))
+          using (StringReader stringReader = new StringReader(plainXml))
           {
             try
             {
               XmlReaderSettings readerSettings = new XmlReaderSettings();
               readerSettings.XmlResolver = null;
-              using (XmlReader xmlReader = XmlReader.Create((TextReader) stringReader, readerSettings))
+              using (XmlReader xmlReader = XmlReader.Create(stringReader, readerSettings))
                 source = xmlSerializer.Deserialize(xmlReader) as CSaveFactory1.SaveData;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-              return (CSaveFactory1.SaveData) null;
+              return null;
             }
           }
           source.sysinfo1 = new CSaveFactory1.SysInfo();
-          CSaveFactory1.SaveData sd = this.SaveCheck(source);
-          return sd;
+          return this.SaveCheck(source);
         }
-        if (result > this.VersionCode)
-          return (CSaveFactory1.SaveData) null;
+        if (version > this.VersionCode)
+          return null;
       }
       else
       {
@@ -390,27 +389,26 @@ public class CSaveFactory1
         }
       }
     }
-    return (CSaveFactory1.SaveData) null;
+    return null;
   }
 
   public string toString(CSaveFactory1.SaveData obj)
   {
     obj.SaveTime = DateTime.UtcNow.Ticks;
     XmlSerializer xmlSerializer = new XmlSerializer(typeof (CSaveFactory1.SaveData));
-    string str1 = string.Empty;
+    string plainXml = string.Empty;
     StringWriter stringWriter = new StringWriter();
     try
     {
-      xmlSerializer.Serialize((TextWriter) stringWriter, (object) obj);
-      str1 = stringWriter.ToString();
+      xmlSerializer.Serialize(stringWriter, obj);
+      plainXml = stringWriter.ToString();
     }
     finally
     {
       if (stringWriter != null)
         stringWriter.Dispose();
     }
-    string str2 = string.Format("{0:000}###", (object) this.VersionCode) + CSaveEncode.Encrypt(str1, CSingletonGlobal<CSaveDep1>.Instance.B, CSingletonGlobal<CSaveDep1>.Instance.A, CSingletonGlobal<CSaveDep1>.Instance.C);
-    return str2;
+    return string.Format("{0:000}###", this.VersionCode) + CSaveEncode.Encrypt(plainXml, CSingletonGlobal<CSaveDep1>.Instance.B, CSingletonGlobal<CSaveDep1>.Instance.A, CSingletonGlobal<CSaveDep1>.Instance.C);
   }
 
   [XmlRoot("SaveData")]
