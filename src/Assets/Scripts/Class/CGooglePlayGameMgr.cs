@@ -70,7 +70,7 @@ public class CGooglePlayGameMgr : MonoBehaviour {
         }
         
 
-        System.Action<bool> function = delegate(bool authenticated)
+        System.Action<bool> afterAuthenticate = delegate(bool authenticated)
         {
             if (!authenticated)
             {
@@ -156,11 +156,11 @@ public class CGooglePlayGameMgr : MonoBehaviour {
 
         if (isAuthenticated())
         {
-            function(true);
+            afterAuthenticate(true);
         }
         else
         {
-            Social.localUser.Authenticate(function);
+            Social.localUser.Authenticate(afterAuthenticate);
         }
     }
 
