@@ -3,6 +3,5 @@ using System.Xml.Schema;
 
 public class CSaveDataBase{
     public CSaveDataBase(){
-        return;
     }
 }
