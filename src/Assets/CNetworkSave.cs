@@ -358,17 +358,17 @@ public class CNetworkSave<S> where S : CSaveDataBase{
         private DataSource _dataSource;
         private ENetworkSaveAction _saveAction;
 
-        public CGPGLoader(CNetworkSave<S> ns,ENetworkSource ds,ENetworkSaveAction sa, DNetworkSaveResult rs){
-            if(ds == ENetworkSource.LOCAL){
+        public CGPGLoader(CNetworkSave<S> networkSave,ENetworkSource source,ENetworkSaveAction saveAction, DNetworkSaveResult result){
+            if(source == ENetworkSource.LOCAL){
                 _dataSource = DataSource.ReadCacheOrNetwork;
-            }else if(ds == ENetworkSource.LOCAL_OR_REMOTE){
+            }else if(source == ENetworkSource.LOCAL_OR_REMOTE){
                 _dataSource = DataSource.ReadCacheOrNetwork;
-            }else if(ds == ENetworkSource.REMOTE){
+            }else if(source == ENetworkSource.REMOTE){
                 _dataSource = DataSource.ReadNetworkOnly;
             }
-            _saveAction = sa;
-            _dresult = rs;
-            _networkSave = ns;
+            _saveAction = saveAction;
+            _dresult = result;
+            _networkSave = networkSave;
         }
 
         public void UseSaveGame(string saveID){
