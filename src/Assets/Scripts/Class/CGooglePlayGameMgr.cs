@@ -70,9 +70,9 @@ public class CGooglePlayGameMgr : MonoBehaviour {
         }
         
 
-        System.Action<bool> function = delegate(bool resss)
+        System.Action<bool> afterAuthenticate = delegate(bool authenticated)
         {
-            if (!resss)
+            if (!authenticated)
             {
                 act(false);
                 if (mb != null) mb.Dismiss();
@@ -141,14 +141,14 @@ public class CGooglePlayGameMgr : MonoBehaviour {
                 else
                 {
                     CGlobalMgr.NetworkSave.Load(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.READ_DEFER, false, null);
-                    act(resss);
+                    act(authenticated);
                     if (mb != null)
                         mb.Dismiss();
                 }
             }
             else
             {
-                act(resss);
+                act(authenticated);
                 if (mb != null)
                     mb.Dismiss();
             }
@@ -156,11 +156,11 @@ public class CGooglePlayGameMgr : MonoBehaviour {
 
         if (isAuthenticated())
         {
-            function(true);
+            afterAuthenticate(true);
         }
         else
         {
-            Social.localUser.Authenticate(function);
+            Social.localUser.Authenticate(afterAuthenticate);
         }
     }
 
