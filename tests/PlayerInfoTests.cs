@@ -29,7 +29,7 @@ public class PlayerInfoTests
             Assert.NotEmpty(y);
 
             o = Play(run, "tree " + Root + "Avator", "tree " + Bubble);
-            Assert.Contains(Root + "Avator (960, " + double.Parse(y, CultureInfo.InvariantCulture).ToString("0.##", CultureInfo.InvariantCulture) + ", 0)", o);
+            Assert.Contains(Root + "Avator (960, " + float.Parse(y, CultureInfo.InvariantCulture).ToString("0.##", CultureInfo.InvariantCulture) + ", 0)", o);
             Assert.DoesNotContain("Content", o);
         }
     }
