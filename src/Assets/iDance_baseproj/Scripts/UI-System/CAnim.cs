@@ -36,13 +36,13 @@ public abstract class CAnim : MonoBehaviour {
 		_ta = a;
 		_tb = b;
 		
-		bool p = (timer >= a && timer <= b);
+		bool nowInside = (timer >= a && timer <= b);
 		
-		bool z = (_timerLast >= a && _timerLast <= b);
-		bool f = (_timerLast < a && timer > b);
-		bool n = (_timerLast > b && timer < a);
+		bool lastInside = (_timerLast >= a && _timerLast <= b);
+		bool passedForward = (_timerLast < a && timer > b);
+		bool passedBackward = (_timerLast > b && timer < a);
 		
-		return p || z || f || n;
+		return nowInside || lastInside || passedForward || passedBackward;
 	}
 
 	protected bool over(float a)
