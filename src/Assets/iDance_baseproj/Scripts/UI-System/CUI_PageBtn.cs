@@ -28,9 +28,9 @@ public class CUI_PageBtn : MonoBehaviour {
 		_ta = ta;
 		_tb = tb;
 		
-		bool p = (timer >= ta && timer <= tb);
-		bool z = (timerLast >= ta && timerLast <= tb);
-		return p || z ;
+		bool nowInside = (timer >= ta && timer <= tb);
+		bool lastInside = (timerLast >= ta && timerLast <= tb);
+		return nowInside || lastInside ;
 	}
 
 	float _ta;
@@ -60,11 +60,11 @@ public class CUI_PageBtn : MonoBehaviour {
 				}
 				if( inside(0.1f + i*0.05f, 0.2f + i*0.05f) )
 				{
-					var temp = btns[i].color;
-					temp.a = 0;
-					var temp2 = btns[i].color;
-					temp2.a = 1;
-					btns[i].color = Color.Lerp(temp ,temp2, t);
+					var transparent = btns[i].color;
+					transparent.a = 0;
+					var opaque = btns[i].color;
+					opaque.a = 1;
+					btns[i].color = Color.Lerp(transparent ,opaque, t);
 				}
 			}
 			
