@@ -53,9 +53,9 @@ public class CSoundCrossFade : MonoBehaviour
 		this._fadeTime = time;
 		this._loop = loop;
 		this._volume = volume;
-		CSoundFade csoundFade = this.audioMain;
+		CSoundFade oldMain = this.audioMain;
 		this.audioMain = this.audioSub;
-		this.audioSub = csoundFade;
+		this.audioSub = oldMain;
 	}
 
 	public void play(AudioClip clip, float timeFrom, float volume, float time)
@@ -72,18 +72,18 @@ public class CSoundCrossFade : MonoBehaviour
 	{
 		this.audioMain.stop(time);
 		this.audioSub.stop(time);
-		CSoundFade csoundFade = this.audioMain;
+		CSoundFade oldMain = this.audioMain;
 		this.audioMain = this.audioSub;
-		this.audioSub = csoundFade;
+		this.audioSub = oldMain;
 	}
 
 	public void pause(float time)
 	{
 		this.audioMain.pause(time);
 		this.audioSub.pause(time);
-		CSoundFade csoundFade = this.audioMain;
+		CSoundFade oldMain = this.audioMain;
 		this.audioMain = this.audioSub;
-		this.audioSub = csoundFade;
+		this.audioSub = oldMain;
 	}
 
 	public void fadeTo(float volume, float time)
