@@ -11,8 +11,8 @@ public class CScreenResCorrection : MonoBehaviour
 	int width;
 	int height;
 	int screenCase;
-	Rect a;
-	Rect b;
+	Rect firstStrip;
+	Rect secondStrip;
 	Texture2D texture;
 
 	void Reset ()
@@ -47,8 +47,8 @@ public class CScreenResCorrection : MonoBehaviour
 		}
 
 		if (screenCase == 1 || screenCase == 2) {
-			DrawQuad (a);
-			DrawQuad (b);
+			DrawQuad (firstStrip);
+			DrawQuad (secondStrip);
 		}
 	}
 
@@ -75,8 +75,8 @@ public class CScreenResCorrection : MonoBehaviour
 			                , ((Screen.height / defaultHeight) * (defaultWidth))
 			                , Screen.height);
 
-			a = new Rect (0, 0, (Screen.width / 2) - ((Screen.height / defaultHeight) * (defaultWidth / 2)), Screen.height);
-			b = new Rect ((Screen.width / 2) + ((Screen.height / defaultHeight) * (defaultWidth / 2)), 0, Screen.width, Screen.height);
+			firstStrip = new Rect (0, 0, (Screen.width / 2) - ((Screen.height / defaultHeight) * (defaultWidth / 2)), Screen.height);
+			secondStrip = new Rect ((Screen.width / 2) + ((Screen.height / defaultHeight) * (defaultWidth / 2)), 0, Screen.width, Screen.height);
 		} else if (((float)Screen.width / (float)Screen.height) < (defaultWidth / defaultHeight)) {
 			screenCase = 2;
 			m_camera.pixelRect
@@ -85,8 +85,8 @@ public class CScreenResCorrection : MonoBehaviour
 			                , Screen.width
 			                , (Screen.width / defaultWidth) * defaultHeight);
 
-			a = new Rect (0, 0, Screen.width, (Screen.height / 2) - ((Screen.width / defaultWidth) * (defaultHeight / 2)));
-			b = new Rect (0, (Screen.height / 2) + ((Screen.width / defaultWidth) * (defaultHeight / 2)), Screen.width, Screen.height);
+			firstStrip = new Rect (0, 0, Screen.width, (Screen.height / 2) - ((Screen.width / defaultWidth) * (defaultHeight / 2)));
+			secondStrip = new Rect (0, (Screen.height / 2) + ((Screen.width / defaultWidth) * (defaultHeight / 2)), Screen.width, Screen.height);
 		} else {
 			screenCase = 0;
 			m_camera.pixelRect
