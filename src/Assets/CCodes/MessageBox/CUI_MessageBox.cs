@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class CUI_MessageBox : CUIOverlay{
-	public delegate void DAction(CUI_MessageBox mb,MB_ActionType acTpe);
+	public delegate void DAction(CUI_MessageBox mb,MB_ActionType actionType);
 	public enum MB_Type{
 		NONE	,
 		YES_NO	,
