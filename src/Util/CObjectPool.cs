@@ -31,7 +31,7 @@ public class CObjectPool : MonoBehaviour {
 	}
 
 	private CObjectPoolObject spawnObject(string name) {
-		var obj = (GameObject)GameObject.Instantiate(_prefabSearchList[name]);
+		var obj = GameObject.Instantiate(_prefabSearchList[name]);
 		var o = obj.GetComponent<CObjectPoolObject>();
 		if(o == null) {
 			Debug.LogWarning(string.Empty + _prefabSearchList[name] + " don not contain \"CObjectPoolObject\" Component!");

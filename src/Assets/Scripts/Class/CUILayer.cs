@@ -72,14 +72,14 @@ public class CUILayer : MonoBehaviour {
         if (type == CUI_MessageBox.MB_Type.OK ||
            type == CUI_MessageBox.MB_Type.YES_NO) {
 
-            newObj = (GameObject)Instantiate(messageBoxPf);
+            newObj = Instantiate(messageBoxPf);
             newObj.transform.parent = this.canvasGO.transform;
             mb = newObj.GetComponent<CUI_MessageBox>();
             mb.setup(text, type, new Vector2(1000, 500), action);
             mb.layer = this;
         }
         else {
-            newObj = (GameObject)Instantiate(messageBoxLoadingPf);
+            newObj = Instantiate(messageBoxLoadingPf);
             newObj.transform.parent = this.canvasGO.transform;
             mb = newObj.GetComponent<CUI_MessageBox>();
             mb.setup(text, type, new Vector2(500, 325), action);
