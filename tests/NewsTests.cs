@@ -14,8 +14,7 @@ public class NewsTests
         Engine.Frames(30);
         for (int i = 0; i < 300 && CGlobalMgr.C4News.NewsDownloaded == null; i++) Engine.Frames(1);
         CGlobalMgr.FreePlay.get().showedNews = false; // the direct start may have shown the scene before the news came in
-        CGlobalMgr.FreePlay.load(Commands.Find("FreePlaySelection"), EFreePlayPage.REGULAR);
-        Engine.Run(3);
+        Reload();
 
         CFP_AnnouncementRow[] rows = Object.FindObjectsOfType<CFP_AnnouncementRow>();
         Assert.Equal(new[] { "Welcome to Dynamix!", "Server maintenance on Monday" }, System.Array.ConvertAll(rows, r => r.text.text));
@@ -26,8 +25,16 @@ public class NewsTests
         Engine.Frames(5);
         Assert.Equal(new[] { "Application.OpenURL " + LocalServers.Url + "news/welcome" }, log.FindAll(l => l.StartsWith("Application.OpenURL")));
 
-        CGlobalMgr.FreePlay.load(Commands.Find("FreePlaySelection"), EFreePlayPage.REGULAR);
-        Engine.Run(3);
+        Reload();
         Assert.Null(Commands.Find("FreePlaySelection/Announcement"));
+    }
+
+    // Song select loaded again, as the way back from a map or the shop loads it, waiting until the loading screen has gone (not a fixed time), then the new scene's first frames.
+    static void Reload()
+    {
+        GameObject old = Commands.Find("FreePlaySelection");
+        CGlobalMgr.FreePlay.load(old, EFreePlayPage.REGULAR);
+        for (int i = 0; i < 1200 && (Commands.Find("FreePlaySelection") == null || Commands.Find("FreePlaySelection") == old || CLoadScene.g_instance != null); i++) Engine.Frames(1);
+        Engine.Frames(5);
     }
 }
